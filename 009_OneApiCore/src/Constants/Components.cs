@@ -1,0 +1,8 @@
+namespace OneApi.Core.Constants
+{
+    public enum Components
+    {
+        VTUNE,
+        ADVISOR
+    }
+}

@@ -1,0 +1,16 @@
+namespace OneApi.Core.Constants
+{
+    public enum VsVersions
+    {
+        /// <summary>
+        /// Values are the real version or year numbers, so casting a number such as 2017 gives a
+        /// named member.
+        /// </summary>
+        VisualStudio2015 = 2015,
+        VisualStudio14 = 14,
+        VisualStudio2017 = 2017,
+        VisualStudio15 = 15,
+        VisualStudio2019 = 2019,
+        VisualStudio16 = 16
+    }
+}

@@ -1,0 +1,7 @@
+namespace OneApi.Core.Contracts
+{
+    public interface IOneApiOptions
+    {
+        void ShowOptions();
+    }
+}

@@ -1,0 +1,11 @@
+namespace OneApi.Core.Contracts.MessageQueue
+{
+    public enum LogLevel
+    {
+        Debug,
+        Info,
+        Warning,
+        Error,
+        Fatal
+    }
+}

@@ -1,0 +1,7 @@
+namespace OneApi.Core.Interfaces
+{
+    public interface IModelItem
+    {
+        string Name { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace OneApi.Core.Interfaces
+{
+    public interface ISampleDeltas
+    {
+        List<ISample> Additions { get;  }
+        List<ISample> Deletions { get;  }
+    }
+}

@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace OneApi.Core.Interfaces
+{
+    public interface ISolution
+    {
+        DirectoryInfo Location { get; set;}
+    }
+}
