@@ -47,7 +47,7 @@ namespace Intel.Misc.Utilities
       });
     }
 
-    public static VCConfiguration GetVCConfiguration(Project project, string fullConfigurationName)
+    public static VCConfiguration GetVCConfiguration(Project project, string fullConfigurationName = null)
     {
       if (project is null)
       {
@@ -913,7 +913,14 @@ namespace Intel.Misc.Utilities
       string folder = string.Empty;
       int maxMajorCompilerVersion = 0;
       int maxMinorCompilerVersion = 0;
-      string solutionPlatformName = ((SolutionConfiguration2)(dte.Solution).SolutionBuild.ActiveConfiguration).PlatformName;
+      var solutionConfig = dte.Solution.SolutionBuild.ActiveConfiguration as SolutionConfiguration2;
+      // With no solution configuration there is no platform to pick a compiler for, so the
+      // empty result is returned.
+      if (solutionConfig == null)
+      {
+        return folder;
+      }
+      string solutionPlatformName = solutionConfig.PlatformName;
 
       var solution = Package.GetGlobalService(typeof(SVsSolution)) as IVsSolution;
       foreach (var proj in GetProjects(SolutionHierarchies))

@@ -46,7 +46,7 @@ namespace Intel.Misc.Utilities
         /// </summary>
         public static Assembly OptreportsDBAssemblyResolver(object sender, ResolveEventArgs args)
         {
-            string pattern = "Intel.1ACompiler.IDE.OptReports.DB";
+            string pattern = "Intel.Compiler.IDE.OptReports.DB";
 
             string dllPath = Path.Combine(GetPublicAssembliesDir(), pattern + ".dll");
             return AssemblyResolve(args.Name, pattern + ",", dllPath);
@@ -57,7 +57,7 @@ namespace Intel.Misc.Utilities
         /// </summary>
         public static Assembly OptreportsDBresourcesAssemblyResolver(object sender, ResolveEventArgs args)
         {
-            string pattern = "Intel.1ACompiler.IDE.OptReports.DB.resources";
+            string pattern = "Intel.Compiler.IDE.OptReports.DB.resources";
             // Only the Japanese satellite assembly is looked up; a request for any other culture
             // checks the same path.
             string dllPath = Path.Combine(GetPublicAssembliesDir(), "ja", pattern + ".dll");

@@ -1,6 +1,6 @@
 #region using
 using OneApi.Core.Constants.Builders;
-using OneApi.Core.Constants.Samples;
+using static OneApi.Core.Constants.Samples;
 using OneApi.Core.Contracts;
 using System.Collections.Generic;
 #endregion

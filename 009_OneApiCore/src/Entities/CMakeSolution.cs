@@ -4,7 +4,7 @@ using OneApi.Core.Contracts;
 using OneApi.Core.Interfaces;
 using OneApi.Core.Entities;
 using OneApi.Core.Entities.Filters;
-using OneApi.Core.Constants.Samples;
+using static OneApi.Core.Constants.Samples;
 using System.IO;
 using System.Collections.Generic;
 #endregion

@@ -1,5 +1,5 @@
 #region using
-using OneApi.Core.Constants.Samples;
+using static OneApi.Core.Constants.Samples;
 using OneApi.Core.Interfaces;
 using System.IO;
 #endregion

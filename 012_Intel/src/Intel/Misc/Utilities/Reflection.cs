@@ -732,4 +732,30 @@ namespace Intel.Misc.Utilities
             }
         }
     }
+
+    public class RefVFFile
+    {
+        private RefProject refImpl;
+        private ProjectItem projectItem;
+
+        private RefVFFile()
+        {
+        } // Avoid using of "default" C'tor.
+
+        public RefVFFile(RefProject refImpl, ProjectItem projectItem)
+        {
+            this.refImpl = refImpl;
+            this.projectItem = projectItem;
+        }
+
+        public string FullPath
+        {
+            get
+            {
+                // The Fortran file's automation object is the project item's Object.
+                var prop = refImpl.VFFileType.GetProperty("FullPath");
+                return (string)prop.GetValue(projectItem.Object, null);
+            }
+        }
+    }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.ProjectSystem;
-using Microsoft.VisualStudio.ProjectSystem.VS;
 using Microsoft.VisualStudio.VCProjectEngine;
 using EnvDTE;
 using Microsoft.VisualStudio.Shell.Interop;

@@ -6,6 +6,11 @@ namespace Intel.Misc.Utilities.ToolsOptions
 	internal static class NativeMethods
 	{
 		/// <summary>
+		/// SetWindowLong index of the window procedure address (GWL_WNDPROC / GWLP_WNDPROC).
+		/// </summary>
+		public const int GWL_WNDPROC_POINTER = -4;
+
+		/// <summary>
 		/// Retrieves the parent window. The parent window has the WS_CHILD style. This function typically is used to
 		/// determine which window owns a child window.
 		/// </summary>
