@@ -2,7 +2,6 @@ using Intel.Misc.Utilities;
 using Intel.Misc.Utilities.ToolsOptions;
 using System;
 using System.ComponentModel;
-using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.Drawing;
 using System.Runtime.InteropServices;
@@ -25,7 +24,7 @@ namespace Intel.CommonTools
   [ProvideIntelOptionPage(typeof(OptReportPage),      "Intel_Composer_XE", "", "Optimization Reports",        101, -1, 105, /*IsCLISupported*/ true, /*RecommendedOrder*/ 30)]
   [ProvideIntelOptionPage(typeof(PGOPage),            "Intel_Composer_XE", "", "Profile Guided Optimization", 101, -1, 103, /*IsCLISupported*/ true, /*RecommendedOrder*/ 40)]
 
-  [Guid(GuidList.guidIntCommonToolsOptPkgString)]
+  [Guid(ToolOptions.GuidList.guidIntCommonToolsOptPkgString)]
   public sealed class ToolsOptionsPkg : Package
   {
     public ToolsOptionsPkg()

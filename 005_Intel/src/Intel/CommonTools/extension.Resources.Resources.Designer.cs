@@ -93,6 +93,51 @@ namespace Intel.CommonTools {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to {0} at ({1}, {2}).
+        /// </summary>
+        internal static string AnnotationMessageFormat {
+            get {
+                return ResourceManager.GetString("AnnotationMessageFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The application exited with code {0}..
+        /// </summary>
+        internal static string APP_EXITED {
+            get {
+                return ResourceManager.GetString("APP_EXITED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot create the code coverage report window..
+        /// </summary>
+        internal static string CAN_NOT_CREATE_TOOL_WINDOW {
+            get {
+                return ResourceManager.GetString("CAN_NOT_CREATE_TOOL_WINDOW", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to CG.
+        /// </summary>
+        internal static string CGFilter {
+            get {
+                return ResourceManager.GetString("CGFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Code Coverage.
+        /// </summary>
+        internal static string CODE_COVERAGE {
+            get {
+                return ResourceManager.GetString("CODE_COVERAGE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Credits to be displayed on the bottom of HTML reports.
         /// </summary>
         internal static string CODECOV_OPTIONS {
@@ -264,6 +309,105 @@ namespace Intel.CommonTools {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The application could not start because a DLL it needs was not found..
+        /// </summary>
+        internal static string ERR_DLL_MISSING {
+            get {
+                return ResourceManager.GetString("ERR_DLL_MISSING", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} exited with code {1}..
+        /// </summary>
+        internal static string ERR_EXIT_CODE {
+            get {
+                return ResourceManager.GetString("ERR_EXIT_CODE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No profile data files were found. Run the instrumented application before optimizing..
+        /// </summary>
+        internal static string ERR_NO_FEEDBACK_FILES {
+            get {
+                return ResourceManager.GetString("ERR_NO_FEEDBACK_FILES", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Executing {0}.
+        /// </summary>
+        internal static string EXECUTING {
+            get {
+                return ResourceManager.GetString("EXECUTING", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Executing {0} {1} in {2}.
+        /// </summary>
+        internal static string EXECUTING1 {
+            get {
+                return ResourceManager.GetString("EXECUTING1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Execution frequency.
+        /// </summary>
+        internal static string ExecutionFrequency {
+            get {
+                return ResourceManager.GetString("ExecutionFrequency", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Execution frequency and branch mispredictions.
+        /// </summary>
+        internal static string ExecutionFrequencyAndBranchMispredict {
+            get {
+                return ResourceManager.GetString("ExecutionFrequencyAndBranchMispredict", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show Expansions.
+        /// </summary>
+        internal static string ExpandInclusions {
+            get {
+                return ResourceManager.GetString("ExpandInclusions", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show the code of expanded macros and inclusions in the report..
+        /// </summary>
+        internal static string ExpandInclusionsDesc {
+            get {
+                return ResourceManager.GetString("ExpandInclusionsDesc", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file name should not be empty..
+        /// </summary>
+        internal static string FileNameShouldNotBeEmpty {
+            get {
+                return ResourceManager.GetString("FileNameShouldNotBeEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Showing messages for {0}.
+        /// </summary>
+        internal static string FilterTooltip {
+            get {
+                return ResourceManager.GetString("FilterTooltip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to General.
         /// </summary>
         internal static string GENERAL {
@@ -278,6 +422,303 @@ namespace Intel.CommonTools {
         internal static string GENERAL_OPTIONS_PAGE {
             get {
                 return ResourceManager.GetString("GENERAL_OPTIONS_PAGE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generating the code coverage report....
+        /// </summary>
+        internal static string GENERATING_REPORT {
+            get {
+                return ResourceManager.GetString("GENERATING_REPORT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Help Not Found.
+        /// </summary>
+        internal static string HelpNotFoundHeader {
+            get {
+                return ResourceManager.GetString("HelpNotFoundHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No help topic was found for keyword &quot;{0}&quot;..
+        /// </summary>
+        internal static string HelpNotFoundMessage {
+            get {
+                return ResourceManager.GetString("HelpNotFoundMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The path contains illegal characters..
+        /// </summary>
+        internal static string IllegalCharactersInPath {
+            get {
+                return ResourceManager.GetString("IllegalCharactersInPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show Inline Report for {0}.
+        /// </summary>
+        internal static string INLINE_REPORT_SHOW {
+            get {
+                return ResourceManager.GetString("INLINE_REPORT_SHOW", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show Where {0} Is Inlined.
+        /// </summary>
+        internal static string INLINE_REPORT_WHERE {
+            get {
+                return ResourceManager.GetString("INLINE_REPORT_WHERE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to inlined from.
+        /// </summary>
+        internal static string InlinedFromPart {
+            get {
+                return ResourceManager.GetString("InlinedFromPart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to inlined into.
+        /// </summary>
+        internal static string InlinedIntoPart {
+            get {
+                return ResourceManager.GetString("InlinedIntoPart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0}({1},{2}).
+        /// </summary>
+        internal static string InlinedLinkFormat {
+            get {
+                return ResourceManager.GetString("InlinedLinkFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Compiler Inline Report.
+        /// </summary>
+        internal static string InlineReportPaneCaption {
+            get {
+                return ResourceManager.GetString("InlineReportPaneCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Instrumentation.
+        /// </summary>
+        internal static string INSTRUMENTATION {
+            get {
+                return ResourceManager.GetString("INSTRUMENTATION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Location of the {0}.
+        /// </summary>
+        internal static string LOCATION_OF {
+            get {
+                return ResourceManager.GetString("LOCATION_OF", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Loop.
+        /// </summary>
+        internal static string LoopFilter {
+            get {
+                return ResourceManager.GetString("LoopFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;compiler generated&gt;.
+        /// </summary>
+        internal static string MarkerCompilerGenerated {
+            get {
+                return ResourceManager.GetString("MarkerCompilerGenerated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collapse.
+        /// </summary>
+        internal static string MenuCollapse {
+            get {
+                return ResourceManager.GetString("MenuCollapse", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Expand.
+        /// </summary>
+        internal static string MenuExpand {
+            get {
+                return ResourceManager.GetString("MenuExpand", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Merging profile data....
+        /// </summary>
+        internal static string MERGING {
+            get {
+                return ResourceManager.GetString("MERGING", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No code coverage report was generated..
+        /// </summary>
+        internal static string NO_REPORT {
+            get {
+                return ResourceManager.GetString("NO_REPORT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Loading....
+        /// </summary>
+        internal static string NodesLoading {
+            get {
+                return ResourceManager.GetString("NodesLoading", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download the compiler documentation.
+        /// </summary>
+        internal static string NoF1HelpAvailableHyperlinkMessage {
+            get {
+                return ResourceManager.GetString("NoF1HelpAvailableHyperlinkMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No locally installed help was found for &quot;{0}&quot;..
+        /// </summary>
+        internal static string NoF1HelpAvailableMessage1 {
+            get {
+                return ResourceManager.GetString("NoF1HelpAvailableMessage1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Install the documentation to open its help topics with F1..
+        /// </summary>
+        internal static string NoF1HelpAvailableMessage2 {
+            get {
+                return ResourceManager.GetString("NoF1HelpAvailableMessage2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Help Not Available.
+        /// </summary>
+        internal static string NoF1HelpAvailableTopic {
+            get {
+                return ResourceManager.GetString("NoF1HelpAvailableTopic", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Offload.
+        /// </summary>
+        internal static string OffloadFilter {
+            get {
+                return ResourceManager.GetString("OffloadFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OMP.
+        /// </summary>
+        internal static string OMPFilter {
+            get {
+                return ResourceManager.GetString("OMPFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Function Name.
+        /// </summary>
+        internal static string OneFunctionName {
+            get {
+                return ResourceManager.GetString("OneFunctionName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show the coverage of the named function only..
+        /// </summary>
+        internal static string OneFunctionNameDesc {
+            get {
+                return ResourceManager.GetString("OneFunctionNameDesc", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Optimization.
+        /// </summary>
+        internal static string OPTIMIZATION {
+            get {
+                return ResourceManager.GetString("OPTIMIZATION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No optimization notes.
+        /// </summary>
+        internal static string OptimizationNotes_0 {
+            get {
+                return ResourceManager.GetString("OptimizationNotes_0", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 1 optimization note.
+        /// </summary>
+        internal static string OptimizationNotes_1 {
+            get {
+                return ResourceManager.GetString("OptimizationNotes_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} optimization notes.
+        /// </summary>
+        internal static string OptimizationNotes_N {
+            get {
+                return ResourceManager.GetString("OptimizationNotes_N", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Building the optimized project {0}....
+        /// </summary>
+        internal static string OPTIMIZING {
+            get {
+                return ResourceManager.GetString("OPTIMIZING", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Building the optimized projects....
+        /// </summary>
+        internal static string OPTIMIZING1 {
+            get {
+                return ResourceManager.GetString("OPTIMIZING1", resourceCulture);
             }
         }
         
@@ -318,11 +759,146 @@ namespace Intel.CommonTools {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Compiler Optimization Report.
+        /// </summary>
+        internal static string OptReportPaneCaption {
+            get {
+                return ResourceManager.GetString("OptReportPaneCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Output File Name.
+        /// </summary>
+        internal static string OutputFileName {
+            get {
+                return ResourceManager.GetString("OutputFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Name of the file that the merged profile data is written to..
+        /// </summary>
+        internal static string OutputFileNameDesc {
+            get {
+                return ResourceManager.GetString("OutputFileNameDesc", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Output Format.
+        /// </summary>
+        internal static string OutputFormat {
+            get {
+                return ResourceManager.GetString("OutputFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Format of the code coverage report: html or text..
+        /// </summary>
+        internal static string OutputFormatDesc {
+            get {
+                return ResourceManager.GetString("OutputFormatDesc", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PAR.
+        /// </summary>
+        internal static string PARFilter {
+            get {
+                return ResourceManager.GetString("PARFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The path should not be empty..
+        /// </summary>
+        internal static string PathShouldNotBeEmpty {
+            get {
+                return ResourceManager.GetString("PathShouldNotBeEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Profile Guided Optimization.
+        /// </summary>
+        internal static string PGO {
+            get {
+                return ResourceManager.GetString("PGO", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PGO.
+        /// </summary>
+        internal static string PGOFilter {
+            get {
+                return ResourceManager.GetString("PGOFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Profile Directory.
+        /// </summary>
+        internal static string PROFILE_DIRECTORY {
+            get {
+                return ResourceManager.GetString("PROFILE_DIRECTORY", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The profile directory is not valid: .
+        /// </summary>
+        internal static string ProfileDirectoryIsNotValid {
+            get {
+                return ResourceManager.GetString("ProfileDirectoryIsNotValid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Profile Merge Options.
         /// </summary>
         internal static string PROFMERGE_OPTIONS {
             get {
                 return ResourceManager.GetString("PROFMERGE_OPTIONS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The code coverage report is saved at {0}.
+        /// </summary>
+        internal static string REPORT_SAVED_AT {
+            get {
+                return ResourceManager.GetString("REPORT_SAVED_AT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {1} ({0}).
+        /// </summary>
+        internal static string ReportCapture {
+            get {
+                return ResourceManager.GetString("ReportCapture", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {2} ({0} of {1}).
+        /// </summary>
+        internal static string ReportCaptureFiltered {
+            get {
+                return ResourceManager.GetString("ReportCaptureFiltered", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search Optimization Report.
+        /// </summary>
+        internal static string SearchOptReport {
+            get {
+                return ResourceManager.GetString("SearchOptReport", resourceCulture);
             }
         }
         
@@ -453,6 +1029,42 @@ namespace Intel.CommonTools {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Skipping the application run..
+        /// </summary>
+        internal static string SKIPPING_APPLICATION_RUN {
+            get {
+                return ResourceManager.GetString("SKIPPING_APPLICATION_RUN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Skipping instrumentation..
+        /// </summary>
+        internal static string SKIPPING_INSTRUMENTATION {
+            get {
+                return ResourceManager.GetString("SKIPPING_INSTRUMENTATION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Skipping optimization..
+        /// </summary>
+        internal static string SKIPPING_OPTIMIZATION {
+            get {
+                return ResourceManager.GetString("SKIPPING_OPTIMIZATION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Skipping the report generation..
+        /// </summary>
+        internal static string SKIPPING_REPORT_GENERATION {
+            get {
+                return ResourceManager.GetString("SKIPPING_REPORT_GENERATION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Suppress Startup Banner.
         /// </summary>
         internal static string SUPPRESS_STARTUP_BANNER {
@@ -471,6 +1083,15 @@ namespace Intel.CommonTools {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to {0} was canceled..
+        /// </summary>
+        internal static string TARGET_CANCELED {
+            get {
+                return ResourceManager.GetString("TARGET_CANCELED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Turn off progress meter.
         /// </summary>
         internal static string TURN_OFF_PROGRESS_METER {
@@ -485,6 +1106,24 @@ namespace Intel.CommonTools {
         internal static string TURN_OFF_PROGRESS_METER_DESC {
             get {
                 return ResourceManager.GetString("TURN_OFF_PROGRESS_METER_DESC", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unsupported PGO instrumentation option: {0}.
+        /// </summary>
+        internal static string UnsupportedPGOInstrumentOption {
+            get {
+                return ResourceManager.GetString("UnsupportedPGOInstrumentOption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to VEC.
+        /// </summary>
+        internal static string VECFilter {
+            get {
+                return ResourceManager.GetString("VECFilter", resourceCulture);
             }
         }
         

@@ -16,7 +16,7 @@ namespace Intel.Misc.Utilities
 
         public void AddProperty<T>(string propName, T defaultValue,
             string categoryName, string displayName, string description,
-            Type typeEditor, Type typeConverter)
+            Type typeEditor = null, Type typeConverter = null)
         {
             var attrLst = new List<Attribute>();
             // The starting value also becomes the DefaultValue, so the grid shows it as unmodified
