@@ -108,7 +108,7 @@ namespace Intel.CommonTools {
          Action<Exception> displayError = (ex) => {
             (e.Result as object[])[1] = ex.Message;
             provider.ErrorMessage = ex.Message;
-            provider.ErrorCode = ProfilerErrorResult.InstrumentationFailed;
+            provider.ErrorCode = ProfilerErrorResult.SystemError;
          };
 
          // Handlers are attached to a new Process each time, so the buffers only ever receive

@@ -28,7 +28,7 @@ namespace Intel.CommonTools
 
             // A null or empty project list is rejected before any provider is built.
             if (projectNames == null || projectNames.Length == 0)
-                return (int)ProfilerErrorResult.RESULT_NO_PROJECT;
+                return (int)ProfilerErrorResult.ProjectIsEmpty;
             
             DataProvider provider;
             // isPgo selects the provider; false means a code-coverage run.
@@ -40,7 +40,7 @@ namespace Intel.CommonTools
 
             // A provider can fail while being constructed; in that case its error is reported and
             // Run is never called.
-            if (provider.ErrorCode != ProfilerErrorResult.RESULT_OK)
+            if (provider.ErrorCode != ProfilerErrorResult.Ok)
             {
                 errorMessage = provider.ErrorMessage;
                 return (int)provider.ErrorCode;
@@ -64,11 +64,11 @@ namespace Intel.CommonTools
     public sealed class AutomationObjectPGO : AutomationObject, IProfilerHelper
     {
         /// <summary>
-        /// Runs every phase; same as RunPhase with ProfilerPhases.ALL.
+        /// Runs every phase; same as RunPhase with ProfilerPhases.All.
         /// </summary>
         public int Run(string[] projectNames, string command, string arguments, string directory, string environment, bool mergeEnvironment, out string errorMessage)
         {
-            return RunPhase(true, ProfilerPhases.ALL, projectNames, command, arguments, directory, environment, mergeEnvironment, out errorMessage);
+            return RunPhase(true, ProfilerPhases.All, projectNames, command, arguments, directory, environment, mergeEnvironment, out errorMessage);
         }
 
         public int RunPhase(ProfilerPhases phases, string[] projectNames, string command, string arguments, string directory, string environment, bool mergeEnvironment, out string errorMessage)
@@ -92,7 +92,7 @@ namespace Intel.CommonTools
         /// </summary>
         public int Run(string[] projectNames, string command, string arguments, string directory, string environment, bool mergeEnvironment, out string errorMessage)
         {
-            return RunPhase(false, ProfilerPhases.ALL, projectNames, command, arguments, directory, environment, mergeEnvironment, out errorMessage);
+            return RunPhase(false, ProfilerPhases.All, projectNames, command, arguments, directory, environment, mergeEnvironment, out errorMessage);
         }
 
         public int RunPhase(ProfilerPhases phases, string[] projectNames, string command, string arguments, string directory, string environment, bool mergeEnvironment, out string errorMessage)

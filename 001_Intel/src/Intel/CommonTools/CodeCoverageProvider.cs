@@ -64,7 +64,7 @@ namespace Intel.CommonTools
             : base(optionsPage)
         {
             // If the base constructor failed, CodeCovOptions and the command lines stay unset.
-            if (this.ErrorCode != ProfilerErrorResult.Success)
+            if (this.ErrorCode != ProfilerErrorResult.Ok)
             {
                 return;
             }

@@ -213,12 +213,12 @@ namespace Intel.CommonTools
         }
 
         /// <summary>
-        /// SolutionOpened and BuildDone reload the data; BuildClean clears the tables and skips the
+        /// SolutionLoaded and BuildDone reload the data; BuildClean clears the tables and skips the
         /// reload; SelectionChanged does neither.
         /// </summary>
         internal override void Refresh(CompilerReportProvider.EventKind @event)
         {
-            if (@event == CompilerReportProvider.EventKind.SolutionOpened)
+            if (@event == CompilerReportProvider.EventKind.SolutionLoaded)
             {
                 OnSolutionOpen();
             }

@@ -423,7 +423,7 @@ namespace Intel.CommonTools
               // Settings must be loaded before the provider runs or a window is shown; a load
               // error ends the command with S_OK so the shell shows no extra failure.
               pgoProvider.LoadFromStorage();
-              if(pgoProvider.ErrorCode != ProfilerErrorResult.NoError)
+              if(pgoProvider.ErrorCode != ProfilerErrorResult.Ok)
               {
                 return VSConstants.S_OK;
               }

@@ -9,7 +9,7 @@ namespace Intel.CommonTools
                                         string file, int line, int column, OptReportPhase component,
                                         bool isInlined, string inlinedFile, int inlinedLine,
                                         int inlinedColumn, int number) :
-            base(reportId, loopId, message, Misc.Utilities.OutputCategory.Vecinfo, "00000", project, file, line, column,
+            base(reportId, loopId, message, Misc.Utilities.OutputCategory.Remark, "00000", project, file, line, column,
                  OptReportPhase.Undefined, isInlined, inlinedFile, inlinedLine, inlinedColumn, number)
         {
             this.MessageKind = OptReportMessageKind.LoopBasedHeader;
@@ -19,7 +19,7 @@ namespace Intel.CommonTools
                                         string file, int line, int column, OptReportPhase component,
                                         bool isInlined, string inlinedFile, int inlinedLine,
                                         int inlinedColumn, int number) :
-            base(reportId, loopId, message, Misc.Utilities.OutputCategory.Vecinfo, "00000", project, file, line, column,
+            base(reportId, loopId, message, Misc.Utilities.OutputCategory.Remark, "00000", project, file, line, column,
                  OptReportPhase.Undefined, isInlined, inlinedFile, inlinedLine, inlinedColumn, number)
         {
             this.MessageKind = OptReportMessageKind.LoopBasedHeader;

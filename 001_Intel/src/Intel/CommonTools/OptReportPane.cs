@@ -55,7 +55,7 @@ namespace Intel.CommonTools
             }
             else
             {
-                adornmentLocation = OPTREPLOC.InToolTipAndAdornments;
+                adornmentLocation = OPTREPLOC.All;
             }
 
             Caption = Resources.OptReportPaneCaption;
@@ -187,7 +187,7 @@ namespace Intel.CommonTools
                                                         , p.Field<string>("File")
                                                         , p.Field<int>("Line")
                                                         , p.Field<int>("Column")
-                                                        , OptReportPhase.UNDEFINED
+                                                        , OptReportPhase.Undefined
                                                         , p.Field<int>("IsInlined") == 1
                                                         , p.Field<string>("InlineFile")
                                                         , p.Field<int>("InlineLine")
@@ -304,7 +304,7 @@ namespace Intel.CommonTools
 
         internal override void Refresh(CompilerReportProvider.EventKind @event)
         {
-            if (@event == CompilerReportProvider.EventKind.SolutionOpened)
+            if (@event == CompilerReportProvider.EventKind.SolutionLoaded)
                 OnSolutionOpen();
             else if (@event == CompilerReportProvider.EventKind.BuildDone)
                 TablesPopulated = false;

@@ -317,7 +317,7 @@ namespace Intel.CommonTools
 
                             // Any platform other than x86 gets the x86_64 runtime library. The
                             // platform is taken from the first selected project for every project.
-                            if(pltType == PlatformType.x86)
+                            if(pltType == PlatformType.ia32)
                             {
                                 libName = @"clang_rt.profile-i386.lib";
                             }
@@ -496,7 +496,7 @@ namespace Intel.CommonTools
                     if (!ProfileDataExist)
                     {
                         ErrorMessage = Resources.ERR_NO_FEEDBACK_FILES;
-                        ErrorCode = ProfilerErrorResult.NoDynamicFile;
+                        ErrorCode = ProfilerErrorResult.NoProfileInfo;
                         ShowErrorMessage(ErrorMessage);
                         Logger.Run(ProviderAction.SaveOptimizationLog, true);
                         RunPhase();
