@@ -119,8 +119,8 @@ namespace OneApi.UseCases
                     Queue<ISolution> builderQueue = this.SolutionService.GetBuilderTypeOrder(message.Builders, projectDirectory, message.Toolchains);
                     // Not awaited, so success is returned once opening has started, and later
                     // errors in opening or building do not reach this response.
-                    this.SolutionService.OpenSolutionAsync(builderQueue, this.Generator, autoBuild: true);
-                    return new OpenSampleProjectResponseMessage(true);
+                    this.SolutionService.OpenSolutionAsync(builderQueue, this.Generator, openReadMe: true);
+                    return new OpenSampleProjectResponseMessage(true, new List<string>());
                 }
                 catch (Exception ex)
                 {
@@ -146,8 +146,8 @@ namespace OneApi.UseCases
                 var samplePath = message.Path + "/cpp.tar.gz";
                 DecompressSampleFiles(samplePath, projectDirectory);
                 Queue<ISolution> builderQueue = this.SolutionService.GetBuilderTypeOrder(message.Builders, projectDirectory, message.Toolchains);
-                this.SolutionService.OpenSolution(builderQueue, this.MessageService, this.Generator, autoBuild: true);
-                return new OpenSampleProjectResponseMessage(true);
+                this.SolutionService.OpenSolution(builderQueue, this.MessageService, this.Generator, openReadMe: true);
+                return new OpenSampleProjectResponseMessage(true, new List<string>());
             }
             catch (Exception ex)
             {

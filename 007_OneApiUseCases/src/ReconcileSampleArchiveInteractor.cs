@@ -121,7 +121,7 @@ namespace OneApi.UseCases
                 }
             });
 
-            return new ReconcileSamplesResponseMessage(true);
+            return new ReconcileSamplesResponseMessage(true, new List<string>());
         }
 
         /// <summary>

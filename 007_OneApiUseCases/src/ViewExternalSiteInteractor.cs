@@ -34,7 +34,7 @@ namespace OneApi.UseCases
                 return new GenericResponseMessage(false, new List<string>() { "Uri is not well-formed" }, null);
             }
             this.OperatingSystem.OpenWebPage(new Uri(message.Message));
-            return new GenericResponseMessage(true);
+            return new GenericResponseMessage(true, new List<string>());
         }
         #endregion
     }

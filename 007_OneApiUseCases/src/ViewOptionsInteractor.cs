@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using OneApi.Core.Contracts;
 using OneApi.Core.Dto;
 
@@ -24,7 +25,7 @@ namespace OneApi.UseCases
         public GenericResponseMessage Handle(GenericRequestMessage message)
         {
             this.OneApiOptions.ShowOptions();
-            return new GenericResponseMessage(true);
+            return new GenericResponseMessage(true, new List<string>());
         }
         #endregion
     }
