@@ -11,7 +11,7 @@ namespace OneApi.Gateways
     /// Message consumer that turns messages carrying the Dialog flag into modal message boxes; all
     /// other messages are ignored.
     /// </summary>
-    public class DialogService : IDialogService
+    public class DialogService : IDialogService, IOneApiMessageConsumer
     {
         public Guid Id { get; set; }
 

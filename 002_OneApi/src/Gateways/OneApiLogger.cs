@@ -16,7 +16,7 @@ namespace OneApi.Gateways
     /// configuration, so creating a second instance replaces the first one's rules.
     /// </summary>
     [Export(typeof(IOneApiLogger))]
-    public class OneApiLogger : IOneApiLogger
+    public class OneApiLogger : IOneApiLogger, IOneApiMessageConsumer
     {
         /// <summary>
         /// A fixed Id so the message service registers this consumer once, however many times it is
@@ -142,7 +142,7 @@ namespace OneApi.Gateways
             }
 
             // Only Info through Fatal reaches the file; Debug and Trace are dropped.
-            config.AddRule(LogLevel.Info, LogLevel.Fatal, target, "*");
+            config.AddRule(NLog.LogLevel.Info, NLog.LogLevel.Fatal, target, "*");
             LogManager.Configuration = config;
         }
 

@@ -4,7 +4,6 @@ using Microsoft.VisualStudio.Shell.Interop;
 using OneApi.Core.Interfaces;
 using NLog;
 using OneApi.Core.ExtensionMethods;
-using LogManager = OneApi.Core.Logging.LogManager;
 
 namespace OneApi.Gateways
 {

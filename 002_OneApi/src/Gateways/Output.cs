@@ -12,7 +12,7 @@ namespace OneApi.Gateways
     /// <summary>
     /// Sends messages to the <see cref="OutputWindowPane"/>
     /// </summary>
-    public class Output : IOneApiOutput
+    public class Output : IOneApiOutput, IOneApiMessageConsumer
     {
         public IVsOutputWindowPane OutputWindowPane { get; private set; }
         public IVsStatusbar StatusBar { get; private set; }

@@ -119,7 +119,7 @@ namespace OneApi.Gateways
 				};
 
 				initCache.ForEach(setting =>
-					SetProperty(setting.Collection, setting.Property, setting.DefaultValue));
+					SetProperty(setting.Collection, setting.Property, (dynamic)setting.DefaultValue));
 			}
 			else
 			{
@@ -139,7 +139,7 @@ namespace OneApi.Gateways
 			if (string.IsNullOrEmpty(path) || string.IsNullOrWhiteSpace(path) || !System.IO.Directory.Exists(path))
 			{
 				store.SetString(SamplesSettings.OfflineSamplesDirectory.Collection,
-					SamplesSettings.OfflineSamplesDirectory.Property, SamplesSettings.OfflineSamplesDirectory.DefaultValue);
+					SamplesSettings.OfflineSamplesDirectory.Property, (string)SamplesSettings.OfflineSamplesDirectory.DefaultValue);
 			} 
 		}
 	}
