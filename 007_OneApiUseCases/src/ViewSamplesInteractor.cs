@@ -151,14 +151,14 @@ namespace OneApi.UseCases
         }
 
         /// <summary>
-        /// Sorts roots by name and each level's samples by ID, recursing into children; lists of
-        /// one are left as they are.
+        /// Sorts roots by name and each level's samples by ID, recursing into every child, also
+        /// an only child.
         /// </summary>
         private List<ICategory> OrderCategories(List<ICategory> categories)
         {
             for (int i = 0; i < categories.Count; i++)
             {
-                if (categories[i].Children.Count > 1)
+                if (categories[i].Children.Count > 0)
                 {
                     categories[i].Children = new System.Collections.ObjectModel.Collection<ICategory>(OrderCategories(categories[i].Children.ToList()));
                 }

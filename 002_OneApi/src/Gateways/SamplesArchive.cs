@@ -120,8 +120,8 @@ namespace OneApi.Gateways
 
 			// Assigns the field directly, bypassing the write-once setter, so later relative reads
 			// resolve against this feed's folder.
-			_base = new DirectoryInfo(path.AbsolutePath);
-			return File.ReadAllText(feed.Location.AbsolutePath);
+			_base = new DirectoryInfo(path.LocalPath);
+			return File.ReadAllText(feed.Location.LocalPath);
 		}
 
 		public List<ISample> GetInflatedFeed(IFeed feed, bool suppressDialogs = true)
@@ -130,7 +130,7 @@ namespace OneApi.Gateways
 
 			// A missing file returns an empty list without queuing any message, unlike an empty or
 			// unparsable file.
-			if(!File.Exists(feed.Location.AbsolutePath))
+			if(!File.Exists(feed.Location.LocalPath))
 			{
 				return new List<ISample>();
 			}

@@ -71,7 +71,11 @@ namespace OneApi.Gateways
 			}
 		}
 
-		public string BaseAddress { get; private set; }
+		/// <summary>
+		/// The folder of the first feed, read each time, so that a feed set from the command line
+		/// or moved to "latest" is followed.
+		/// </summary>
+		public string BaseAddress => Feeds.First().Location.Parent().AbsoluteUri;
 
 		private ISampleValidator Validator { get; set; } = new SampleValidator();
 
@@ -86,15 +90,6 @@ namespace OneApi.Gateways
 		private SamplesRepository()
 		{
 			downloadService = DownloadService.Instance;
-			// BaseAddress stays null if the first feed has no parent, and later Path.Combine calls
-			// then use only the relative address.
-			var firstFeed = Feeds.First();
-			var parentUri = firstFeed.Location.Parent();
-			if(parentUri != null)
-			{
-				BaseAddress = parentUri.AbsoluteUri;
-			}
-
 		}
 
 		public void DownloadFile(string address, string downloadPath)
@@ -114,8 +109,9 @@ namespace OneApi.Gateways
 				// feed.
 				if (result == string.Empty && CurrentVersion != "latest" && fallback)
 				{
-					// The fallback always targets the "cpp" manifest, whatever feed was passed in.
-					feed.UpdateUri(SamplesStrings.ConstructManifestUri("latest", "cpp"));
+					// The fallback always targets the "cpp" manifest of "latest" beside the feed's
+					// version folder, whatever feed was passed in.
+					feed.UpdateUri(new Uri(feed.Location, "../latest/cpp.json"));
 					result = downloadService.DownloadString(feed.Location.AbsoluteUri);
 					MessageService.Instance.EnQueue(
 					    new OneApiMessage(MessageType.FeedLatest,

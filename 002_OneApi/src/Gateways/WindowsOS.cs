@@ -67,9 +67,18 @@ namespace OneApi.Gateways
         public void WriteFile(Stream sample, string directory, string filename)
         {
             Directory.CreateDirectory(directory);
-            // FileOptions.Encrypted asks for NTFS encryption of the file; this fails on file
-            // systems that do not support it.
-            using (Stream destination = File.Create(directory + @"\" + filename , 1024, FileOptions.Encrypted))
+            // FileOptions.Encrypted asks for NTFS encryption of the file; on file systems that do
+            // not support it the file is written plainly.
+            Stream destination;
+            try
+            {
+                destination = File.Create(directory + @"\" + filename , 1024, FileOptions.Encrypted);
+            }
+            catch (IOException)
+            {
+                destination = File.Create(directory + @"\" + filename , 1024);
+            }
+            using (destination)
             {
                 sample.CopyTo(destination);
             }

@@ -80,11 +80,11 @@ namespace OneApi.Core.Entities
         #region Public Methods
         /// <summary>
         /// Orders samples by path. SortedSet relies on this, so two samples with the same path
-        /// count as one, and a null path throws.
+        /// count as one; a null path sorts first.
         /// </summary>
         public int CompareTo(ISample other)
         {
-             return path.CompareTo(other.path);
+             return string.Compare(path, other?.path);
         }
 
         public override bool Equals(object obj)
@@ -98,12 +98,12 @@ namespace OneApi.Core.Entities
         /// </summary>
         public bool Equals(ISample other)
         {
-            return other.path.Equals(this.path);
+            return other != null && string.Equals(other.path, this.path);
         }
 
         public override int GetHashCode()
         {
-            return this.path.GetHashCode();
+            return this.path?.GetHashCode() ?? 0;
         }
         #endregion
     }

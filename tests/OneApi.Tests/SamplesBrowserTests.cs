@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using OneApi.Core.Constants;
+using OneApi.Core.Contracts;
+using OneApi.Core.Contracts.MessageQueue;
+using OneApi.Core.Dto;
+using OneApi.Core.Entities;
+using OneApi.Core.Entities.Search;
+using OneApi.Core.Interfaces;
+using OneApi.Gateways;
+using OneApi.Services;
+using OneApi.UseCases;
+using Xunit;
+
+namespace OneApi.Tests
+{
+    /// <summary>
+    /// The samples browser's jobs through the use cases and gateways, against the served feed.
+    /// </summary>
+    public class SamplesBrowserTests : IClassFixture<SamplesServer>
+    {
+        private readonly SamplesServer server;
+
+        public SamplesBrowserTests(SamplesServer server)
+        {
+            this.server = server;
+        }
+
+        [Fact]
+        public void BrowseGivesWindowsIdeAndCMakeSamplesByCategoryWithSearchFromLatestWhenTheVersionedFeedIsEmpty()
+        {
+            var repository = SamplesRepository.Instance;
+            repository.Feeds = new List<IFeed> { new Feed("unknown", server.Url("2099.1/cpp.json")) };
+
+            var (response, view) = Browse(repository);
+
+            Assert.True(response.Online);
+            Assert.Equal(server.Url("latest/cpp.json"), repository.Feeds[0].Location);
+            Assert.Same(response.CategoryData, view.Data);
+            Assert.Equal(1, view.Shown);
+            Assert.Equal(new[]
+            {
+                "Get Started: ", "Get Started/Basic: MatrixMul, VectorAdd",
+                "Graph: NoPath", "Graph/Other: ", "Graph/Other/Dense: MatrixMul"
+            }, Describe(response.CategoryData.Categories, ""));
+            Assert.Equal(new[] { "VectorAdd" }, Search("vectors"));
+            Assert.Equal(new[] { "MatrixMul", "NoPath" }, Search("graph"));
+            Assert.Equal(new[] { "MatrixMul" }, Search("graph", "matrices"));
+            Assert.Contains(server.Messages, m => m.Type.HasFlag(MessageType.Dialog) && m.Content.Contains("latest/cpp.json"));
+            Assert.Contains(server.Messages, m => m.Type.HasFlag(MessageType.Dialog) && m.Category == "Schema Errors" && m.Content.EndsWith("\nNoPath"));
+        }
+
+        [Fact]
+        public void BrowseFallsBackToTheOfflineArchiveWithoutServerOrWithAFeedThatIsNotJson()
+        {
+            var repository = SamplesRepository.Instance;
+            foreach (var feed in new[] { new Uri($"http://127.0.0.1:{SamplesServer.FreePort()}/2099.1/cpp.json"), server.Url("broken/cpp.json") })
+            {
+                repository.Feeds = new List<IFeed> { new Feed("unknown", feed) };
+
+                var (response, view) = Browse(repository);
+
+                Assert.False(response.Online);
+                Assert.Equal("Get Started/Basic", Describe(response.CategoryData.Categories, "")[1].Split(':')[0]);
+                Assert.Contains("VectorAdd", Search("vectors"));
+            }
+            Assert.Contains(server.Messages, m => m.Type.HasFlag(MessageType.Dialog) && m.Content == "The samples feed is empty.");
+            Assert.Contains(server.Messages, m => m.Type.HasFlag(MessageType.Dialog) && m.Content.StartsWith("There was an error parsing the samples feed."));
+            // The logger is a consumer on the bus: the download error reaches the log file.
+            var log = Path.Combine(server.Root, "local/Intel/oneapi/Samples/Logs/log.txt");
+            for (var tries = 0; tries < 50 && !(File.Exists(log) && File.ReadAllText(log).Contains("[WebException]")); tries++) Thread.Sleep(100);
+            Assert.Contains("[WebException]", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public async Task OpenUnpacksTheSampleIntoANewFolderAndGeneratesItsSolution()
+        {
+            var repository = SamplesRepository.Instance;
+            repository.Feeds = new List<IFeed> { new Feed("unknown", server.Url("latest/cpp.json")) };
+            var solutions = new SolutionRecorder();
+            var location = Path.Combine(server.Root, "projects", "MatrixMul1");
+            var generator = new CmakeGenerator { GeneratedProjectDirectory = new DirectoryInfo(location), SourceDirectory = new DirectoryInfo(location) };
+            var interactor = new OpenSampleInteractor(repository, SamplesArchive.GetInstance(), solutions, MessageService.Instance,
+                generator, new Inflator(), null, new WindowsOS());
+
+            var response = await interactor.HandleAsync(Request("Samples/MatrixMul", location));
+
+            Assert.True(response.Success, string.Join("\n", response.Errors));
+            Assert.True(File.Exists(Path.Combine(location, "src", "main.cpp")));
+            Assert.True(solutions.Closed);
+            Assert.Equal(new[] { "cmake" }, solutions.Builders);
+            Assert.Same(generator, solutions.Generator);
+            Assert.True(await solutions.Generator.GenerateAsync(MessageService.Instance, solutions.Toolchains));
+            Assert.Contains("\"sample\", \"sample.vcxproj\"", File.ReadAllText(Path.Combine(location, "Sample.sln")));
+
+            var missing = await interactor.HandleAsync(Request("Samples/Missing", Path.Combine(server.Root, "projects", "Missing1")));
+
+            Assert.False(missing.Success);
+            Assert.Contains("404", missing.Errors.Single());
+        }
+
+        [Fact]
+        public void SyncMirrorsTheFeedAndEachMissingArchiveAndASecondRunDownloadsNothingNew()
+        {
+            var repository = SamplesRepository.Instance;
+            repository.Feeds = new List<IFeed> { new Feed("unknown", server.Url("sync/cpp.json")) };
+            var archive = SamplesArchive.GetInstance();
+            var interactor = new ReconcileSampleArchiveInteractor(repository, archive, new WindowsOS(), new OneApiLogger());
+            var served = Path.Combine(server.Root, "web/sync/Samples/MatrixMul/cpp.tar.gz");
+            var mirrored = Path.Combine(server.Offline, "Samples/MatrixMul/cpp.tar.gz");
+
+            var response = interactor.Handle(new ReconcileSamplesRequestMessage(repository.Feeds, archive.Feeds));
+
+            Assert.True(response.Success, string.Join("\n", response.Errors));
+            Assert.Equal(File.ReadAllText(Path.Combine(server.Root, "web/sync/cpp.json")), File.ReadAllText(Path.Combine(server.Offline, "cpp.json")));
+            Assert.Equal(File.ReadAllBytes(served), File.ReadAllBytes(mirrored));
+            Assert.Equal(new[] { "cpp.json" }, Directory.GetFiles(server.Offline).Select(Path.GetFileName));
+
+            var before = File.ReadAllBytes(mirrored);
+            File.WriteAllText(served, "changed");
+            response = interactor.Handle(new ReconcileSamplesRequestMessage(repository.Feeds, archive.Feeds));
+
+            Assert.True(response.Success);
+            Assert.Equal(before, File.ReadAllBytes(mirrored));
+        }
+
+        [Fact]
+        public void LinksRefuseARelativeAddress()
+        {
+            var interactor = new ViewExternalSiteInteractor(new WindowsOS(), MessageService.Instance);
+
+            var response = interactor.Handle(new GenericRequestMessage("docs/get-started.html"));
+
+            Assert.False(response.Success);
+            Assert.Equal(new[] { "Uri is not well-formed" }, response.Errors);
+        }
+
+        private static (ViewSamplesResponseMessage, ViewRecorder) Browse(ISamplesRepository repository)
+        {
+            var view = new ViewRecorder { Repository = repository, Archive = SamplesArchive.GetInstance() };
+            var built = new ManualResetEventSlim();
+            Action done = built.Set;
+            SearchTree.Instance.BuildCompleted += done;
+            var response = new ViewSamplesInteractor(view, MessageService.Instance)
+                .Handle(new ViewSamplesRequestMessage(repository.Feeds, view.Archive.Feeds, true));
+            Assert.True(built.Wait(10000));
+            SearchTree.Instance.BuildCompleted -= done;
+            return (response, view);
+        }
+
+        private static List<string> Search(params string[] terms)
+        {
+            return SearchTree.Instance.RetrieveSamplesAND(terms.ToList()).Select(s => s.ID).ToList();
+        }
+
+        private static List<string> Describe(IEnumerable<ICategory> categories, string parent)
+        {
+            return categories.SelectMany(c => new[] { $"{parent}{c.Name}: {string.Join(", ", c.Samples.Select(s => s.ID))}" }
+                .Concat(Describe(c.Children, $"{parent}{c.Name}/"))).ToList();
+        }
+
+        private static OpenSampleProjectRequestMessage Request(string path, string location)
+        {
+            return new OpenSampleProjectRequestMessage(path, Samples.Type.CMake, Path.GetFileName(location), location,
+                new List<string> { "dpcpp" }, false, new List<string> { "cmake" });
+        }
+
+        /// <summary>
+        /// Stands in for the samples window, which is a WPF dialog.
+        /// </summary>
+        private class ViewRecorder : ISamplesView
+        {
+            public ISamplesRepository Repository { get; set; }
+            public ISamplesArchive Archive { get; set; }
+            public ICategoryData Data { get; private set; }
+            public int Shown { get; private set; }
+            public void ShowView() => Shown++;
+            public void SetDataContext(ICategoryData categoryData) => Data = categoryData;
+        }
+
+        /// <summary>
+        /// Stands in for Visual Studio's solution: records what the interactor asks of it.
+        /// </summary>
+        private class SolutionRecorder : ISolutionService
+        {
+            public bool Closed { get; private set; }
+            public List<string> Builders { get; private set; }
+            public List<string> Toolchains { get; private set; }
+            public IGenerator Generator { get; private set; }
+            public bool IsSolutionOpen() => true;
+            public Task<bool> IsSolutionOpenAsync() => Task.FromResult(true);
+            public int GetSolutionProjectCount() => 0;
+            public Task<bool> CloseSolutionAsync() => Task.FromResult(Closed = true);
+            public bool CloseSolution() => Closed = true;
+            public Task OpenSolutionAsync(Queue<ISolution> order, IGenerator generator, bool openReadMe)
+            {
+                Generator = generator;
+                return Task.CompletedTask;
+            }
+            public void OpenSolution(Queue<ISolution> order, IOneApiMQService messageService, IGenerator generator, bool openReadMe) => Generator = generator;
+            public Task<bool> OpenFolderAsync(string path) => Task.FromResult(false);
+            public bool OpenFolder(string path) => false;
+            public string GetStartupProject(string projectName) => null;
+            public void OpenNewProjectDialog() { }
+            public Queue<ISolution> GetBuilderTypeOrder(List<string> builders, DirectoryInfo projectDirectoy, List<string> toolchains)
+            {
+                Builders = builders;
+                Toolchains = toolchains;
+                return new Queue<ISolution>();
+            }
+            public Task OpenReadMeAsync(string solutionDirectoryPath) => Task.CompletedTask;
+            public void OpenReadMe(string solutionDirectoryPath) { }
+            public ISolutionService Initialize(object solution, object documentOpener) => this;
+        }
+    }
+}
