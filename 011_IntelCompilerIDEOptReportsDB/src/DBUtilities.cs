@@ -177,13 +177,11 @@ namespace Intel.Compiler.IDE.OptReports.DB
                 string curentDbConnectionString = GetConnectionString();
 
                 // A stored record that differs from the path just computed means a connection to
-                // another database was recorded earlier. That connection is closed before
-                // switching to the current solution's file.
+                // another database was recorded earlier. The connection held is closed before
+                // switching to the current solution's file; the database the record names is not
+                // touched.
                 if ((curentDbConnectionString != null) && string.Compare(curentDbConnectionString, dbConnectionString) != 0)
                 {
-                    dbConnection = new SQLiteConnection();
-                    dbConnection.ConnectionString = curentDbConnectionString;
-
                     if (dbConnection.State == ConnectionState.Open)
                     {
                         dbConnection.Close();
@@ -1155,17 +1153,17 @@ namespace Intel.Compiler.IDE.OptReports.DB
                                                                             dbCommand.Parameters.Add("IsCloned", DbType.Boolean).Value = item.isCloned();
                                                                             dbCommand.Parameters.Add("ClonedName", DbType.String).Value = item.clonedFunctionName;
                                                                             dbCommand.Parameters.Add("File", DbType.String).Value = fileRelativePath;
-                                                                            dbCommand.Parameters.Add("Line", DbType.UInt16).Value = item.position.line;
-                                                                            dbCommand.Parameters.Add("Column", DbType.UInt16).Value = item.position.column;
-                                                                            dbCommand.Parameters.Add("Level", DbType.UInt16).Value = item.level;
+                                                                            dbCommand.Parameters.Add("Line", DbType.UInt32).Value = item.position.line;
+                                                                            dbCommand.Parameters.Add("Column", DbType.UInt32).Value = item.position.column;
+                                                                            dbCommand.Parameters.Add("Level", DbType.UInt32).Value = item.level;
                                                                             dbCommand.Parameters.Add("Name", DbType.String).Value = item.functionName;
-                                                                            dbCommand.Parameters.Add("Size", DbType.UInt16).Value = item.size;
-                                                                            dbCommand.Parameters.Add("InlineSize", DbType.UInt16).Value = item.inlineSize;
+                                                                            dbCommand.Parameters.Add("Size", DbType.UInt32).Value = item.size;
+                                                                            dbCommand.Parameters.Add("InlineSize", DbType.UInt32).Value = item.inlineSize;
                                                                             dbCommand.Parameters.Add("Reason", DbType.String).Value = item.reason;
                                                                             dbCommand.Parameters.Add("Comment", DbType.String).Value = item.comment;
                                                                             dbCommand.Parameters.Add("Prefix", DbType.String).Value = item.inlineMessageKindStr;
                                                                             dbCommand.Parameters.Add("Project", DbType.String).Value = projectRelativePath;
-                                                                            dbCommand.Parameters.Add("Footnote", DbType.UInt16).Value = item.footnoteId;
+                                                                            dbCommand.Parameters.Add("Footnote", DbType.UInt32).Value = item.footnoteId;
 
                                                                             dbCommand.ExecuteNonQuery();
                                                                             ++insertedRowsNumber;

@@ -821,6 +821,12 @@ namespace Intel.Compiler.IDE.OptReports.DB
                     loopBasedMessages.Add(row as LoopBasedMessage);
                     break;
                 case OptReportElementKind.LoopBlockEnd:
+                    // A block without its "at" line has no header of its own: nothing is stored.
+                    if (loopBasedMessageHeader == null)
+                    {
+                        break;
+                    }
+
                     if (loopBasedMessageHeader.text == null)
                     {
                         loopBasedMessageHeader.text = Resources.Resources.MainLoop;
@@ -831,6 +837,7 @@ namespace Intel.Compiler.IDE.OptReports.DB
                     // before being stored.
                     CopyInlinedInfo(loopBasedMessageHeader, loopBasedMessages);
                     db.loopBasedMessagesTable.AddRange(loopBasedMessages);
+                    loopBasedMessageHeader = null;
                     break;
                 case OptReportElementKind.InliningBlockBegin:
                     inlineBlock.Clear();

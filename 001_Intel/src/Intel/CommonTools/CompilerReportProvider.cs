@@ -385,7 +385,7 @@ namespace Intel.CommonTools
                 {
                     // Clear every report table together with the service record so no rows from
                     // the previous build mix with the new ones.
-                    DB.DBUtilities.GetInstance().CleanTables(DB.DBTableType.Adornment | DB.DBTableType.LoopBased | DB.DBTableType.Simple | DB.DBTableType.CallSiteInline | DB.DBTableType.Inline | DB.DBTableType.Footnote);
+                    DB.DBUtilities.GetInstance().CleanTables(DB.DBTableType.All);
                     DB.DBUtilities.GetInstance().CleanServiceTableRecord();
                     OnBuildBegin();
                     // Set only after a successful clean; if the database is invalid, the next C++

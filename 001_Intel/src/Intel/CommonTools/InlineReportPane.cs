@@ -176,14 +176,14 @@ namespace Intel.CommonTools
                     provider.InlineOptionsTable = Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().RetrieveDataFromTableNew(query, GetInliningOptionsData).ToList();
                 }
 
-                query = string.Format(strQuery, Compiler.IDE.OptReports.DB.DbTables.GetTableNameByType(Compiler.IDE.OptReports.DB.DBTableType.InlineFootnotes));
-                if (Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CheckTablePresens(Compiler.IDE.OptReports.DB.DBTableType.InlineFootnotes, true))
+                query = string.Format(strQuery, Compiler.IDE.OptReports.DB.DbTables.GetTableNameByType(Compiler.IDE.OptReports.DB.DBTableType.InlineFootnote));
+                if (Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CheckTablePresens(Compiler.IDE.OptReports.DB.DBTableType.InlineFootnote, true))
                 {
                     provider.InlineFootnotesTable = Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().RetrieveDataFromTableNew(query, GetInliningFootnotesData).ToList();
                 }
 
-                query = string.Format(strQuery, Compiler.IDE.OptReports.DB.DbTables.GetTableNameByType(Compiler.IDE.OptReports.DB.DBTableType.InlineInfo));
-                if (Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CheckTablePresens(Compiler.IDE.OptReports.DB.DBTableType.InlineInfo, true))
+                query = string.Format(strQuery, Compiler.IDE.OptReports.DB.DbTables.GetTableNameByType(Compiler.IDE.OptReports.DB.DBTableType.InlineMessages));
+                if (Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CheckTablePresens(Compiler.IDE.OptReports.DB.DBTableType.InlineMessages, true))
                 {
                     // Messages are appended to the keyed collection rather than replaced, which
                     // relies on the Reset above for clearing; a duplicate Id in the table is a
@@ -234,7 +234,7 @@ namespace Intel.CommonTools
                 {
                     // The database is checked first, so a clean with no report database does not
                     // touch the tables.
-                    Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CleanTables(Compiler.IDE.OptReports.DB.DBTableType.InlineReport);
+                    Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CleanTables(Compiler.IDE.OptReports.DB.DBTableType.InlineMessages | Compiler.IDE.OptReports.DB.DBTableType.InlineOptions | Compiler.IDE.OptReports.DB.DBTableType.InlineFootnote);
                 }
             }
             else

@@ -152,10 +152,10 @@ namespace Intel.CommonTools
             String strMask = @"SELECT * FROM [{0}]";
             
             // Populate Simple Messages table
-            string q = String.Format(strMask, Intel.Compiler.IDE.OptReports.DB.DbTables.GetTableNameByType(Intel.Compiler.IDE.OptReports.DB.DBTableType.SIMPLE_STMT));
+            string q = String.Format(strMask, Intel.Compiler.IDE.OptReports.DB.DbTables.GetTableNameByType(Intel.Compiler.IDE.OptReports.DB.DBTableType.CategorizedMessages));
             // Each table is read only if it is present, so a missing table leaves its collection
             // empty and loading continues with the next one.
-            if (Intel.Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CheckTablePresens(Intel.Compiler.IDE.OptReports.DB.DBTableType.SIMPLE_STMT, true))
+            if (Intel.Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CheckTablePresens(Intel.Compiler.IDE.OptReports.DB.DBTableType.CategorizedMessages, true))
             {
                 Intel.Misc.Utilities.ExtensionMethods.ForEach(Intel.Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().RetrieveDataFromTable(q).AsEnumerable()
                 .Select(p => new SimpleDetailedMessage(p.Field<UInt32>("ReportID")
@@ -176,8 +176,8 @@ namespace Intel.CommonTools
             detailsnum = headersnum;
 
             // Populate Loops Table 
-            q = String.Format(strMask, Intel.Compiler.IDE.OptReports.DB.DbTables.GetTableNameByType(Intel.Compiler.IDE.OptReports.DB.DBTableType.LOOP_BASED_TABLE));
-            if (Intel.Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CheckTablePresens(Intel.Compiler.IDE.OptReports.DB.DBTableType.LOOP_BASED_TABLE, true))
+            q = String.Format(strMask, Intel.Compiler.IDE.OptReports.DB.DbTables.GetTableNameByType(Intel.Compiler.IDE.OptReports.DB.DBTableType.LoopBasedHeaderMessages));
+            if (Intel.Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CheckTablePresens(Intel.Compiler.IDE.OptReports.DB.DBTableType.LoopBasedHeaderMessages, true))
             {
                 Intel.Misc.Utilities.ExtensionMethods.ForEach(Intel.Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().RetrieveDataFromTable(q).AsEnumerable()
                 .Select(p => new LoopBasedHeaderMessage(p.Field<UInt32>("ReportID")
@@ -201,8 +201,8 @@ namespace Intel.CommonTools
             }
 
             // Populate Loops Table 
-            q = String.Format(strMask, Intel.Compiler.IDE.OptReports.DB.DbTables.GetTableNameByType(Intel.Compiler.IDE.OptReports.DB.DBTableType.LOOP_BASED_STMT));
-            if (Intel.Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CheckTablePresens(Intel.Compiler.IDE.OptReports.DB.DBTableType.LOOP_BASED_STMT, true))
+            q = String.Format(strMask, Intel.Compiler.IDE.OptReports.DB.DbTables.GetTableNameByType(Intel.Compiler.IDE.OptReports.DB.DBTableType.LoopBasedMessages));
+            if (Intel.Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().CheckTablePresens(Intel.Compiler.IDE.OptReports.DB.DBTableType.LoopBasedMessages, true))
             {
                 Intel.Misc.Utilities.ExtensionMethods.ForEach(Intel.Compiler.IDE.OptReports.DB.DBUtilities.GetInstance().RetrieveDataFromTable(q).AsEnumerable()
                 .Select(p => new LoopBasedDetailedMessage(p.Field<UInt32>("ReportID")
@@ -313,7 +313,7 @@ namespace Intel.CommonTools
                 TablesPopulated = false;
                 // Common tables are cleaned only while the database is valid.
                 if (DBUtilities.GetInstance().DBIsValid())
-                    DBUtilities.GetInstance().CleanTables(DBTableType.COMMON_TABLES);
+                    DBUtilities.GetInstance().CleanTables(DBTableType.CategorizedMessages | DBTableType.LoopBasedHeaderMessages | DBTableType.LoopBasedMessages);
             }
             else if (@event == CompilerReportProvider.EventKind.SelectionChanged)
             {
