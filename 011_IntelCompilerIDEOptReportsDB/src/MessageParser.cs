@@ -11,6 +11,8 @@ namespace Intel.Compiler.IDE.OptReports.DB
     using System.Text.RegularExpressions;
     using DB.Resources;
     using Intel.Misc.Utilities;
+    using YamlDotNet.Core;
+    using YamlDotNet.RepresentationModel;
 
     public static class MessageParser
     {
@@ -139,6 +141,145 @@ namespace Intel.Compiler.IDE.OptReports.DB
         }
 
         /// <summary>
+        /// Parses the ICX optimization records (*.opt.yaml: one YAML document per remark, tagged
+        /// !Passed, !Missed, !Analysis or !Failure, with Pass, Name, DebugLoc, Function and Args)
+        /// into the same tables as ParseOptReports, creating the database in the same way. A file
+        /// that is not valid YAML adds nothing; the other files still run. optLevel is not used:
+        /// the records carry no detail levels.
+        /// </summary>
+        public static void ParseICXOptReports(IEnumerable<string> optReportFiles, string solutionPath, string projectFilePath, string optLevel)
+        {
+            bool dbCreated = false;
+
+            optReportFiles.ForEach(reportName =>
+            {
+                try
+                {
+                    if (File.Exists(reportName))
+                    {
+                        if (!dbCreated)
+                        {
+                            if (!DBUtilities.GetInstance().CreateDB(solutionPath))
+                            {
+                                return;
+                            }
+
+                            DBUtilities.GetInstance().CreateTables(DBTableType.All);
+                            dbCreated = true;
+                        }
+
+                        internalReportIndex++;
+                        var yaml = new YamlStream();
+                        using (var reader = new StreamReader(reportName, Encoding.Default, true))
+                        {
+                            yaml.Load(reader);
+                        }
+
+                        ParseOptRecords(yaml.Documents.Select(document => document.RootNode).OfType<YamlMappingNode>());
+                    }
+                }
+                catch (FileNotFoundException)
+                { }
+                catch (YamlException)
+                { }
+            });
+
+            CommitToDataBase(solutionPath, projectFilePath);
+        }
+
+        /// <summary>
+        /// The remark text is its Args values joined in order. Remarks of loop passes (Pass
+        /// "loop-...") become a loop block per loop position, headed by the main-loop title;
+        /// remarks of the inliner (Pass "inline") become an inlining tree per caller, whose nodes
+        /// are the callees, INLINE where passed, with the remark as reason where missed; the others
+        /// become one-line diagnostics. A !Failure is a warning, as the compiler prints it; the
+        /// rest are remarks. The pass name is the message code.
+        /// </summary>
+        private static void ParseOptRecords(IEnumerable<YamlMappingNode> records)
+        {
+            var loopHeaders = new Dictionary<string, LoopBasedMessage>();
+            var inlineTrees = new Dictionary<string, List<InlineMessage>>();
+            foreach (var record in records)
+            {
+                string pass = GetScalar(record, "Pass") ?? string.Empty;
+                string function = GetScalar(record, "Function") ?? string.Empty;
+                Position position = GetDebugLoc(record);
+                var args = (GetNode(record, "Args") as YamlSequenceNode)?.OfType<YamlMappingNode>() ?? Enumerable.Empty<YamlMappingNode>();
+                string text = string.Concat(args.Select(arg => (arg.Children.First().Value as YamlScalarNode)?.Value));
+                OutputCategory category = record.Tag.ToString() == "!Failure" ? OutputCategory.Warning : OutputCategory.Remark;
+
+                if (pass.StartsWith("loop", StringComparison.Ordinal))
+                {
+                    string loopKey = position.file + "(" + position.line + "," + position.column + ")";
+                    if (!loopHeaders.TryGetValue(loopKey, out LoopBasedMessage header))
+                    {
+                        header = new LoopBasedMessage { reportFileId = internalReportIndex, kind = OptReportElementKind.LoopBlockBegin, loopId = Guid.NewGuid().ToString(), position = position, text = Resources.Resources.MainLoop };
+                        loopHeaders.Add(loopKey, header);
+                        db.loopBasedHeadersTable.Add(header);
+                    }
+
+                    db.loopBasedMessagesTable.Add(new LoopBasedMessage { reportFileId = internalReportIndex, kind = OptReportElementKind.LoopDiagnostics, loopId = header.loopId, position = position, category = category, messageId = pass, text = text });
+                }
+                else if (pass == "inline")
+                {
+                    if (!inlineTrees.TryGetValue(function, out List<InlineMessage> tree))
+                    {
+                        var caller = args.FirstOrDefault(arg => GetNode(arg, "Caller") != null);
+                        tree = new List<InlineMessage> { new InlineMessage { reportFileId = internalReportIndex, kind = OptReportElementKind.InliningBlockBegin, id = Guid.NewGuid().ToString(), parentId = string.Empty, childrenIds = new List<string>(), functionName = function, position = caller != null ? GetDebugLoc(caller) : new Position() } };
+                        inlineTrees.Add(function, tree);
+                        db.inlineReportTable.Add(tree);
+                    }
+
+                    var node = new InlineMessage { reportFileId = internalReportIndex, kind = OptReportElementKind.InliningDiagnostics, id = Guid.NewGuid().ToString(), parentId = tree[0].id, level = 1, position = position, inlineMessageKindStr = string.Empty };
+                    node.functionName = args.Select(arg => GetScalar(arg, "Callee")).FirstOrDefault(callee => callee != null) ?? string.Empty;
+                    if (record.Tag.ToString() == "!Passed")
+                    {
+                        node.inlineMessageKind = InlineMessageKind.Inline;
+                        node.inlineMessageKindStr = Resources.Resources.DataPrefixInline;
+                    }
+                    else
+                    {
+                        node.reason = text;
+                    }
+
+                    tree[0].childrenIds.Add(node.id);
+                    tree.Add(node);
+                }
+                else
+                {
+                    db.oneLineDiagnosticsTable.Add(new CategorizedMessage { reportFileId = internalReportIndex, kind = OptReportElementKind.OneLineDiagnostics, position = position, category = category, messageId = pass, text = text });
+                }
+            }
+        }
+
+        private static YamlNode GetNode(YamlMappingNode node, string key)
+        {
+            return node.Children.TryGetValue(new YamlScalarNode(key), out YamlNode value) ? value : null;
+        }
+
+        private static string GetScalar(YamlMappingNode node, string key)
+        {
+            return (GetNode(node, key) as YamlScalarNode)?.Value;
+        }
+
+        /// <summary>
+        /// DebugLoc is a flow mapping, e.g. "{ File: a.cpp, Line: 12, Column: 5 }"; without one the
+        /// position has no file and zeros.
+        /// </summary>
+        private static Position GetDebugLoc(YamlMappingNode node)
+        {
+            var position = new Position();
+            if (GetNode(node, "DebugLoc") is YamlMappingNode debugLoc)
+            {
+                position.file = GetScalar(debugLoc, "File");
+                position.line = ConvertToIntWithDefault(GetScalar(debugLoc, "Line"));
+                position.column = ConvertToIntWithDefault(GetScalar(debugLoc, "Column"));
+            }
+
+            return position;
+        }
+
+        /// <summary>
         /// Removes each begin-to-end loop block non-greedily, then any leftover end markers that
         /// belonged to nested blocks.
         /// </summary>
@@ -259,6 +400,9 @@ namespace Intel.Compiler.IDE.OptReports.DB
             if (!inInlineFootnotesBlock)
             {
                 inInlineFootnotesBlock = true;
+                // A footnote of an earlier report must not be stored again at this block's first
+                // empty line.
+                footNote = null;
                 return null;
             }
 
