@@ -188,8 +188,8 @@ namespace Intel.Compiler.IDE.OptReports.DB
         }
 
         /// <summary>
-        /// The remark text is its Args values joined in order. Remarks of loop passes (Pass
-        /// "loop-...") become a loop block per loop position, headed by the main-loop title;
+        /// The remark text is its Args values joined in order. Remarks of loop passes (a Pass name
+        /// starting with "loop") become a loop block per loop position, headed by the main-loop title;
         /// remarks of the inliner (Pass "inline") become an inlining tree per caller, whose nodes
         /// are the callees, INLINE where passed, with the remark as reason where missed; the others
         /// become one-line diagnostics. A !Failure is a warning, as the compiler prints it; the
