@@ -80,6 +80,8 @@ namespace Intel.Build
         // Offline compiler options
         public const string EXPOSE_EXPORTED_SYMBOLS = "ExposeExportedSymbols";
 
+        public const string ENABLE_SYCL_OFFLOAD = "EnableSyclOffload";
+
         public const string SPECIFY_SYCL_TARGETS_FPGAVALUE = "FPGATarget";
         public const string SPECIFY_SYCL_TARGETS_CPUVALUE = "CPUTarget";
         public const string SPECIFY_OFFLINE_COMPILER_ARGS_SWITCH = "-Xs ";
@@ -275,6 +277,20 @@ namespace Intel.Build
                     throw new Exception("Unsupported property!");
             }
             return switchValue;
+        }
+
+        /// <summary>
+        /// The form the ICX and ICXLINK tasks call with their Compiler. The toolsets they accept take
+        /// the same switches; SYCL offload, which only they set, is /fsycl.
+        /// </summary>
+        public static string GetSwitch(string property, string compiler)
+        {
+            return property == ENABLE_SYCL_OFFLOAD ? CL_SWITCH_PREFIX + "fsycl" : GetSwitch(property);
+        }
+
+        public static string[][] GetSwitchMap(string property, string compiler)
+        {
+            return GetSwitchMap(property);
         }
 
         /// <summary>

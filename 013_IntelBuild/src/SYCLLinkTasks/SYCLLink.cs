@@ -1,4 +1,5 @@
 using Microsoft.Build.CPPTasks;
+using Intel.Build.ICXTasks;
 using Microsoft.Build.Framework;
 using Microsoft.Build.Utilities;
 using Microsoft.Win32;

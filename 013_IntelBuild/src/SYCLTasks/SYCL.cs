@@ -12,6 +12,7 @@ using System.Diagnostics.CodeAnalysis;
 using Microsoft.Build.Framework;
 using Microsoft.Build.Utilities;
 using Microsoft.Build.CPPTasks;
+using Intel.Build.ICXTasks;
 
 #pragma warning disable 1591
 

@@ -1,0 +1,5 @@
+// Example library function.
+int add(int a, int b)
+{
+    return a + b;
+}
