@@ -902,7 +902,7 @@ namespace Intel.Build.ICXTasks
             // AdditionalOptions may contain its own /link, which would split the command a second
             // time. Each "/link" followed by whitespace is collapsed to a single space, and the
             // ordering logic inserts the only /link.
-            string command = AdditionalOptions;
+            string command = AdditionalOptions ?? "";
             Regex ro = new Regex(@"\s*/link\s+");
             command = ro.Replace(command, " ");
             // A lone "/link" has no trailing whitespace, so the regex leaves it alone. It is

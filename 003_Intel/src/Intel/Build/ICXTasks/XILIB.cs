@@ -805,7 +805,7 @@ namespace Intel.Build.ICXTasks
                 // Because there is a reverse value, false writes /WX:NO rather than leaving the
                 // switch out.
                 treatLibWarningAsErrorsSw.ReverseSwitchValue = "/WX:NO";
-                treatLibWarningAsErrorsSw.Name = "TreatLibWarningAsErro;s";
+                treatLibWarningAsErrorsSw.Name = "TreatLibWarningAsErrors";
                 treatLibWarningAsErrorsSw.BooleanValue = value;
                 ActiveToolSwitches.Add("TreatLibWarningAsErrors", treatLibWarningAsErrorsSw);
                 AddActiveSwitchToolValue(treatLibWarningAsErrorsSw);
