@@ -22,14 +22,15 @@ namespace Intel.Build.ICXTasks.Tests
         }
 
         [Fact]
-        public void LibrarianWarningAsErrorsGivesWayToAdditionalOptions()
+        public void WarningsAsErrorsGiveWayToAdditionalOptions()
         {
             using (var project = new MSBuildProject())
             {
                 project.Write("a.obj", "object\n");
-                var log = project.Build("<Lib Include=\"a.obj\"><TreatLibWarningAsErrors>true</TreatLibWarningAsErrors><AdditionalOptions>/WX:NO</AdditionalOptions></Lib>").Log;
+                var log = project.Build("<Lib Include=\"a.obj\"><TreatLibWarningAsErrors>true</TreatLibWarningAsErrors><AdditionalOptions>/WX:NO</AdditionalOptions></Lib>"
+                    + "<Link Include=\"a.obj\"><TreatLinkerWarningAsErrors>false</TreatLinkerWarningAsErrors><AdditionalOptions>/WX</AdditionalOptions></Link>").Log;
 
-                Assert.Equal("xilib.exe /OUT:bin/test.lib a.obj /WX:NO", MSBuildProject.ToolRuns(log).Single());
+                Assert.Equal(new[] { "xilib.exe /OUT:bin/test.lib a.obj /WX:NO", "xilink.exe /OUT:bin/test.exe a.obj /WX" }, MSBuildProject.ToolRuns(log));
             }
         }
     }

@@ -210,6 +210,7 @@ namespace Intel.Build.ICXTasks
         }
         protected override void PostProcessSwitchList()
         {
+            base.PostProcessSwitchList();
             if (base.IsPropertySet("BaseAddress"))
             {
                 // TrimStart with an empty array trims leading white space, so " 0x400000" is still
