@@ -13,7 +13,7 @@ namespace Microsoft.Build.CPPTasks
         private readonly ArrayList switchOrderList = new ArrayList { "AdditionalOptions", "Sources" };
 
         public MultiToolTask()
-            : base(new ResourceManager("Microsoft.Build.CPPTasks.Resources", typeof(MultiToolTask).Assembly))
+            : base((ResourceManager)null)
         {
         }
 

@@ -5,8 +5,8 @@ using System.Reflection;
 namespace Intel.Build.ICXTasks
 {
     /// <summary>
-    /// Resolves the misc utilities assembly from the folder of this task assembly, which MSBuild does
-    /// not probe when it loads a task from another folder.
+    /// Loads the misc utilities assembly from the folder of this task assembly, for a host that does
+    /// not look there; any other name is left to the other resolvers.
     /// </summary>
     internal static class MiscUtilitiesAssemblyResolver
     {
