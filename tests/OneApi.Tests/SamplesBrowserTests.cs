@@ -2,8 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Shell.Interop;
 using OneApi.Core.Constants;
 using OneApi.Core.Contracts;
 using OneApi.Core.Contracts.MessageQueue;
@@ -77,30 +83,42 @@ namespace OneApi.Tests
         }
 
         [Fact]
-        public async Task OpenUnpacksTheSampleIntoANewFolderAndGeneratesItsSolution()
+        public async Task OpenUnpacksTheSampleIntoANewFolderAndHandsTheGeneratedSolutionAndReadmeToTheHost()
         {
             var repository = SamplesRepository.Instance;
             repository.Feeds = new List<IFeed> { new Feed("unknown", server.Url("latest/cpp.json")) };
-            var solutions = new SolutionRecorder();
+            var host = new HostRecorder(typeof(IVsSolution), typeof(IVsUIShellOpenDocument));
             var location = Path.Combine(server.Root, "projects", "MatrixMul1");
-            var generator = new CmakeGenerator { GeneratedProjectDirectory = new DirectoryInfo(location), SourceDirectory = new DirectoryInfo(location) };
-            var interactor = new OpenSampleInteractor(repository, SamplesArchive.GetInstance(), solutions, MessageService.Instance,
-                generator, new Inflator(), null, new WindowsOS());
+            var interactor = Opener(host, location);
 
-            var response = await interactor.HandleAsync(Request("Samples/MatrixMul", location));
+            var response = await interactor.HandleAsync(Request("Samples/MatrixMul", location, "cmake"));
 
             Assert.True(response.Success, string.Join("\n", response.Errors));
             Assert.True(File.Exists(Path.Combine(location, "src", "main.cpp")));
-            Assert.True(solutions.Closed);
-            Assert.Equal(new[] { "cmake" }, solutions.Builders);
-            Assert.Same(generator, solutions.Generator);
-            Assert.True(await solutions.Generator.GenerateAsync(MessageService.Instance, solutions.Toolchains));
+            // The interactor returns once the open has started; the host gets the solution that
+            // cmake generated, then the readme.
+            Assert.Equal(new[] { "GetProperty", "CloseSolutionElement", "OpenSolutionFile " + Path.Combine(location, "Sample.sln"),
+                "OpenDocumentViaProject " + Path.Combine(location, "README.md") }, host.WaitForCalls(4));
             Assert.Contains("\"sample\", \"sample.vcxproj\"", File.ReadAllText(Path.Combine(location, "Sample.sln")));
 
-            var missing = await interactor.HandleAsync(Request("Samples/Missing", Path.Combine(server.Root, "projects", "Missing1")));
+            var missing = await interactor.HandleAsync(Request("Samples/Missing", Path.Combine(server.Root, "projects", "Missing1"), "cmake"));
 
             Assert.False(missing.Success);
             Assert.Contains("404", missing.Errors.Single());
+        }
+
+        [Fact]
+        public async Task OpenHandsTheFolderToTheHostWhenTheSampleNamesNoCMakeAndShipsNoSolution()
+        {
+            var host = new HostRecorder(typeof(IVsSolution), typeof(IVsSolution7), typeof(IVsUIShellOpenDocument));
+            var location = Path.Combine(server.Root, "projects", "VectorAdd1");
+
+            var response = await Opener(host, location).HandleAsync(Request("Samples/VectorAdd", location, "ide"));
+
+            Assert.True(response.Success, string.Join("\n", response.Errors));
+            Assert.Equal(new[] { "GetProperty", "CloseSolutionElement", "OpenFolder " + location,
+                "OpenDocumentViaProject " + Path.Combine(location, "README.md") }, host.WaitForCalls(4));
+            Assert.False(File.Exists(Path.Combine(location, "Sample.sln")));
         }
 
         [Fact]
@@ -163,10 +181,20 @@ namespace OneApi.Tests
                 .Concat(Describe(c.Children, $"{parent}{c.Name}/"))).ToList();
         }
 
-        private static OpenSampleProjectRequestMessage Request(string path, string location)
+        /// <summary>
+        /// The open job as the samples window joins it, with the host's services recorded.
+        /// </summary>
+        private static OpenSampleInteractor Opener(HostRecorder host, string location)
+        {
+            var generator = new CmakeGenerator { GeneratedProjectDirectory = new DirectoryInfo(location), SourceDirectory = new DirectoryInfo(location) };
+            return new OpenSampleInteractor(SamplesRepository.Instance, SamplesArchive.GetInstance(), SolutionService.Instance.Initialize(host.Proxy, host.Proxy),
+                MessageService.Instance, generator, new Inflator(), null, new WindowsOS());
+        }
+
+        private static OpenSampleProjectRequestMessage Request(string path, string location, params string[] builders)
         {
             return new OpenSampleProjectRequestMessage(path, Samples.Type.CMake, Path.GetFileName(location), location,
-                new List<string> { "dpcpp" }, false, new List<string> { "cmake" });
+                new List<string> { "dpcpp" }, false, builders.ToList());
         }
 
         /// <summary>
@@ -183,38 +211,42 @@ namespace OneApi.Tests
         }
 
         /// <summary>
-        /// Stands in for Visual Studio's solution: records what the interactor asks of it.
+        /// Stands in for Visual Studio, which hands the solution service its solution and document
+        /// services: one object that takes the given host interfaces, records each call with its
+        /// first text argument, and answers that a solution is open.
         /// </summary>
-        private class SolutionRecorder : ISolutionService
+        private class HostRecorder : RealProxy, IRemotingTypeInfo
         {
-            public bool Closed { get; private set; }
-            public List<string> Builders { get; private set; }
-            public List<string> Toolchains { get; private set; }
-            public IGenerator Generator { get; private set; }
-            public bool IsSolutionOpen() => true;
-            public Task<bool> IsSolutionOpenAsync() => Task.FromResult(true);
-            public int GetSolutionProjectCount() => 0;
-            public Task<bool> CloseSolutionAsync() => Task.FromResult(Closed = true);
-            public bool CloseSolution() => Closed = true;
-            public Task OpenSolutionAsync(Queue<ISolution> order, IGenerator generator, bool openReadMe)
+            private readonly Type[] interfaces;
+            private readonly List<string> calls = new List<string>();
+            public object Proxy { get; }
+            public string TypeName { get; set; }
+
+            public HostRecorder(params Type[] interfaces) : base(interfaces[0])
             {
-                Generator = generator;
-                return Task.CompletedTask;
+                this.interfaces = interfaces;
+                Proxy = GetTransparentProxy();
             }
-            public void OpenSolution(Queue<ISolution> order, IOneApiMQService messageService, IGenerator generator, bool openReadMe) => Generator = generator;
-            public Task<bool> OpenFolderAsync(string path) => Task.FromResult(false);
-            public bool OpenFolder(string path) => false;
-            public string GetStartupProject(string projectName) => null;
-            public void OpenNewProjectDialog() { }
-            public Queue<ISolution> GetBuilderTypeOrder(List<string> builders, DirectoryInfo projectDirectoy, List<string> toolchains)
+
+            public bool CanCastTo(Type type, object o) => interfaces.Contains(type);
+
+            public override IMessage Invoke(IMessage message)
             {
-                Builders = builders;
-                Toolchains = toolchains;
-                return new Queue<ISolution>();
+                var call = (IMethodCallMessage)message;
+                lock (calls) calls.Add((call.MethodName + " " + call.Args.OfType<string>().FirstOrDefault()).Trim());
+                var parameters = call.MethodBase.GetParameters();
+                var args = call.Args.Select((arg, i) => parameters[i].IsOut && parameters[i].ParameterType.GetElementType().IsValueType
+                    ? Activator.CreateInstance(parameters[i].ParameterType.GetElementType()) : arg).ToArray();
+                if (call.MethodName == nameof(IVsSolution.GetProperty)) args[1] = true;
+                var result = ((MethodInfo)call.MethodBase).ReturnType == typeof(void) ? null : (object)VSConstants.S_OK;
+                return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
             }
-            public Task OpenReadMeAsync(string solutionDirectoryPath) => Task.CompletedTask;
-            public void OpenReadMe(string solutionDirectoryPath) { }
-            public ISolutionService Initialize(object solution, object documentOpener) => this;
+
+            public List<string> WaitForCalls(int count)
+            {
+                for (var tries = 0; tries < 100 && calls.Count < count; tries++) Thread.Sleep(100);
+                lock (calls) return calls.ToList();
+            }
         }
     }
 }

@@ -51,6 +51,7 @@ namespace OneApi.Tests
             Write("web/sync/cpp.json", JsonConvert.SerializeObject(feed.Take(2)));
             Write("source/CMakeLists.txt", "cmake_minimum_required(VERSION 3.4)\nproject(Sample CXX)\nadd_executable(sample src/main.cpp)\n");
             Write("source/src/main.cpp", "int main() { return 0; }\n");
+            Write("source/README.md", "# Sample\n");
             foreach (var folder in new[] { "web/latest", "web/sync", "offline archive" })
             {
                 foreach (var name in new[] { "VectorAdd", "MatrixMul" })
