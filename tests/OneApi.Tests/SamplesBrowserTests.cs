@@ -122,6 +122,18 @@ namespace OneApi.Tests
         }
 
         [Fact]
+        public void NewProjectOpensTheHostsNewProjectDialog()
+        {
+            var host = new HostRecorder(typeof(IVsSolution));
+
+            var response = new ViewNewProjectsInteractor(SolutionService.Instance.Initialize(host.Proxy, null), MessageService.Instance)
+                .Handle(new GenericRequestMessage("np"));
+
+            Assert.True(response.Success);
+            Assert.Equal(new[] { "CreateNewProjectViaDlg" }, host.WaitForCalls(1));
+        }
+
+        [Fact]
         public void SyncMirrorsTheFeedAndEachMissingArchiveAndASecondRunDownloadsNothingNew()
         {
             var repository = SamplesRepository.Instance;
