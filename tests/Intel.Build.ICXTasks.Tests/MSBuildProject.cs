@@ -33,7 +33,8 @@ namespace Intel.Build.ICXTasks.Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
             };
-            foreach (string name in start.EnvironmentVariables.Keys.Cast<string>().Where(name => name.StartsWith("MSBUILD", StringComparison.OrdinalIgnoreCase)).ToList())
+            // Without TEMP, as on Linux, so that the tasks' TEMP filters meet an unset variable.
+            foreach (string name in start.EnvironmentVariables.Keys.Cast<string>().Where(name => name.StartsWith("MSBUILD", StringComparison.OrdinalIgnoreCase) || name == "TEMP").ToList())
             {
                 start.EnvironmentVariables.Remove(name);
             }
