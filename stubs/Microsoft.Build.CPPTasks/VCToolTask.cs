@@ -93,6 +93,9 @@ namespace Microsoft.Build.CPPTasks
                 .Where(directory => directory.Length > 0).Select(directory => System.IO.Path.Combine(directory, ToolName))
                 .FirstOrDefault(System.IO.File.Exists) ?? ToolName;
 
+        /// <summary>The command text as written, backslashes included, as the Windows tools that these tasks run take it.</summary>
+        protected override string AdjustCommandsForOperatingSystem(string input) => input;
+
         protected virtual bool UseUnicodeOutput => false;
 
         protected override Encoding ResponseFileEncoding => UseUnicodeOutput ? Encoding.Unicode : new UTF8Encoding(false);

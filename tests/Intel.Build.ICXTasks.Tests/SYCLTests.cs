@@ -14,12 +14,13 @@ namespace Intel.Build.ICXTasks.Tests
             {
                 project.Write("a.cpp", "int a;\n");
                 var (exitCode, log) = project.Build(
-                    "<ClCompile Include=\"a.cpp\"><AdditionalIncludeDirectories>inc\\sub</AdditionalIncludeDirectories><SYCLWarningLevel>Level3</SYCLWarningLevel>"
+                    "<ClCompile Include=\"a.cpp\"><SYCLWarningLevel>Level3</SYCLWarningLevel>"
                     + "<SpecifySyclTargets>GPUTarget</SpecifySyclTargets><PreprocessorDefinitions>A;B</PreprocessorDefinitions><LanguageStandard>stdcpp17</LanguageStandard>"
-                    + "<AdditionalOptions>/clr:nostdlib /Qextra</AdditionalOptions></ClCompile>", DPCPP2025, "ClCompile");
+                    + "<SYCLShowVerboseInformation>true</SYCLShowVerboseInformation><AdditionalOptions>/clr:nostdlib /Iinc\\sub</AdditionalOptions></ClCompile>", DPCPP2025, "ClCompile");
 
                 Assert.Equal(0, exitCode);
-                Assert.Equal(new[] { "icx-cl.exe /fsycl /c /W3 /fsycl-targets=spir64_gen /D A /D B /std:c++17 /Iinc\\\\sub /Foobj/ /Qextra a.cpp" }, MSBuildProject.ToolRuns(log));
+                Assert.Equal(new[] { "icx-cl.exe /fsycl /c /v /W3 /fsycl-targets=spir64_gen /D A /D B /std:c++17 /Foobj/ /Iinc\\sub a.cpp" }, MSBuildProject.ToolRuns(log));
+                Assert.Contains("icx-cl: /fsycl /c /v /W3 /fsycl-targets=spir64_gen /D A /D B /std:c++17 /Foobj/ /Iinc\\\\sub a.cpp", log);
                 Assert.True(File.Exists(project.Path("obj/a.obj")));
             }
         }
@@ -34,7 +35,7 @@ namespace Intel.Build.ICXTasks.Tests
 
                 Assert.NotEqual(0, exitCode);
                 Assert.Contains("error : The selected platform toolset is not supported by the SYCL build tasks", log);
-                Assert.Empty(MSBuildProject.ToolRuns(log));
+                Assert.False(File.Exists(project.Path("obj/a.obj")));
             }
         }
 

@@ -197,7 +197,7 @@ namespace Intel.Build.SYCLLinkTasks
             get { return GetTaskItemArrayProperty("Sources"); }
             // Sources are separated by CRLF and marked required, so the base task needs this
             // switch to be set.
-            set { SetTaskItemArrayProperty("Sources", value, ToolSwitchType.File, "\r\n", true, new ArrayList()); }
+            set { SetTaskItemArrayProperty("Sources", value, ToolSwitchType.ITaskItemArray, "\r\n", true, new ArrayList()); }
         }
 
         protected override ArrayList SwitchOrderList  { get { return switchOrderList; } }
@@ -242,7 +242,7 @@ namespace Intel.Build.SYCLLinkTasks
         /// </summary>
         protected override void PostProcessSwitchList()
         {
-            string additionalOptions = AdditionalOptions;
+            string additionalOptions = AdditionalOptions ?? "";
             var replaceRegex = new Regex(@"\s*/link\s+");
             additionalOptions = replaceRegex.Replace(additionalOptions, " ");
             if (String.IsNullOrWhiteSpace(additionalOptions) || additionalOptions.Equals("/link"))
@@ -537,7 +537,7 @@ namespace Intel.Build.SYCLLinkTasks
         {
             ActiveToolSwitches.Remove(propertyName);
 
-            ToolSwitch switch1 = new ToolSwitch(ToolSwitchType.String);
+            ToolSwitch switch1 = new ToolSwitch(ToolSwitchType.StringArray);
             switch1.ArgumentRelationList = argumentRelationList;
 
             if (!string.IsNullOrWhiteSpace(SYCLProperties.GetSwitch(propertyName)))
@@ -720,12 +720,7 @@ namespace Intel.Build.SYCLLinkTasks
                             }
                         }
                         DependencyFilter inputFilter = new DependencyFilter(InputDependencyFilter);
-                        // Saved once with the filter and then again without one. The last,
-                        // unfiltered save decides what stays on disk, as far as the base class
-                        // writes it.
                         sources.SaveTlog(inputFilter);
-
-                        sources.SaveTlog();
 
                         // For each source that was compiled, save the incremental tracking data.
                         sourcesToCommandLines[FileTracker.FormatRootingMarker(this.SourcesCompiled)] = this.GenerateCommandLine(CommandLineFormat.ForTracking, EscapeFormat.Default);

@@ -132,7 +132,7 @@ namespace Intel.Build.SYCLTasks
       {
         // Only the exact text is removed; the spaces around it stay. For example "/O2
         // /clr:nostdlib /Zi" becomes "/O2  /Zi".
-        this.AdditionalOptions = this.AdditionalOptions.Replace(unsupportedOption, "");
+        this.AdditionalOptions = this.AdditionalOptions?.Replace(unsupportedOption, "");
       }
       this.ComputeObjectFiles();
     }
@@ -694,8 +694,12 @@ namespace Intel.Build.SYCLTasks
               this.directoriesToFilterOut = new List<string>();
             }
 
-            // Ignore file accesses in the Temp path.
-            directoriesToFilterOut.Add(Environment.GetEnvironmentVariable("TEMP"));
+            // Ignore file accesses in the Temp path, when there is one.
+            string tempPath = Environment.GetEnvironmentVariable("TEMP");
+            if (!string.IsNullOrEmpty(tempPath))
+            {
+              directoriesToFilterOut.Add(tempPath);
+            }
 
             // and save the tlogs
             compactOutputs.SaveTlog(outputFilter);
