@@ -11,11 +11,11 @@ namespace Intel.Build.ICXTasks.Tests
             using (var project = new MSBuildProject())
             {
                 project.Write("a.obj", "object\n");
-                var (exitCode, log) = project.Build("<Link Include=\"a.obj\"><OpenMP>GenerateParallelCode</OpenMP><SubSystem>Console</SubSystem></Link>", "<LinkTool>ICXLINK</LinkTool>");
+                var (exitCode, log) = project.Build("<Link Include=\"a.obj\"><OpenMP>GenerateParallelCode</OpenMP><EnableSyclOffload>true</EnableSyclOffload><SubSystem>Console</SubSystem></Link>", "<LinkTool>ICXLINK</LinkTool>");
                 var (withOptionsExitCode, withOptionsLog) = project.Build("<Link Include=\"a.obj\"><AdditionalOptions>/DEBUG /link /OPT:REF</AdditionalOptions></Link>", "<LinkTool>ICXLINK</LinkTool>");
 
                 Assert.Equal(0, exitCode);
-                Assert.Equal(new[] { "icx-cl.exe a.obj /Qiopenmp /link /OUT:bin/test.exe /SUBSYSTEM:CONSOLE" }, MSBuildProject.ToolRuns(log));
+                Assert.Equal(new[] { "icx-cl.exe a.obj /Qiopenmp /fsycl /link /OUT:bin/test.exe /SUBSYSTEM:CONSOLE" }, MSBuildProject.ToolRuns(log));
                 Assert.Equal(0, withOptionsExitCode);
                 Assert.Equal(new[] { "icx-cl.exe a.obj /link /OUT:bin/test.exe /DEBUG /OPT:REF" }, MSBuildProject.ToolRuns(withOptionsLog));
             }
