@@ -103,17 +103,11 @@ namespace Intel.Compiler.IDE.OptReports.DB
                 {
                     if (File.Exists(reportName))
                     {
-                        if (!dbCreated)
+                        if (!CreateDBOnce(solutionPath, ref dbCreated))
                         {
-                            if (!DBUtilities.GetInstance().CreateDB(solutionPath))
-                            {
-                                // This return only leaves the lambda for this file; the next file
-                                // tries to create the database again.
-                                return;
-                            }
-
-                            DBUtilities.GetInstance().CreateTables(DBTableType.All);
-                            dbCreated = true;
+                            // This return only leaves the lambda for this file; the next file
+                            // tries to create the database again.
+                            return;
                         }
 
                         internalReportIndex++;
@@ -141,6 +135,26 @@ namespace Intel.Compiler.IDE.OptReports.DB
         }
 
         /// <summary>
+        /// Creates the database and its tables for the first report file found; false when the
+        /// database cannot be created.
+        /// </summary>
+        private static bool CreateDBOnce(string solutionPath, ref bool dbCreated)
+        {
+            if (!dbCreated)
+            {
+                if (!DBUtilities.GetInstance().CreateDB(solutionPath))
+                {
+                    return false;
+                }
+
+                DBUtilities.GetInstance().CreateTables(DBTableType.All);
+                dbCreated = true;
+            }
+
+            return true;
+        }
+
+        /// <summary>
         /// Parses the ICX optimization records (*.opt.yaml: one YAML document per remark, tagged
         /// !Passed, !Missed, !Analysis or !Failure, with Pass, Name, DebugLoc, Function and Args)
         /// into the same tables as ParseOptReports, creating the database in the same way. A file
@@ -157,15 +171,11 @@ namespace Intel.Compiler.IDE.OptReports.DB
                 {
                     if (File.Exists(reportName))
                     {
-                        if (!dbCreated)
+                        if (!CreateDBOnce(solutionPath, ref dbCreated))
                         {
-                            if (!DBUtilities.GetInstance().CreateDB(solutionPath))
-                            {
-                                return;
-                            }
-
-                            DBUtilities.GetInstance().CreateTables(DBTableType.All);
-                            dbCreated = true;
+                            // This return only leaves the lambda for this file; the next file
+                            // tries to create the database again.
+                            return;
                         }
 
                         internalReportIndex++;
