@@ -457,6 +457,18 @@ namespace Intel.Misc.Utilities
       return pane;
     }
 
+    /// <summary>
+    /// Hands back the events object of the VC project engine, reached through the given project or,
+    /// when none is given, through the first VC project of the solution; false when there is none.
+    /// </summary>
+    public static bool AdviseVCProjectEngineEvents(Project project, out object events)
+    {
+      ThreadHelper.ThrowIfNotOnUIThread();
+      var vcProject = (project != null ? project.Object : Dte.Solution.Projects.Cast<Project>().Select(p => p.Object).FirstOrDefault(o => o is VCProject)) as VCProject;
+      events = (vcProject?.VCProjectEngine as VCProjectEngine)?.Events;
+      return events != null;
+    }
+
     public static void SetText(IntPtr value, string text)
     {
       if (string.IsNullOrEmpty(text))

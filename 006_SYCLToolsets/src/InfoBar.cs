@@ -125,4 +125,11 @@ namespace SYCLToolsets
         }
 
     }
+
+    /// <summary>
+    /// The common package's info bar factory, creating this package's info bar.
+    /// </summary>
+    class InfoBarFactory : Intel.CommonTools.InfoBarFactory<InfoBar>
+    {
+    }
 }

@@ -1,5 +1,7 @@
-using CustomizedHelp;
-using CustomizedHelp.Attributes;
+using Intel.CommonTools;
+using Intel.CommonTools.Attributes;
+using Intel.Misc.Utilities;
+using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.Win32;
@@ -86,6 +88,7 @@ namespace SYCLToolsets
             // Runs after the switch to the main thread, so the command is registered on the UI
             // thread.
             await FPGAReportsCommand.InitializeAsync(this);
+            RegisterProjectFactory(new SYCLProjectFactory(this));
 
             dte = await GetServiceAsync(typeof(EnvDTE.DTE)) as EnvDTE80.DTE2;
             var serviceContainer = (await GetServiceAsync(typeof(IAsyncServiceContainer))) as IAsyncServiceContainer;
@@ -95,7 +98,9 @@ namespace SYCLToolsets
             {
                 if (serviceType == typeof(CustomHelpProvider))
                 {
-                    return new CustomHelpProvider(this);
+                    // The provider is built on the UI thread, as its constructor requires.
+                    await JoinableTaskFactory.SwitchToMainThreadAsync(token);
+                    return new CustomHelpProvider(this, GetDialogPage(typeof(GeneralPage)) as GeneralPage);
                 }
                 return null;
             };
@@ -191,9 +196,19 @@ namespace SYCLToolsets
 
                 if (DteUtilities.AdviseVCProjectEngineEvents(vcProj, out var projectEvents))
                 {
-                    ((Microsoft.VisualStudio.VCProjectEngine._dispVCProjectEngineEvents_Event)projectEvents).PropertyChanged += ProjectPropertyChanged;
+                    vcProjEngineEvents = (Microsoft.VisualStudio.VCProjectEngine.VCProjectEngineEvents)projectEvents;
+                    vcProjEngineEvents.ItemPropertyChange2 += ProjectPropertyChanged;
                 }
             });
+        }
+
+        private void UnAdviseVCProjectEngineEvents()
+        {
+            if (vcProjEngineEvents != null)
+            {
+                vcProjEngineEvents.ItemPropertyChange2 -= ProjectPropertyChanged;
+                vcProjEngineEvents = null;
+            }
         }
 
         private void ProjectPropertyChanged(object Item, string bstrPropertySheet, string bstrItemType, string bstrPropertyName)
@@ -224,7 +239,7 @@ namespace SYCLToolsets
                         // Reads the toolset stored in the project file for this configuration,
                         // which may still differ from the newly set value.
                         ErrorHandler.ThrowOnFailure(storage.GetPropertyValue("PlatformToolset", vcConfig.Name, (uint)_PersistStorageType.PST_PROJECT_FILE, out var oldValue));
-                        if (ToolOptions.Utilities.isDPCppToolset(oldValue))
+                        if (Utilities.isDPCppToolset(oldValue))
                         {
                             var rulePropertyStorage = GetClRulePropertyStorage(vcConfig);
                             if (rulePropertyStorage is null)

@@ -1,6 +1,6 @@
 using EnvDTE;
 using EnvDTE80;
-using Intel.Dpcpp.Ide.Common;
+using Intel.Cpp.Ide.Common;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Setup.Configuration;
 using Microsoft.VisualStudio.Shell;
@@ -56,6 +56,25 @@ namespace SYCLToolsets
         private static extern int GetSetupConfiguration([MarshalAs(UnmanagedType.Interface)] out ISetupConfiguration configuration, IntPtr reserved);
 
         private const int REGDB_E_CLASSNOTREG = unchecked((int)(0x80040154));
+
+        /// <summary>
+        /// The setup configuration COM object; when its class is not registered, the native
+        /// library's export hands it out instead.
+        /// </summary>
+        private static ISetupConfiguration GetVSSetupConfigurationObject()
+        {
+            try
+            {
+                return new SetupConfiguration();
+            }
+            catch (COMException ex) when (ex.HResult == REGDB_E_CLASSNOTREG)
+            {
+                int result = GetSetupConfiguration(out ISetupConfiguration configuration, IntPtr.Zero);
+                if (result < 0)
+                    throw new COMException("Failed to get the setup configuration", result);
+                return configuration;
+            }
+        }
 
         private const string DPCPP2024 = "Intel(R) oneAPI DPC++ Compiler 2024";
         private const string DPCPP2025 = "Intel(R) oneAPI DPC++ Compiler 2025";

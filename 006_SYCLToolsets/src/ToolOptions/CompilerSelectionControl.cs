@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace SYCLToolsets.ToolOptions
 {
-    public partial class CompilerSelectionControl : CustomizedHelp.ToolsOptions.UserControlEx
+    public partial class CompilerSelectionControl : Intel.Misc.Utilities.ToolsOptions.UserControlEx
     {
         public CompilerSelectionPage Page { get; set; }
 
@@ -168,7 +168,7 @@ namespace SYCLToolsets.ToolOptions
         /// <param name="e">EventArgs</param>
         private void dataGridView_SelectionChanged(object sender, EventArgs e)
         {
-            if (dataGridView.CurrentCell.Value != null && dataGridView.CurrentRow.Cells[1].Value != null)
+            if (dataGridView.CurrentCell?.Value != null && dataGridView.CurrentRow.Cells[1].Value != null)
             {
                 if (dataGridView.CurrentRow.Cells[1].Value is Compiler currentCompiler)
                 {
@@ -189,7 +189,7 @@ namespace SYCLToolsets.ToolOptions
         {
             // The combo cell can commit its display string instead of the Compiler object; this
             // swaps it back so column 1 always holds a Compiler.
-            if (e.ColumnIndex == 1 && dataGridView.CurrentCell.Value != null)
+            if (e.ColumnIndex == 1 && dataGridView.CurrentCell?.Value != null)
             {
                 object envValue = dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
                 if (envValue is String)
@@ -257,7 +257,7 @@ namespace SYCLToolsets.ToolOptions
         {
             // Modified is set only when the user types, so setting Text from code on a selection
             // change never writes options back.
-            if (dataGridView.CurrentCell.Value != null && dataGridView.CurrentRow.Cells[1].Value != null && txtDefaultOpts.Modified)
+            if (dataGridView.CurrentCell?.Value != null && dataGridView.CurrentRow.Cells[1].Value != null && txtDefaultOpts.Modified)
             {
                 Compiler currentCompiler = null;
                 LatestCompiler currentLatestCompiler = null;
@@ -305,7 +305,7 @@ namespace SYCLToolsets.ToolOptions
         private Compiler GetActiveCompiler()
         {
             Compiler selectedCompiler = null;
-            if (dataGridView.CurrentCell.Value != null && dataGridView.CurrentRow.Cells[1].Value != null)
+            if (dataGridView.CurrentCell?.Value != null && dataGridView.CurrentRow.Cells[1].Value != null)
             {
                 if (dataGridView.CurrentCell.IsInEditMode)
                 {
@@ -366,7 +366,7 @@ namespace SYCLToolsets.ToolOptions
 
         private void txtEnvironment_TextChanged(object sender, EventArgs e)
         {
-            if (dataGridView.CurrentCell.Value != null && dataGridView.CurrentRow.Cells[1].Value != null)
+            if (dataGridView.CurrentCell?.Value != null && dataGridView.CurrentRow.Cells[1].Value != null)
             {
                 var activeCompiler = this.GetActiveCompiler();
                 if (activeCompiler != null)

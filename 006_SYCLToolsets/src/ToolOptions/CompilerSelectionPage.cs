@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using CustomizedHelp.ToolsOptions;
+using Intel.Misc.Utilities.ToolsOptions;
 using Microsoft.Win32;
 
 namespace SYCLToolsets.ToolOptions

@@ -10,11 +10,12 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.Win32;
 using Utilities = SYCLToolsets.Utilities;
+using Process = System.Diagnostics.Process;
 using System.IO;
 using System.Linq;
-using Intel.Dpcpp.Ide.Common;
+using Intel.Cpp.Ide.Common;
 using System.Threading.Tasks;
-using CustomizedHelp.ToolsOptions;
+using Intel.Misc.Utilities.ToolsOptions;
 
 namespace SYCLToolsets.ToolOptions
 {
@@ -100,7 +101,7 @@ namespace SYCLToolsets.ToolOptions
         }
 
         /// <summary>
-        /// Takes the last suite subkey in the order GetSubKeyNames returns, follows its
+        /// Takes the last suite subkey in name order (the newest suite), follows its
         /// Defaults\DPC++ "SubKey" value to that build's DPC++ key, and returns ProductDir. Any
         /// missing step returns "" with both versions left at 0.
         /// </summary>
@@ -116,7 +117,7 @@ namespace SYCLToolsets.ToolOptions
             if (subKeyNames.Count() == 0)
                 return "";
 
-            string latestDir = subKeyNames.Last();
+            string latestDir = subKeyNames.OrderBy(name => name, StringComparer.OrdinalIgnoreCase).Last();
             RegistryKey regKeyDir = regKeyIDE.OpenSubKey(latestDir);
             if (regKeyDir == null)
                 return "";
@@ -173,7 +174,7 @@ namespace SYCLToolsets.ToolOptions
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
                 FileName = aocPath,
-                Arguments = AocExecutableArguments,
+                Arguments = arguments,
                 CreateNoWindow = true
             };
 
@@ -182,9 +183,9 @@ namespace SYCLToolsets.ToolOptions
             if (latestCompilerMajorVersion > lastCompIndepEnvMajor ||
                                     (latestCompilerMajorVersion == lastCompIndepEnvMajor && latestCompilerMinorVersion > lastCompIndepEnvMinor))
             {
-                // Goes two directories up from the cached executable path, so "C:\x\bin\aoc.exe"
+                // Goes two directories up from the executable path, so "C:\x\bin\aoc.exe"
                 // gives "C:\x".
-                var aocParentDir = Path.GetDirectoryName(Path.GetDirectoryName(AocExecutableFilePath));
+                var aocParentDir = Path.GetDirectoryName(Path.GetDirectoryName(aocPath));
                 // Environment starts as a copy of this process's variables, so the child gets this
                 // one variable added without changing Visual Studio's own environment.
                 si.Environment[INTELFPGAOCLSDKROOT] = aocParentDir;

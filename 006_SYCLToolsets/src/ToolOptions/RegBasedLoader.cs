@@ -1,6 +1,6 @@
 using EnvDTE;
 using EnvDTE80;
-using Intel.Dpcpp.Ide.Common;
+using Intel.Cpp.Ide.Common;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.Win32;
 using System;
@@ -82,9 +82,8 @@ namespace SYCLToolsets.ToolOptions
                 if (buildGuids.GetLength(0) == 0)
                     continue;
 
-                // Ends up holding whatever the last build visited left behind: the mapped toolset
-                // on success, or the raw or null value if that build was skipped. The Contains
-                // check below guards the lookup.
+                // The toolset of the builds that were loaded; a skipped build (such as the
+                // Defaults key, which has no toolset) leaves it as it was.
                 string platformSuite = "";
                 foreach (string buildGuid in buildGuids)
                 {
@@ -95,7 +94,10 @@ namespace SYCLToolsets.ToolOptions
                     RegistryKey regKeyDPCPP = regKey.OpenSubKey(RegEntries.SUBKEY_DPCPP);
                     if (regKeyDPCPP != null)
                     {
-                        LoadCompilerFromRegistry(regKeyDPCPP, suiteName, buildGuid, ref platformSuite);
+                        string buildToolset = null;
+                        LoadCompilerFromRegistry(regKeyDPCPP, suiteName, buildGuid, ref buildToolset);
+                        if (DPCPPSuites != null && buildToolset != null && DPCPPSuites.Contains(buildToolset))
+                            platformSuite = buildToolset;
                     }
                 }
 
@@ -103,14 +105,17 @@ namespace SYCLToolsets.ToolOptions
                     && DPCPPSuites.Contains(platformSuite))
                 {
                     // The latest compiler becomes the default selection. A per-user choice from
-                    // HKCU then overrides it when its GUID is known.
+                    // HKCU then overrides it when its GUID is known. A suite sharing its toolset
+                    // with one loaded before renews that toolset's Latest entry.
+                    DPCPPSuites[platformSuite].MapGuids.Remove(DPCPPSuite.LatestCompilerKey);
                     DPCPPSuites[platformSuite].AddLatestCompiler();
                     DPCPPSuites[platformSuite].SelectedCompiler = DPCPPSuites[platformSuite].GetLatestCompilerKey();
 
-                    // Override with the selection of the latest suite choice.
+                    // Override with the selection of the latest suite choice, saved under the
+                    // name of the toolset's first suite.
                     string selectedSuite = null;
                     RegistryKey regKeySuite =
-                        Registry.CurrentUser.OpenSubKey(RegEntries.HKCU_KEY_SELECTED_TOOLS + @"\" + suiteName + @"\" + RegEntries.SUBKEY_DPCPP);
+                        Registry.CurrentUser.OpenSubKey(RegEntries.HKCU_KEY_SELECTED_TOOLS + @"\" + DPCPPSuites[platformSuite].SuiteName + @"\" + RegEntries.SUBKEY_DPCPP);
                     if (regKeySuite != null)
                     {
                         selectedSuite = regKeySuite.GetValue(RegEntries.VALUE_SUBKEY) as string;
@@ -173,10 +178,12 @@ namespace SYCLToolsets.ToolOptions
             string defaultOptions = "";
             string envVariables = "";
 
-            // Per-user options live in HKCU under the same suite and build path plus DPC++\VS18.
+            // Per-user options live in HKCU under the suite and build path plus DPC++\VS18, where
+            // the page saves them: under the name of the toolset's first suite.
             // Missing or non-string values come back null.
+            string optionsSuiteName = DPCPPSuites != null && DPCPPSuites.Contains(platformToolset) ? DPCPPSuites[platformToolset].SuiteName : suiteName;
             RegistryKey regKeyOpts = Registry.CurrentUser.OpenSubKey(@"Software\Intel\DPCPPSuites\" +
-                                    suiteName + @"\" + buildGuid + @"\" + RegEntries.SUBKEY_DPCPP + @"\" + RegEntries.SUBKEY_VS);
+                                    optionsSuiteName + @"\" + buildGuid + @"\" + RegEntries.SUBKEY_DPCPP + @"\" + RegEntries.SUBKEY_VS);
             if (regKeyOpts != null)
             {
                 defaultOptions = regKeyOpts.GetValue(RegEntries.VALUE_DEFAULT_OPTIONS) as string;

@@ -144,13 +144,20 @@ namespace Intel.CommonTools
         }
     }
 
-    class InfoBarFactory
+    class InfoBarFactory : InfoBarFactory<InfoBar>
+    {
+    }
+
+    /// <summary>
+    /// Creates an info bar of the given type (constructed from the service provider and the host).
+    /// </summary>
+    public class InfoBarFactory<TInfoBar> where TInfoBar : class
     {
         /// <summary>
         /// Returns null when the shell service or the main-window info bar host is unavailable. The
         /// shell reference is released on every path.
         /// </summary>
-        public static async System.Threading.Tasks.Task<InfoBar> CreateAsync(IServiceProvider serviceProvider)
+        public static async System.Threading.Tasks.Task<TInfoBar> CreateAsync(IServiceProvider serviceProvider)
         {
             await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
 
@@ -167,7 +174,7 @@ namespace Intel.CommonTools
                 var hr = shellService.GetProperty((int)__VSSPROPID7.VSSPROPID_MainWindowInfoBarHost, out value);
                 if (value is IVsInfoBarHost host)
                 {
-                    return new InfoBar(serviceProvider, host);
+                    return (TInfoBar)Activator.CreateInstance(typeof(TInfoBar), serviceProvider, host);
                 }
             }
             finally

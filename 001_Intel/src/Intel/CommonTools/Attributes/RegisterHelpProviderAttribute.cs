@@ -8,7 +8,7 @@ namespace Intel.CommonTools.Attributes
     /// Registers the type as an async-queryable service and writes a HelpProviders entry keyed by
     /// its GUID.
     /// </summary>
-    class RegisterHelpProviderAttribute : RegistrationAttribute
+    public class RegisterHelpProviderAttribute : RegistrationAttribute
     {
         #region member variables
         private System.Type providerType;

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using Microsoft.VisualStudio.Shell;
+using SYCLToolsets;
+using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
+
+// What Visual Studio hands the code: through Package.GetGlobalService the DTE (its LocaleID), and
+// through the setup COM service (Windows only) the Visual Studio instances, here one made instance
+// folder. Under Mono, ThreadHelper's look for WPF's Application.Current gets an empty Application
+// (no UI thread), as in a process without WPF.
+static class VsHost
+{
+  internal static readonly string Instance = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
+
+  static VsHost()
+  {
+    AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
+    {
+      if (!e.Name.StartsWith("PresentationFramework,"))
+        return null;
+      var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
+      var application = assembly.DefineDynamicModule("PresentationFramework").DefineType("System.Windows.Application", TypeAttributes.Public);
+      var il = application.DefineMethod("get_Current", MethodAttributes.Public | MethodAttributes.Static, application, Type.EmptyTypes).GetILGenerator();
+      il.Emit(OpCodes.Ldnull);
+      il.Emit(OpCodes.Ret);
+      application.CreateType();
+      return assembly;
+    };
+    typeof(ServiceProvider).Assembly.GetType("Microsoft.VisualStudio.Shell.OleServiceProvider")
+      .GetField("globalProvider", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Services());
+    typeof(Utilities).GetField("vsInstancesInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<Utilities.VSInstanceInfo>
+    {
+      new Utilities.VSInstanceInfo { DisplayName = "Visual Studio", InstallPath = Instance, VCTargetsPath = Instance + Utilities.VS2026VCTARGETS }
+    });
+  }
+
+  internal static void Start() { }
+
+  class Services : IOleServiceProvider
+  {
+    readonly object dte = new DteProxy().GetTransparentProxy();
+    public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
+    {
+      ppvObject = guidService == typeof(EnvDTE.DTE).GUID ? Marshal.GetIUnknownForObject(dte) : IntPtr.Zero;
+      return ppvObject == IntPtr.Zero ? unchecked((int)0x80004002) : 0;
+    }
+  }
+
+  class DteProxy : RealProxy
+  {
+    public DteProxy() : base(typeof(EnvDTE80.DTE2)) { }
+    public override IMessage Invoke(IMessage msg)
+    {
+      var call = (IMethodCallMessage)msg;
+      return new ReturnMessage(call.MethodName == "get_LocaleID" ? (object)1033 : null, null, 0, call.LogicalCallContext, call);
+    }
+  }
+}
