@@ -20,7 +20,7 @@ namespace Intel.CommonTools
 {
     // this class implements the default help F1 action
     [Guid("7FDF0E66-1E32-4734-8BA0-758BD1A2B385")]
-    internal class CustomHelpProvider : IVsHelpProvider
+    public class CustomHelpProvider : IVsHelpProvider
     {
         /// <summary>
         /// Default help service from the shell; every topic this class does not handle goes back to
