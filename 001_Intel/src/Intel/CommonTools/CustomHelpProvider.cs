@@ -294,7 +294,7 @@ namespace Intel.CommonTools
         {
             Regex regex = new Regex("^([^:]+):([^:]+):([^:]+):(?<keyword>(.+))$");
             Match match = regex.Match(input);
-            if (match != null)
+            if (match.Success)
             {
                 Group keywordGroup = match.Groups["keyword"];
                 if (keywordGroup != null)
