@@ -394,7 +394,9 @@ namespace Intel.CommonTools
             bool isPGO = (nCmdID == cmdidPGO || nCmdID == cmdidHWPGO);
             bool bShowForm;
             Type pageType = isPGO ? typeof(PGOPage) : typeof(CodeCoveragePage);
-            using(var dlgPage =(DialogPage) GetDialogPage(pageType))
+            // The package's cached page: the provider keeps it (OptionsPage) after Exec returns, so
+            // it is not disposed here.
+            var dlgPage = (DialogPage)GetDialogPage(pageType);
             {
               var opts = dlgPage.AutomationObject as Intel.Misc.Utilities.Options;
               if(opts == null)
@@ -621,9 +623,11 @@ namespace Intel.CommonTools
             string cmdText = (prgCmds[0].cmdID == cmdidInlineRoutineReport) ?
                 String.Format(CultureInfo.CurrentCulture, Resources.INLINE_REPORT_SHOW, info.RoutineName) :
                 String.Format(CultureInfo.CurrentCulture, Resources.INLINE_REPORT_WHERE, info.RoutineName);
-            // The read structure is unused; the menu text is written through SetText.
-            OLECMDTEXT _olecmdText = (OLECMDTEXT)Marshal.PtrToStructure(pCmdText, typeof(OLECMDTEXT));
-            DteUtilities.SetText(pCmdText, cmdText);
+            // The menu text is written through SetText when the caller asks for it.
+            if (pCmdText != IntPtr.Zero)
+            {
+              DteUtilities.SetText(pCmdText, cmdText);
+            }
             prgCmds[0].cmdf = (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED);
             break;
           }
@@ -739,7 +743,7 @@ namespace Intel.CommonTools
     {
       IList<ProjectEx> projects;
       bool isSolution = false;
-      projects = DteUtilities.GetSelectedProjects(true, ref isSolution);
+      projects = DteUtilities.GetSelectedProjects(true, out isSolution);
       if (projects == null || projects.Count == 0)
       {
         return false;
@@ -770,7 +774,7 @@ namespace Intel.CommonTools
       ThreadHelper.ThrowIfNotOnUIThread(nameof(CodeCoverageOrPGOEnabled));
 
       bool isSolution = false;
-      IList<ProjectEx> projects = DteUtilities.GetSelectedProjects(true, ref isSolution);
+      IList<ProjectEx> projects = DteUtilities.GetSelectedProjects(true, out isSolution);
       if(projects == null || projects.Count == 0)
       {
         return false;
@@ -806,7 +810,7 @@ namespace Intel.CommonTools
     private static bool HWPGOSupported()
     {
       bool isSolution = false;
-      IList<ProjectEx> projects = DteUtilities.GetSelectedProjects(true, ref isSolution);
+      IList<ProjectEx> projects = DteUtilities.GetSelectedProjects(true, out isSolution);
       if(projects == null || projects.Count == 0)
       {
         return false;
@@ -817,10 +821,10 @@ namespace Intel.CommonTools
         if(project.IsCppProject)
         {
           var activeToolset = Intel.Misc.Utilities.Cpp.Toolsets.GetActivePlatformToolset(project.Project);
-          // Hardware PGO needs an ICX toolset at or above the oneApi2022 type; one such project is
-          // enough.
+          // Hardware PGO needs an ICX toolset of oneAPI 2022 or later (the toolset types go from
+          // 2021 to 2023); one such project is enough.
           if((activeToolset != null) && Intel.Misc.Utilities.Cpp.Toolsets.IsIntelIcxToolset(activeToolset) &&
-              Intel.Misc.Utilities.Cpp.Toolsets.GetToolsetTypeByName(activeToolset) >= IntelToolsetType.oneApi2022)
+              Intel.Misc.Utilities.Cpp.Toolsets.GetToolsetTypeByName(activeToolset) >= Intel.Misc.Utilities.Cpp.Toolsets.EToolsetType.COMPPRO2023)
           {
             return true;
           }
