@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Threading;
+using Intel.CommonTools;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Shell.Interop;
+using Microsoft.Win32;
+using Xunit;
+
+// F1 help (CustomHelpProvider) over a product registered in Mono's registry (HKLM, as the installer
+// writes it) with a documentation folder holding one index file. shell32's FindExecutableW is the
+// stand-in of stubs/shell32 (libshell32.so, built beside the tests): it names xdg-open, which here is
+// a script on the PATH that records the page it is asked to open.
+public class HelpTests
+{
+  class ShellHelp : IVsHelpProvider
+  {
+    internal readonly List<string> Keywords = new List<string>();
+    public int DisplayTopic(Array keywords, Array attributes) { Keywords.Add((string)keywords.GetValue(0)); return 7; }
+  }
+
+  class Site : IServiceProvider
+  {
+    internal readonly ShellHelp Help = new ShellHelp();
+    public object GetService(Type serviceType) => Help;
+  }
+
+  static readonly string Docs;
+  static readonly string Opened;
+  static readonly string Bin;
+
+  static HelpTests()
+  {
+    // ThreadHelper asks WPF's Application.Current for the UI thread; Mono has no WPF: an empty
+    // Application (none running, as in a process without WPF) answers.
+    AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
+    {
+      if (!e.Name.StartsWith("PresentationFramework,"))
+        return null;
+      var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
+      var application = assembly.DefineDynamicModule("PresentationFramework").DefineType("System.Windows.Application", TypeAttributes.Public);
+      var il = application.DefineMethod("get_Current", MethodAttributes.Public | MethodAttributes.Static, application, Type.EmptyTypes).GetILGenerator();
+      il.Emit(OpCodes.Ldnull);
+      il.Emit(OpCodes.Ret);
+      application.CreateType();
+      return assembly;
+    };
+    string root = Path.Combine(Path.GetTempPath(), "f1help-" + Guid.NewGuid().ToString("N"));
+    Docs = Path.Combine(root, "documentation", "compiler_c");
+    Directory.CreateDirectory(Docs);
+    File.WriteAllText(Path.Combine(Docs, "index.xml"),
+      "<interchange><internal><keyword term=\"intel.cpp.pgo_main_dialog\" target=\"pgo.htm\" index=\"false\"/></internal><external/></interchange>");
+    File.WriteAllText(Path.Combine(Docs, "pgo.htm"), "<html/>");
+    using (RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32)
+      .CreateSubKey(@"Software\Intel\1AProducts\Compiler\2026.2"))
+    {
+      key.SetValue("ProductDir", root);
+      key.SetValue("DocumentationDir", Path.Combine(root, "documentation"));
+      key.SetValue("MajorVersion", 2026);
+      key.SetValue("MinorVersion", 2);
+      key.SetValue("PackageNumber", 0);
+    }
+    string bin = Bin = Path.Combine(root, "bin");
+    Directory.CreateDirectory(bin);
+    Opened = Path.Combine(root, "opened.txt");
+    File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\nprintf '%s' \"$1\" > '" + Opened + "'\n");
+    System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+    Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+  }
+
+  // The test's thread is Visual Studio's main thread, as the shell sets it at start.
+  static void OnUIThread() =>
+    typeof(Microsoft.VisualStudio.Shell.ThreadHelper).GetMethod("SetUIThread", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+
+  [Fact]
+  public void KeywordOpensItsPageFromTheRegisteredDocumentation()
+  {
+    OnUIThread();
+    var site = new Site();
+    var help = new CustomHelpProvider(site, null);
+
+    Assert.Equal(VSConstants.S_OK, help.DisplayTopic(new[] { "intel.cpp.pgo_main_dialog" }, null));
+
+    for (int i = 0; i < 100 && !File.Exists(Opened); i++) Thread.Sleep(100);
+    Assert.Equal(new Uri(Path.Combine(Docs, "pgo.htm")).ToString(), File.ReadAllText(Opened));
+    Assert.Empty(site.Help.Keywords);
+  }
+
+  [Fact]
+  public void OptimizationReportMessageOpensItsWebPage()
+  {
+    // Mono starts a URL by looking for it along the PATH as a program: the page is a script there.
+    string page = Path.Combine(Bin, "http:", "docs.example", "en-us", "articles", "cdiag15300");
+    Directory.CreateDirectory(Path.GetDirectoryName(page));
+    string marker = Path.Combine(Bin, "web.txt");
+    File.WriteAllText(page, "#!/bin/sh\ntouch '" + marker + "'\n");
+    System.Diagnostics.Process.Start("chmod", "+x " + page).WaitForExit();
+    OnUIThread();
+    var site = new Site();
+
+    Assert.Equal(VSConstants.S_OK, new CustomHelpProvider(site, null).DisplayTopic(new[] { "intel.optreport.cpp.15300" }, null));
+
+    for (int i = 0; i < 100 && !File.Exists(marker); i++) Thread.Sleep(100);
+    Assert.True(File.Exists(marker));
+    Assert.Empty(site.Help.Keywords);
+  }
+
+  [Fact]
+  public void UnknownIntelKeywordGetsTheNoHelpNoticeAndOthersGoToTheShell()
+  {
+    OnUIThread();
+    var site = new Site();
+    var help = new CustomHelpProvider(site, null);
+
+    // The notice is a WPF dialog (a Window), which Mono cannot load: the path ends there.
+    var e = Assert.Throws<TypeLoadException>(() => help.DisplayTopic(new[] { "intel.cpp.no_such_topic" }, null));
+    Assert.Contains("System.Windows.Window", e.Message);
+    Assert.Empty(site.Help.Keywords);
+
+    Assert.Equal(7, help.DisplayTopic(new[] { "vs.texteditor" }, null));
+    Assert.Equal(new[] { "vs.texteditor" }, site.Help.Keywords);
+  }
+}
