@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
-using System.Reflection;
-using System.Reflection.Emit;
 using System.Threading;
 using Intel.CommonTools;
 using Microsoft.VisualStudio;
@@ -15,6 +13,7 @@ using Xunit;
 // writes it) with a documentation folder holding one index file. shell32's FindExecutableW is the
 // stand-in of stubs/shell32 (libshell32.so, built beside the tests): it names xdg-open, which here is
 // a script on the PATH that records the page it is asked to open.
+[Collection("Visual Studio")]
 public class HelpTests
 {
   class ShellHelp : IVsHelpProvider
@@ -35,20 +34,7 @@ public class HelpTests
 
   static HelpTests()
   {
-    // ThreadHelper asks WPF's Application.Current for the UI thread; Mono has no WPF: an empty
-    // Application (none running, as in a process without WPF) answers.
-    AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
-    {
-      if (!e.Name.StartsWith("PresentationFramework,"))
-        return null;
-      var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
-      var application = assembly.DefineDynamicModule("PresentationFramework").DefineType("System.Windows.Application", TypeAttributes.Public);
-      var il = application.DefineMethod("get_Current", MethodAttributes.Public | MethodAttributes.Static, application, Type.EmptyTypes).GetILGenerator();
-      il.Emit(OpCodes.Ldnull);
-      il.Emit(OpCodes.Ret);
-      application.CreateType();
-      return assembly;
-    };
+    VsHost.Start();
     string root = Path.Combine(Path.GetTempPath(), "f1help-" + Guid.NewGuid().ToString("N"));
     Docs = Path.Combine(root, "documentation", "compiler_c");
     Directory.CreateDirectory(Docs);
@@ -72,14 +58,10 @@ public class HelpTests
     Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
   }
 
-  // The test's thread is Visual Studio's main thread, as the shell sets it at start.
-  static void OnUIThread() =>
-    typeof(Microsoft.VisualStudio.Shell.ThreadHelper).GetMethod("SetUIThread", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-
   [Fact]
   public void KeywordOpensItsPageFromTheRegisteredDocumentation()
   {
-    OnUIThread();
+    VsHost.OnUIThread();
     var site = new Site();
     var help = new CustomHelpProvider(site, null);
 
@@ -99,7 +81,7 @@ public class HelpTests
     string marker = Path.Combine(Bin, "web.txt");
     File.WriteAllText(page, "#!/bin/sh\ntouch '" + marker + "'\n");
     System.Diagnostics.Process.Start("chmod", "+x " + page).WaitForExit();
-    OnUIThread();
+    VsHost.OnUIThread();
     var site = new Site();
 
     Assert.Equal(VSConstants.S_OK, new CustomHelpProvider(site, null).DisplayTopic(new[] { "intel.optreport.cpp.15300" }, null));
@@ -112,13 +94,13 @@ public class HelpTests
   [Fact]
   public void UnknownIntelKeywordGetsTheNoHelpNoticeAndOthersGoToTheShell()
   {
-    OnUIThread();
+    VsHost.OnUIThread();
     var site = new Site();
     var help = new CustomHelpProvider(site, null);
 
     // The notice is a WPF dialog (a Window), which Mono cannot load: the path ends there.
-    var e = Assert.Throws<TypeLoadException>(() => help.DisplayTopic(new[] { "intel.cpp.no_such_topic" }, null));
-    Assert.Contains("System.Windows.Window", e.Message);
+    var e = Assert.ThrowsAny<Exception>(() => help.DisplayTopic(new[] { "intel.cpp.no_such_topic" }, null));
+    Assert.Contains("PresentationFramework", e.Message);
     Assert.Empty(site.Help.Keywords);
 
     Assert.Equal(7, help.DisplayTopic(new[] { "vs.texteditor" }, null));

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Runtime.InteropServices;
+using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
+using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
+
+// What Visual Studio gives the package code at start, under Mono.
+static class VsHost
+{
+  // The packages the shell reports installed (IVsShell.IsPackageInstalled).
+  internal static readonly HashSet<Guid> InstalledPackages = new HashSet<Guid>();
+  // The configuration hive the shell gives packages (ApplicationRegistryRoot), under HKCU.
+  internal const string ConfigurationRoot = @"Software\Microsoft\VisualStudio\17.0_Config";
+  internal static readonly IOleServiceProvider Services = new ShellServices();
+
+  static VsHost()
+  {
+    // ThreadHelper asks WPF's Application.Current for the UI thread; Mono has no WPF: an empty
+    // Application (none running, as in a process without WPF) answers.
+    AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
+    {
+      if (!e.Name.StartsWith("PresentationFramework,"))
+        return null;
+      var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
+      var application = assembly.DefineDynamicModule("PresentationFramework").DefineType("System.Windows.Application", TypeAttributes.Public);
+      var il = application.DefineMethod("get_Current", MethodAttributes.Public | MethodAttributes.Static, application, Type.EmptyTypes).GetILGenerator();
+      il.Emit(OpCodes.Ldnull);
+      il.Emit(OpCodes.Ret);
+      application.CreateType();
+      return assembly;
+    };
+    // The shell's global service provider, as the shell sets it when it sites the first package.
+    typeof(ServiceProvider).Assembly.GetType("Microsoft.VisualStudio.Shell.OleServiceProvider")
+      .GetField("globalProvider", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Services);
+  }
+
+  internal static void Start() { }
+
+  // The package sited by the shell.
+  internal static T Site<T>(T package) where T : Package
+  {
+    typeof(Package).GetField("_provider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(package, new ServiceProvider(Services));
+    return package;
+  }
+
+  class ShellServices : IOleServiceProvider, IVsShell, ILocalRegistry4
+  {
+    public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
+    {
+      bool known = guidService == typeof(SVsShell).GUID || guidService == typeof(IVsShell).GUID || guidService == typeof(SLocalRegistry).GUID;
+      ppvObject = known ? Marshal.GetIUnknownForObject(this) : IntPtr.Zero;
+      return known ? 0 : unchecked((int)0x80004002);
+    }
+
+    public int IsPackageInstalled(ref Guid guidPackage, out int pfInstalled)
+    {
+      pfInstalled = InstalledPackages.Contains(guidPackage) ? 1 : 0;
+      return 0;
+    }
+
+    public int GetLocalRegistryRootEx(uint dwRegType, out uint pdwRegRootHandle, out string pbstrRoot)
+    {
+      pdwRegRootHandle = unchecked((uint)__VsLocalRegistryRootHandle.RegHandle_CurrentUser);
+      pbstrRoot = ConfigurationRoot;
+      return 0;
+    }
+
+    public int GetPackageEnum(out IEnumPackages ppenum) => throw new NotImplementedException();
+    // No shell property is set here (not shutting down...).
+    public int GetProperty(int propid, out object pvar)
+    {
+      pvar = false;
+      return 0;
+    }
+
+    public int SetProperty(int propid, object var) => throw new NotImplementedException();
+    public int AdviseBroadcastMessages(IVsBroadcastMessageEvents pSink, out uint pdwCookie) { pdwCookie = 1; return 0; }
+    public int UnadviseBroadcastMessages(uint dwCookie) => 0;
+    public int AdviseShellPropertyChanges(IVsShellPropertyEvents pSink, out uint pdwCookie) { pdwCookie = 1; return 0; }
+    public int UnadviseShellPropertyChanges(uint dwCookie) => 0;
+    public int LoadPackage(ref Guid guidPackage, out IVsPackage ppPackage) => throw new NotImplementedException();
+    public int LoadPackageString(ref Guid guidPackage, uint resid, out string pbstrOut) => throw new NotImplementedException();
+    public int LoadUILibrary(ref Guid guidPackage, uint dwExFlags, out IntPtr phinstOut) => throw new NotImplementedException();
+    public int IsPackageLoaded(ref Guid guidPackage, out IVsPackage ppPackage) => throw new NotImplementedException();
+    public int RegisterClassObject(ref Guid rclsid, out uint pdwCookie) => throw new NotImplementedException();
+    public int RevokeClassObject(uint dwCookie) => throw new NotImplementedException();
+    public int RegisterInterface(ref Guid riid) => throw new NotImplementedException();
+  }
+
+  // The calling thread is Visual Studio's main thread, as the shell sets it at start.
+  internal static void OnUIThread()
+  {
+    Start();
+    typeof(ThreadHelper).GetMethod("SetUIThread", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+    // The shell's task context, which packages take their task factories from.
+#pragma warning disable VSSDK005
+    typeof(ThreadHelper).GetField("_joinableTaskContextCache", BindingFlags.NonPublic | BindingFlags.Static)
+      .SetValue(null, new Microsoft.VisualStudio.Threading.JoinableTaskContext());
+#pragma warning restore VSSDK005
+  }
+}
