@@ -125,7 +125,7 @@ namespace OneApi
             var settings = SettingsRepository.Instance;
             try
             {
-                if (settings.GetSetting(Constants.SamplesSettings.OfflineSamplesActive.Collection,
+                if ((bool)settings.GetSetting(Constants.SamplesSettings.OfflineSamplesActive.Collection,
                     Constants.SamplesSettings.OfflineSamplesActive.Property))
                 {
                     var reconcileSamplesStart = watch.ElapsedMilliseconds;
@@ -136,7 +136,7 @@ namespace OneApi
                     {
                         var archive = SamplesArchive.GetInstance(
                             new
-                                DirectoryInfo(settings.GetSetting(
+                                DirectoryInfo((string)settings.GetSetting(
                                     Constants.SamplesSettings.OfflineSamplesDirectory.Collection,
                                     Constants.SamplesSettings.OfflineSamplesDirectory.Property)));
                         var os = new WindowsOS();

@@ -40,6 +40,19 @@ namespace OneApi.Gateways
             return new Version(host.FileMajorPart, host.FileMinorPart);
         }
 
+        /// <summary>
+        /// Logs the C++ platform toolsets that the host's build offers (the folders under
+        /// MSBuild\Microsoft\VC\*\Platforms\*\PlatformToolsets of its installation).
+        /// </summary>
+        public static void IndexToolsets(IOneApiLogger logger)
+        {
+            // The host runs from <installation>\Common7\IDE.
+            var vc = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), @"..\..\MSBuild\Microsoft\VC"));
+            var toolsets = Directory.Exists(vc) ? Directory.GetDirectories(vc, "PlatformToolsets", SearchOption.AllDirectories)
+                .SelectMany(Directory.GetDirectories).Select(Path.GetFileName).Distinct().OrderBy(name => name).ToList() : new List<string>();
+            logger.Info($"Platform toolsets: {string.Join(", ", toolsets)}");
+        }
+
         public ISolutionService Initialize(object solution, object documentOpener)
         {
             Solution = solution as IVsSolution;

@@ -37,7 +37,7 @@ namespace OneApi.Views.Menu
                                                     SamplesSettings.OfflineSamplesDirectory.Property)));
             var samplesUI = new SamplesWindow(archive, repository);
             var interactor = new ViewSamplesInteractor(samplesUI, MessageService.Instance);
-            var offlineEnabled = SettingsRepository.Instance.GetSetting(SamplesSettings.OfflineSamplesActive.Collection,
+            var offlineEnabled = (bool)SettingsRepository.Instance.GetSetting(SamplesSettings.OfflineSamplesActive.Collection,
                                                                         SamplesSettings.OfflineSamplesActive.Property);
             var requestMessageOnline = new ViewSamplesRequestMessage(repository.Feeds, archive.Feeds, offlineEnabled);
             ViewSamplesResponseMessage responseMessageOnline = interactor.Handle(requestMessageOnline);

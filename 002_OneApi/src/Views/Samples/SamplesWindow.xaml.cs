@@ -306,7 +306,7 @@ namespace OneApi.Views.Samples
             {
                 dataContext.SampleViewModel.ShowURI = Visibility.Collapsed;
                 var emptySample = new Sample();
-                dataContext.SampleViewModel.Consume(emptySample, DependencyState.Installed);
+                dataContext.SampleViewModel.Consume(emptySample, DependencyState.Satisfied);
                 dataContext.FormViewModel.ProjectDirectory = string.Empty;
 
                 dataContext.SamplesVisibility = Visibility.Collapsed;
@@ -396,6 +396,14 @@ namespace OneApi.Views.Samples
             Hyperlink link = sender as Hyperlink;
             if (link != null)
                 link.TextDecorations = null;
+        }
+
+        /// <summary>
+        /// Ctrl+E: the search box takes the focus.
+        /// </summary>
+        void SearchCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            cb.Focus();
         }
 
         public static RoutedCommand SearchCommand = new RoutedCommand();
