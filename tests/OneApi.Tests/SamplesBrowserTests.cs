@@ -18,6 +18,7 @@ using OneApi.Core.Entities;
 using OneApi.Core.Entities.Search;
 using OneApi.Core.Interfaces;
 using OneApi.Gateways;
+using OneApi.Presentation.ViewModels;
 using OneApi.Services;
 using OneApi.UseCases;
 using Xunit;
@@ -80,6 +81,51 @@ namespace OneApi.Tests
             var log = Path.Combine(server.Root, "local/Intel/oneapi/Samples/Logs/log.txt");
             for (var tries = 0; tries < 50 && !(File.Exists(log) && File.ReadAllText(log).Contains("[WebException]")); tries++) Thread.Sleep(100);
             Assert.Contains("[WebException]", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public void ChoosingACategoryListsItsSamplesAndChoosingASampleProposesAFolderNameNotYetTaken()
+        {
+            var repository = SamplesRepository.Instance;
+            repository.Feeds = new List<IFeed> { new Feed("unknown", server.Url("latest/cpp.json")) };
+            var (response, _) = Browse(repository);
+            // The samples window's tree and list, as its handlers build them.
+            var root = new Category();
+            response.CategoryData.Categories.ForEach(root.Children.Add);
+            var tree = new SampleTreeViewModel(root);
+            var basic = tree.FirstGeneration.Single(category => category.Inspiration.Name == "Get Started").Children.Single();
+            basic.IsSelected = true;
+
+            var list = new SampleListViewModel(basic.Inspiration.Samples.ToList());
+            var shown = new SampleViewModel(new Sample());
+            shown.Consume(list.Samples[1].Inspiration, list.Samples[1].DependencyState);
+
+            Assert.Equal(new[] { "MatrixMul", "VectorAdd" }, list.Samples.Select(sample => sample.Name));
+            Assert.Equal("VectorAdd", shown.Name);
+            var location = Path.Combine(server.Root, "repos");
+            Directory.CreateDirectory(Path.Combine(location, "VectorAdd"));
+            Directory.CreateDirectory(Path.Combine(location, "VectorAdd1"));
+            Assert.Equal("VectorAdd2", WindowsOS.GetUniqueDirectoryPath(location, shown.Name));
+            // The search box takes the focus: the tree's selection is cleared.
+            tree.DeselectAll(tree.FirstGeneration.ToList());
+            Assert.False(basic.IsSelected);
+        }
+
+        [Fact]
+        public void TheOptionsPageWritesTheOfflineFolderAndItsSwitchToTheSettingsStore()
+        {
+            var settings = new SettingsRecorder();
+            var options = new OptionsViewModel(settings);
+            var changed = new List<string>();
+            options.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            options.OfflineSamplesDirectory = "/tmp/samples archive";
+            options.OfflineSamplesActive = false;
+
+            Assert.Equal("/tmp/samples archive", settings.GetSetting(SamplesSettings.OfflineSamplesDirectory.Collection, SamplesSettings.OfflineSamplesDirectory.Property));
+            Assert.Equal(false, settings.GetSetting(SamplesSettings.OfflineSamplesActive.Collection, SamplesSettings.OfflineSamplesActive.Property));
+            Assert.Equal("/tmp/samples archive", options.OfflineSamplesDirectory);
+            Assert.Equal(new[] { nameof(options.OfflineSamplesDirectory), nameof(options.OfflineSamplesActive) }, changed);
         }
 
         [Fact]
@@ -222,6 +268,18 @@ namespace OneApi.Tests
             public void SetDataContext(ICategoryData categoryData) => Data = categoryData;
         }
 
+        /// <summary>
+        /// Stands in for the host's settings store, which the settings repository reads and writes.
+        /// </summary>
+        private class SettingsRecorder : ISettingsRepository
+        {
+            private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+            public bool Initialized => true;
+            public void SetProperty(string collectionPath, string propertyName, bool value) => values[collectionPath + "/" + propertyName] = value;
+            public void SetProperty(string collectionPath, string propertyName, string value) => values[collectionPath + "/" + propertyName] = value;
+            public object GetSetting(string collection, string property) => values.TryGetValue(collection + "/" + property, out var value) ? value : null;
+            public ISettingsRepository SetStore(object store) => this;
+        }
         /// <summary>
         /// Stands in for Visual Studio, which hands the solution service its solution and document
         /// services: one object that takes the given host interfaces, records each call with its

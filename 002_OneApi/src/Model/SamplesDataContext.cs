@@ -9,39 +9,35 @@ namespace OneApi.Model
     /// </summary>
     public class SamplesDataContext : ViewModelBase
     {
-        private SampleTreeViewModel treeViewModel;
-        private SampleListViewModel listViewModel;
-        private SampleViewModel sampleViewModel;
-        private bool okEnabled;
-        private Visibility showIndexProgress;
-        private string samplesMessage;
-        private Visibility samplesVisibility;
-        private Visibility messageVisibility = Visibility.Collapsed;
+        public SamplesDataContext()
+        {
+            MessageVisibility = Visibility.Collapsed;
+        }
 
         public FormViewModel FormViewModel { get; } = new FormViewModel();
 
         public SampleTreeViewModel TreeViewModel
         {
-            get => treeViewModel;
-            set => Set(ref treeViewModel, value);
+            get => Get<SampleTreeViewModel>();
+            set => Set(value);
         }
 
         public SampleListViewModel ListViewModel
         {
-            get => listViewModel;
-            set => Set(ref listViewModel, value);
+            get => Get<SampleListViewModel>();
+            set => Set(value);
         }
 
         public SampleViewModel SampleViewModel
         {
-            get => sampleViewModel;
-            set => Set(ref sampleViewModel, value);
+            get => Get<SampleViewModel>();
+            set => Set(value);
         }
 
         public bool OkEnabled
         {
-            get => okEnabled;
-            set => Set(ref okEnabled, value);
+            get => Get<bool>();
+            set => Set(value);
         }
 
         /// <summary>
@@ -49,8 +45,8 @@ namespace OneApi.Model
         /// </summary>
         public Visibility ShowIndexProgress
         {
-            get => showIndexProgress;
-            set => Set(ref showIndexProgress, value);
+            get => Get<Visibility>();
+            set => Set(value);
         }
 
         /// <summary>
@@ -58,20 +54,20 @@ namespace OneApi.Model
         /// </summary>
         public string SamplesMessage
         {
-            get => samplesMessage;
-            set => Set(ref samplesMessage, value);
+            get => Get<string>();
+            set => Set(value);
         }
 
         public Visibility SamplesVisibility
         {
-            get => samplesVisibility;
-            set => Set(ref samplesVisibility, value);
+            get => Get<Visibility>();
+            set => Set(value);
         }
 
         public Visibility MessageVisibility
         {
-            get => messageVisibility;
-            set => Set(ref messageVisibility, value);
+            get => Get<Visibility>();
+            set => Set(value);
         }
     }
 }

@@ -9,8 +9,6 @@ namespace OneApi.Presentation.ViewModels
     /// </summary>
     public class CategoryViewModel : ViewModelBase
     {
-        private bool isSelected;
-
         public CategoryViewModel(ICategory category)
         {
             Inspiration = category;
@@ -23,8 +21,8 @@ namespace OneApi.Presentation.ViewModels
 
         public bool IsSelected
         {
-            get => isSelected;
-            set => Set(ref isSelected, value);
+            get => Get<bool>();
+            set => Set(value);
         }
     }
 }

@@ -5,19 +5,16 @@ namespace OneApi.Presentation.ViewModels
     /// </summary>
     public class FormViewModel : ViewModelBase
     {
-        private string projectLocation;
-        private string projectDirectory;
-
         public string ProjectLocation
         {
-            get => projectLocation;
-            set => Set(ref projectLocation, value);
+            get => Get<string>();
+            set => Set(value);
         }
 
         public string ProjectDirectory
         {
-            get => projectDirectory;
-            set => Set(ref projectDirectory, value);
+            get => Get<string>();
+            set => Set(value);
         }
     }
 }

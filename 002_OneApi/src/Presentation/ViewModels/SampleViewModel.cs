@@ -13,10 +13,6 @@ namespace OneApi.Presentation.ViewModels
     public class SampleViewModel : ViewModelBase
     {
         private readonly object key = new object();
-        private ISample inspiration;
-        private bool isSelected;
-        private Visibility showURI;
-        private DependencyState dependencyState;
 
         public SampleViewModel(ISample sample)
         {
@@ -25,28 +21,28 @@ namespace OneApi.Presentation.ViewModels
 
         public ISample Inspiration
         {
-            get => inspiration;
-            private set => Set(ref inspiration, value);
+            get => Get<ISample>();
+            private set => Set(value);
         }
 
         public string Name => Inspiration.ID;
 
         public bool IsSelected
         {
-            get => isSelected;
-            set => Set(ref isSelected, value);
+            get => Get<bool>();
+            set => Set(value);
         }
 
         public Visibility ShowURI
         {
-            get => showURI;
-            set => Set(ref showURI, value);
+            get => Get<Visibility>();
+            set => Set(value);
         }
 
         public DependencyState DependencyState
         {
-            get => dependencyState;
-            set => Set(ref dependencyState, value);
+            get => Get<DependencyState>();
+            set => Set(value);
         }
 
         /// <summary>

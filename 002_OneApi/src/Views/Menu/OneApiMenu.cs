@@ -32,7 +32,14 @@ namespace OneApi.Views.Menu
             await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync(package.DisposalToken);
             var commandService = await package.GetServiceAsync(typeof(IMenuCommandService)) as IMenuCommandService;
             Assumes.Present(commandService);
-            IOneApiOptions options = new OneApiOptions(package);
+            Register(commandService, new OneApiOptions(package), solutionService);
+        }
+
+        /// <summary>
+        /// One command for each handler, in the command set of the command table.
+        /// </summary>
+        public static void Register(IMenuCommandService commandService, IOneApiOptions options, ISolutionService solutionService)
+        {
             new List<CommandHandlerPair>
             {
                 new CommandHandlerPair(SamplesCommandId, Commands.OpenSamplesDialog),

@@ -5,6 +5,7 @@ using NLog;
 
 using OneApi.Core.Constants;
 using OneApi.Core.Contracts;
+using OneApi.Core.Contracts.MessageQueue;
 using OneApi.Core.Dto;
 using OneApi.Core.Entities;
 using OneApi.Core.Entities.Search;
@@ -122,7 +123,12 @@ namespace OneApi.Views.Samples
             var sample = (DataContext as SamplesDataContext).SampleViewModel.Inspiration;
 
             await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
-            await OpenSampleAsync(output, solutionService, sample);
+            var response = await OpenSampleAsync(output, solutionService, sample);
+            if (!response.Success)
+            {
+                MessageService.Instance.EnQueue(new OneApiMessage(MessageType.Information | MessageType.Dialog,
+                    string.Join(Environment.NewLine, response.Errors), "Open Sample"));
+            }
             Close();
         }
 
@@ -215,8 +221,7 @@ namespace OneApi.Views.Samples
 
             var dataSet = new List<ISample>();
             ICategory rootCategory = new Category();
-            // The default location is %UserProfile%\source\repos\ with the trailing separator that
-            // OpenSampleAsync depends on.
+            // The default location is %UserProfile%\source\repos\.
             string parentDirectory = Environment.GetEnvironmentVariable("UserProfile") + @"\source\repos\";
 
             categoryData.Categories.ForEach(category => rootCategory.Children.Add(category));
@@ -262,9 +267,13 @@ namespace OneApi.Views.Samples
             SamplesDataContext = samplesDataContext;
         }
 
+        /// <summary>
+        /// The dialog opens once the command that made it has finished (and titled it), so that
+        /// command never runs on after OK has hidden it.
+        /// </summary>
         public void ShowView()
         {
-            ShowDialog();
+            Dispatcher.BeginInvoke(new Action(() => ShowDialog()));
         }
 
         /// <summary>
@@ -320,8 +329,8 @@ namespace OneApi.Views.Samples
             string selectedSampleName = ProjectDirectoryName(SamplesDataContext.FormViewModel.ProjectDirectory);
             // The input and output directories are the same path, so the CMake generator writes
             // its project next to the sources it reads.
-            var inDir_DirectoryInfo = new DirectoryInfo(SamplesDataContext.FormViewModel.ProjectLocation + selectedSampleName);
-            var outDir_DirectoryInfo = new DirectoryInfo(SamplesDataContext.FormViewModel.ProjectLocation + selectedSampleName);
+            var inDir_DirectoryInfo = new DirectoryInfo(Path.Combine(SamplesDataContext.FormViewModel.ProjectLocation, selectedSampleName));
+            var outDir_DirectoryInfo = new DirectoryInfo(Path.Combine(SamplesDataContext.FormViewModel.ProjectLocation, selectedSampleName));
             // Registering the output makes the interactor's messages appear in the general output
             // pane and status bar.
             MessageService.Instance.Register(output);
