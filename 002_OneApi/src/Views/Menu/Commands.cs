@@ -45,8 +45,8 @@ namespace OneApi.Views.Menu
             // so the user knows the catalogue came from the local archive.
             if (!responseMessageOnline.Online)
                 samplesUI.Title += " (Offline)";
-            // The data context is set after Handle returns, so anything that runs inside Handle
-            // sees the window before its data is filled.
+            // The data context is set after Handle returns; the window shows itself once this
+            // command has finished.
             samplesUI.SetDataContext(responseMessageOnline.CategoryData);
         }
 

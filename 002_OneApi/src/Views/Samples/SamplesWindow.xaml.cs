@@ -5,7 +5,6 @@ using NLog;
 
 using OneApi.Core.Constants;
 using OneApi.Core.Contracts;
-using OneApi.Core.Contracts.MessageQueue;
 using OneApi.Core.Dto;
 using OneApi.Core.Entities;
 using OneApi.Core.Entities.Search;
@@ -123,12 +122,7 @@ namespace OneApi.Views.Samples
             var sample = (DataContext as SamplesDataContext).SampleViewModel.Inspiration;
 
             await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
-            var response = await OpenSampleAsync(output, solutionService, sample);
-            if (!response.Success)
-            {
-                MessageService.Instance.EnQueue(new OneApiMessage(MessageType.Information | MessageType.Dialog,
-                    string.Join(Environment.NewLine, response.Errors), "Open Sample"));
-            }
+            await OpenSampleAsync(output, solutionService, sample);
             Close();
         }
 
