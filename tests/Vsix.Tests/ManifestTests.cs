@@ -92,9 +92,10 @@ namespace Vsix.Tests
                 string code = Code(file);
                 foreach (Match m in PackageRegistration.Matches(code))
                 {
-                    // The attribute block: the attribute lines above the class that PackageRegistration marks.
+                    // The attribute block: the attribute (and #pragma) lines above the class that PackageRegistration marks.
                     var cls = new Regex(@"\bclass\s+(\w+)").Match(code, m.Index);
-                    var lines = code.Substring(0, cls.Index).Split('\n').Reverse().Skip(1).TakeWhile(l => l.Trim().Length == 0 || l.Trim().StartsWith("["));
+                    var lines = code.Substring(0, cls.Index).Split('\n').Reverse().Skip(1).Select(l => l.Trim())
+                        .TakeWhile(l => l.Length == 0 || l[0] == '[' || l[0] == '#');
                     string block = string.Join("\n", lines);
                     var guid = Regex.Match(block, @"\bGuid\s*\(\s*(?:""(?<value>[^""]+)""|(?<name>[\w.]+))\s*\)");
                     var menu = Regex.Match(block, @"ProvideMenuResource(?:Attribute)?\s*\(\s*""([^""]+)""");
@@ -111,11 +112,11 @@ namespace Vsix.Tests
             return new[] { file }.Concat(Sources).Select(f => pattern.Match(Code(f))).First(m => m.Success).Groups[1].Value;
         }
 
-        /// <summary>The project that builds a file (full path of its .csproj, which may not exist yet).</summary>
+        /// <summary>The project that builds a file or compiles a command table (full path of its .csproj, which may not exist yet).</summary>
         private static string Owner(string file)
         {
             var covering = Directory.EnumerateFiles(Root, "*.csproj", SearchOption.AllDirectories).Where(Ours)
-                .SelectMany(p => XDocument.Load(p).Descendants("Compile").Select(c => (Project: p, Prefix: Full(Path.GetDirectoryName(p), Stem((string)c.Attribute("Include"))))))
+                .SelectMany(p => XDocument.Load(p).Descendants().Where(e => e.Name == "Compile" || e.Name == "VSCTCompile").Select(c => (Project: p, Prefix: Full(Path.GetDirectoryName(p), Stem((string)c.Attribute("Include"))))))
                 .Where(c => c.Prefix != null && file.StartsWith(c.Prefix, StringComparison.Ordinal))
                 .OrderByDescending(c => c.Prefix.Length).Select(c => c.Project).FirstOrDefault();
             if (covering != null)
