@@ -37,7 +37,7 @@ namespace OneApi.Views.Menu
                                                     SamplesSettings.OfflineSamplesDirectory.Property)));
             var samplesUI = new SamplesWindow(archive, repository);
             var interactor = new ViewSamplesInteractor(samplesUI, MessageService.Instance);
-            var offlineEnabled = SettingsRepository.Instance.GetSetting(SamplesSettings.OfflineSamplesActive.Collection,
+            var offlineEnabled = (bool)SettingsRepository.Instance.GetSetting(SamplesSettings.OfflineSamplesActive.Collection,
                                                                         SamplesSettings.OfflineSamplesActive.Property);
             var requestMessageOnline = new ViewSamplesRequestMessage(repository.Feeds, archive.Feeds, offlineEnabled);
             ViewSamplesResponseMessage responseMessageOnline = interactor.Handle(requestMessageOnline);
@@ -45,8 +45,8 @@ namespace OneApi.Views.Menu
             // so the user knows the catalogue came from the local archive.
             if (!responseMessageOnline.Online)
                 samplesUI.Title += " (Offline)";
-            // The data context is set after Handle returns, so anything that runs inside Handle
-            // sees the window before its data is filled.
+            // The data context is set after Handle returns; the window shows itself once this
+            // command has finished.
             samplesUI.SetDataContext(responseMessageOnline.CategoryData);
         }
 

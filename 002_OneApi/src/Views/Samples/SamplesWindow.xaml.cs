@@ -215,8 +215,7 @@ namespace OneApi.Views.Samples
 
             var dataSet = new List<ISample>();
             ICategory rootCategory = new Category();
-            // The default location is %UserProfile%\source\repos\ with the trailing separator that
-            // OpenSampleAsync depends on.
+            // The default location is %UserProfile%\source\repos\.
             string parentDirectory = Environment.GetEnvironmentVariable("UserProfile") + @"\source\repos\";
 
             categoryData.Categories.ForEach(category => rootCategory.Children.Add(category));
@@ -262,9 +261,13 @@ namespace OneApi.Views.Samples
             SamplesDataContext = samplesDataContext;
         }
 
+        /// <summary>
+        /// The dialog opens once the command that made it has finished (and titled it), so that
+        /// command never runs on after OK has hidden it.
+        /// </summary>
         public void ShowView()
         {
-            ShowDialog();
+            Dispatcher.BeginInvoke(new Action(() => ShowDialog()));
         }
 
         /// <summary>
@@ -306,7 +309,7 @@ namespace OneApi.Views.Samples
             {
                 dataContext.SampleViewModel.ShowURI = Visibility.Collapsed;
                 var emptySample = new Sample();
-                dataContext.SampleViewModel.Consume(emptySample, DependencyState.Installed);
+                dataContext.SampleViewModel.Consume(emptySample, DependencyState.Satisfied);
                 dataContext.FormViewModel.ProjectDirectory = string.Empty;
 
                 dataContext.SamplesVisibility = Visibility.Collapsed;
@@ -320,8 +323,8 @@ namespace OneApi.Views.Samples
             string selectedSampleName = ProjectDirectoryName(SamplesDataContext.FormViewModel.ProjectDirectory);
             // The input and output directories are the same path, so the CMake generator writes
             // its project next to the sources it reads.
-            var inDir_DirectoryInfo = new DirectoryInfo(SamplesDataContext.FormViewModel.ProjectLocation + selectedSampleName);
-            var outDir_DirectoryInfo = new DirectoryInfo(SamplesDataContext.FormViewModel.ProjectLocation + selectedSampleName);
+            var inDir_DirectoryInfo = new DirectoryInfo(Path.Combine(SamplesDataContext.FormViewModel.ProjectLocation, selectedSampleName));
+            var outDir_DirectoryInfo = new DirectoryInfo(Path.Combine(SamplesDataContext.FormViewModel.ProjectLocation, selectedSampleName));
             // Registering the output makes the interactor's messages appear in the general output
             // pane and status bar.
             MessageService.Instance.Register(output);
@@ -396,6 +399,14 @@ namespace OneApi.Views.Samples
             Hyperlink link = sender as Hyperlink;
             if (link != null)
                 link.TextDecorations = null;
+        }
+
+        /// <summary>
+        /// Ctrl+E: the search box takes the focus.
+        /// </summary>
+        void SearchCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            cb.Focus();
         }
 
         public static RoutedCommand SearchCommand = new RoutedCommand();
