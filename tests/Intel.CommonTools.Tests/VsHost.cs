@@ -12,8 +12,9 @@ static class VsHost
 {
   // The packages the shell reports installed (IVsShell.IsPackageInstalled).
   internal static readonly HashSet<Guid> InstalledPackages = new HashSet<Guid>();
-  // The configuration hive the shell gives packages (ApplicationRegistryRoot), under HKCU.
-  internal const string ConfigurationRoot = @"Software\Microsoft\VisualStudio\17.0_Config";
+  // The configuration hive the shell gives packages (ApplicationRegistryRoot), under HKCU (which Mono
+  // keeps in the user's home whatever MONO_REGISTRY_PATH says: tests remove what they make there).
+  internal const string ConfigurationRoot = @"Software\IntelCommonToolsTests\17.0_Config";
   internal static readonly IOleServiceProvider Services = new ShellServices();
 
   static VsHost()
