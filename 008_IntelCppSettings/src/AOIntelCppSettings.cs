@@ -7,7 +7,6 @@ using Microsoft.VisualStudio.Shell;
 using Microsoft.Win32;
 using Intel.Misc.Utilities;
 using Intel.Misc.Utilities.Cpp;
-using Intel.Cpp.RegCleaner;
 
 namespace Intel.Cpp.Settings
 {
@@ -198,6 +197,30 @@ namespace Intel.Cpp.Settings
             _converterpage.SaveSettingsToStorage();
             ConverterPage.ReloadRequired = true;
         }
+
+        /// <summary>
+        /// The level is kept as a GapLevel value and read back by its name.
+        /// </summary>
+        private int gapLevel;
+
+        public string GetGapLevel()
+        {
+            return ((GapLevel)gapLevel).ToString();
+        }
+
+        public void SetGapLevel(int level)
+        {
+            gapLevel = level;
+        }
+
+        // Compilation Settings
+        public bool SuppressCompilerWarnings { get; set; }
+        public string SuppressRemarkIds { get; set; }
+        public bool SendRemarksToFile { get; set; }
+        public string RemarksFile { get; set; }
+        public bool ShowGapDialog { get; set; }
+        public bool ShowGapIpoDialog { get; set; }
+        public bool ShowGapEndDialog { get; set; }
         /// <summary>
         /// Shared by every instance, so cached latest toolsets survive across Init calls.
         /// </summary>

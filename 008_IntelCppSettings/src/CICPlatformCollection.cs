@@ -20,14 +20,14 @@ namespace Intel.Cpp.Settings
     {
         /// <summary>
         /// Sort rank for suite names used by CICPlatformObj's comparer. Names absent from this list
-        /// get rank 0, as do "19.2" and "2026".
+        /// get rank 0, as does "19.2".
         /// </summary>
         public static readonly NameValueCollection SuitesList = new NameValueCollection()
         {
             {"19.2", "0" },
             {"2024", "2" },
             {"2025", "3" },
-            {"2026", "0"}
+            {"2026", "4"}
         };
         #region Constructor
 

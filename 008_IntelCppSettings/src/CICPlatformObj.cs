@@ -17,8 +17,7 @@ namespace Intel.Cpp.Settings
     {
         #region Properties
         /// <summary>
-        /// Keys are ordered by SuitesList rank through this object's Compare. Names with equal rank
-        /// compare as equal, so adding a second such name throws a duplicate key error.
+        /// Keys are ordered by SuitesList rank through this object's Compare, then by name.
         /// </summary>
         public SortedDictionary<string, CICSuite> MapSuites{ get; }
 
@@ -97,8 +96,9 @@ namespace Intel.Cpp.Settings
             int.TryParse(CICPlatformCollection.SuitesList.Get(y), out var yOrder);
 
             // Example: "2025" (3) against "2024" (2) gives 1, so 2024 sorts first. Ranks are
-            // small, so the subtraction cannot overflow.
-            return xOrder - yOrder;
+            // small, so the subtraction cannot overflow. Different names of equal rank ("19.2",
+            // "19.2-ICX") stay different suites.
+            return xOrder != yOrder ? xOrder - yOrder : string.CompareOrdinal(x, y);
         }
 
         #endregion

@@ -10,6 +10,8 @@ using System.Diagnostics.CodeAnalysis;
 using Intel.Misc.Utilities.ToolsOptions;
 using Intel.Misc.Utilities;
 using System.Resources;
+using SYCLToolsets.ToolOptions;
+using SYCLToolsets.ToolOptions.Pages;
 
 
 namespace Intel.Cpp.Settings
@@ -31,7 +33,7 @@ namespace Intel.Cpp.Settings
     private TextBox txtEnvironment;
     private Panel panel1;
     private Label lblPlatform;
-    private MyDataGridView dataGridView;
+    private DataGridViewEx dataGridView;
     private ComboBox comboPlatform;
     private Label labelNoCompilers;
     /// <summary>
@@ -498,7 +500,7 @@ namespace Intel.Cpp.Settings
       this.btnEnv = new System.Windows.Forms.Button();
       this.lblCompInfo = new System.Windows.Forms.Label();
       this.txtCompInfo = new System.Windows.Forms.TextBox();
-      this.dataGridView = new Intel.Misc.Utilities.ToolsOptions.MyDataGridView();
+      this.dataGridView = new DataGridViewEx();
       this.labelNoCompilers = new System.Windows.Forms.Label();
       this.txtEnvToolTip = new System.Windows.Forms.ToolTip(this.components);
       this.groupBox.SuspendLayout();

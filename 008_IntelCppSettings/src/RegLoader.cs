@@ -260,7 +260,7 @@ namespace Intel.Cpp.Settings
             }
 
             // It seems like in CTP vcpkgs only the platform/toolkit binaries are copied but not the registry info
-            var existsInFileSystem = Utilities.ExistsFolderInVCTargets(toolsetRegistrySubkey);
+            var existsInFileSystem = Utilities.ExistsFolderInVCTargetsVs2017(toolsetRegistrySubkey);
             if (existsInFileSystem)
             {
                 IntelValidToolsets.Add(fixedToolsetName, platform);

@@ -104,7 +104,7 @@ namespace Intel.Misc.Utilities
 		/// </summary>
 		/// <param name="platformName"></param>
 		/// <returns></returns>
-		public static string GetVCPlatformName(string platformName)
+		public static string GetVCPlatformName(this string platformName)
 		{
 			// Input is matched case-insensitively. Anything other than x86, IA32, Win32, EM64T or
 			// x64 throws.
@@ -148,7 +148,7 @@ namespace Intel.Misc.Utilities
 		/// </summary>
 		/// <param name="platformName"></param>
 		/// <returns></returns>
-		public static string GetICPlatformName(string platformName)
+		public static string GetICPlatformName(this string platformName)
 		{
 			if (string.IsNullOrEmpty(platformName))
 				throw new ArgumentNullException(@"platformName");
@@ -236,7 +236,6 @@ namespace Intel.Misc.Utilities
 						return "EM64T";
 					case "IA32":
 					case "EM64T":
-					case "ITANIUM":
 						return name;
 				}
 			}

@@ -6,7 +6,7 @@ namespace Intel.Cpp.Ide.Common {
     /// Always opens the 32-bit registry view of HKLM, even from a 64-bit process, so reads see the
     /// same keys either way. Each access opens a new key the caller must dispose.
     /// </summary>
-    internal static class CIDRegistry {
+    public static class CIDRegistry {
         /// <summary>
         /// Functions to open Registry keys
         /// </summary>

@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Intel.Cpp.Settings;
+using Intel.Misc.Utilities.Cpp;
+using Microsoft.Win32;
+using Xunit;
+
+// The C++ settings package (008) on a made registry (Mono's file store under MONO_REGISTRY_PATH) and
+// made toolset folders. RegLoader reads the registry once per process, so the fixture makes it first.
+public class MadeSuites : IDisposable
+{
+  internal const string Icx2024 = "Intel C++ Compiler 2024", Icx2026 = "Intel C++ Compiler 2026", Icx2021 = "Intel C++ Compiler 2021", Icl192 = "Intel C++ Compiler 19.2";
+  internal const string Build2024 = "{A0000000-0000-0000-0000-000000002024}", Build2024Old = "{B0000000-0000-0000-0000-000000002024}";
+  internal readonly AOIntelCppSettings Settings = new AOIntelCppSettings();
+  // The pages as the package hands them to the automation object; their DialogPage part is Visual
+  // Studio's, which Mono cannot make.
+  internal readonly CompilersPage Compilers = (CompilersPage)FormatterServices.GetUninitializedObject(typeof(CompilersPage));
+  internal readonly ConverterPage Converter = (ConverterPage)FormatterServices.GetUninitializedObject(typeof(ConverterPage));
+
+  public MadeSuites()
+  {
+    Dispose();
+    string programFiles = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+    Environment.SetEnvironmentVariable("ProgramFiles", programFiles);
+    foreach (var toolset in new[] { "Win32|" + Icx2024, "x64|" + Icx2024, "Win32|" + Icx2026, "x64|" + Icx2026, "Win32|" + Icx2021, "Win32|" + Icl192 })
+      Directory.CreateDirectory(programFiles + @"\MSBuild\Microsoft.Cpp\v4.0\v120\Platforms\" + toolset.Replace("|", @"\PlatformToolsets\"));
+
+    Build(@"Suites\2024\" + Build2024, 2024, 1, 5, Icx2024, "IA32", "EM64T");
+    Build(@"Suites\2024\" + Build2024Old, 2024, 0, 3, Icx2024, "IA32");
+    // ITANIUM has no Visual C++ platform: it is skipped.
+    Build(@"Suites\2026\{C0000000-0000-0000-0000-000000002026}", 2026, 0, 7, Icx2026, "IA32", "EM64T", "ITANIUM");
+    Build(@"Suites\19.2\{D0000000-0000-0000-0000-000000000192}", 19, 2, 1, Icl192, "IA32");
+    // A 19.2 build under 1ASuites is the "-ICX" suite.
+    Build(@"1ASuites\19.2\{E0000000-0000-0000-0000-000000000192}", 19, 2, 2, Icx2021, "IA32");
+
+    using (var user = Registry.CurrentUser.CreateSubKey(@"Software\Intel\Suites"))
+    {
+      user.CreateSubKey(@"SelectedTools\VS17\2024\C++\IA32").SetValue("Revision", 3, RegistryValueKind.DWord);
+      user.CreateSubKey(@"2024\" + Build2024 + @"\C++\EM64T\VS17").SetValue("DefaultOptions", "/O3");
+    }
+
+    VsHost.Start();
+    VsHost.Dte["GetObject"] = args => (string)args[0] == "IntelIcxCppOptions" ? Settings : null;
+    Compilers.LoadSettingsFromStorage();
+    Settings.Init(Compilers, Converter);
+  }
+
+  // Mono keeps HKCU in the user's home whatever MONO_REGISTRY_PATH says: the keys made here go.
+  public void Dispose()
+  {
+    foreach (var key in new[] { @"Software\Intel\Suites", @"Software\Intel\1ASuites", @"Software\Intel\IDE\C++\192" })
+    {
+      Registry.CurrentUser.DeleteSubKeyTree(key, false);
+      RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).DeleteSubKeyTree(key, false);
+    }
+  }
+
+  static void Build(string key, int major, int minor, int revision, string toolset, params string[] platforms)
+  {
+    using (var cpp = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).CreateSubKey(@"Software\Intel\" + key + @"\C++"))
+    {
+      cpp.SetValue("Major Version", major, RegistryValueKind.DWord);
+      cpp.SetValue("Minor Version", minor, RegistryValueKind.DWord);
+      cpp.SetValue("Revision", revision, RegistryValueKind.DWord);
+      cpp.SetValue("ProductDir", @"C:\Program Files (x86)\Intel\oneAPI\compiler");
+      cpp.SetValue("PlatformToolset", toolset);
+      foreach (string platform in platforms)
+      {
+        var platformKey = cpp.CreateSubKey(platform);
+        platformKey.SetValue("DisplayString", "Intel C++ " + major + "." + minor + "." + revision + " " + platform);
+        platformKey.SetValue("CompilerInfo", "Build " + revision);
+        platformKey.CreateSubKey("VS17").SetValue("DefaultOptions", "/QxHost");
+      }
+    }
+  }
+}
+
+public class CompilerSettingsTests : IClassFixture<MadeSuites>
+{
+  readonly MadeSuites made;
+  public CompilerSettingsTests(MadeSuites made) { this.made = made; }
+
+  [Fact]
+  public void LoaderGivesTheSuitesPerPlatformWithThePerUserChoice()
+  {
+    Assert.Equal(new[] { "Win32", "x64" }, made.Settings.GetPlatforms());
+    // Ordered by rank; suites of one rank ("19.2" and the 1ASuites "19.2-ICX") stay apart.
+    Assert.Equal(new[] { "19.2", "19.2-ICX", "2024", "2026" }, RegLoader.MapPlatforms["IA32"].MapSuites.Keys);
+    Assert.Equal(new[] { "2024", "2026" }, RegLoader.MapPlatforms["EM64T"].MapSuites.Keys);
+    Assert.Equal(made.Settings.GetIntelToolsets("IA32").OrderBy(t => t), new[] { MadeSuites.Icl192, MadeSuites.Icx2021, MadeSuites.Icx2024, MadeSuites.Icx2026 });
+
+    CICSuite ia32 = RegLoader.MapPlatforms["IA32"].MapSuites["2024"], em64t = RegLoader.MapPlatforms["EM64T"].MapSuites["2024"];
+    Assert.Equal(3, ia32.SelectedRevision);
+    Assert.Equal(new[] { 3, 5, int.MaxValue }, ia32.MapCompilers.Keys);
+    Assert.Equal(5, ((CICLatestCompiler)ia32.MapCompilers[int.MaxValue]).Parent.Revision);
+    Assert.Equal(int.MaxValue, em64t.SelectedRevision);
+    Assert.Equal("/O3", em64t.GetCompiler(5).DefaultOptions);
+    Assert.Equal("/QxHost", em64t.GetCompiler(5).HKLMDefaultOptions);
+    Assert.Equal("Intel C++ 2024.1.5 EM64T", made.Settings.GetSelectedCompiler("x64", MadeSuites.Icx2024).DisplayString);
+    Assert.Equal(MadeSuites.Icx2026, made.Settings.GetLatestPlatformToolset("Win32"));
+  }
+
+  [Fact]
+  public void AutomationObjectAnswersWhetherAToolsetIsValid()
+  {
+    // Through DTE.GetObject("IntelIcxCppOptions"), as the utilities ask.
+    Assert.True(Toolsets.ToolsetIsValid(MadeSuites.Icx2024, "x64", true));
+    Assert.True(Toolsets.ToolsetIsValid(MadeSuites.Icx2021, "Win32", true));
+    Assert.False(Toolsets.ToolsetIsValid(MadeSuites.Icx2021, "x64", true));
+    Assert.False(Toolsets.ToolsetIsValid("Intel C++ Compiler 2025", "Win32", true));
+  }
+
+  [Fact]
+  public void ConverterDefaultIsTheNewestToolsetUntilTheUserSetsOne()
+  {
+    // 1ASuites comes before Suites; within one, the highest version wins.
+    Assert.Equal(MadeSuites.Icx2021, made.Settings.GetConverterDefaultPlatformToolset("Win32"));
+    Assert.Equal(MadeSuites.Icx2026, made.Settings.GetConverterDefaultPlatformToolset("x64"));
+
+    made.Settings.SetConverterDefaultPlatformToolset("Win32", MadeSuites.Icx2024);
+    made.Settings.SetConverterDefaultPlatformToolset("x64", "Intel C++ Compiler 2025");
+    Assert.True(ConverterPage.ReloadRequired);
+    Assert.Equal(MadeSuites.Icx2024, made.Settings.GetConverterDefaultPlatformToolset("Win32"));
+    Assert.Equal(MadeSuites.Icx2026, made.Settings.GetConverterDefaultPlatformToolset("x64"));
+  }
+
+  [Fact]
+  public void CompilersControlShowsTheSuitesAndSavingWritesThePerUserChoice()
+  {
+    // The page activates as in the Options dialog: from then on it edits a copy of the loaded suites.
+    made.Compilers.LoadSettingsFromStorage();
+    using (var form = new Form())
+    {
+      var control = new CompilersControl(made.Compilers);
+      form.Controls.Add(control);
+      form.Show();
+      Application.DoEvents();
+
+      var platforms = (ComboBox)control.Controls.Find("comboPlatform", true).Single();
+      var grid = (DataGridView)control.Controls.Find("dataGridView", true).Single();
+      Assert.Equal(new[] { "Win32", "x64 (Windows)" }, platforms.Items.Cast<object>().Select(platforms.GetItemText));
+      Assert.Equal(new[] { MadeSuites.Icl192, MadeSuites.Icx2021, MadeSuites.Icx2024, MadeSuites.Icx2026 }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value.ToString()));
+      DataGridViewRow row = grid.Rows[2];
+      Assert.Equal(3, ((CICCompiler)row.Cells[1].Value).Revision);
+
+      // The user picks the newer build of 2024 in the combo; the grid commits its text.
+      grid.CurrentCell = row.Cells[1];
+      row.Cells[1].Value = "Intel C++ 2024.1.5 IA32";
+      made.Compilers.SaveSettingsToStorage();
+      using (var selected = Registry.CurrentUser.OpenSubKey(@"Software\Intel\Suites\SelectedTools\VS17\2024\C++\IA32"))
+        Assert.Equal(5, selected.GetValue("Revision"));
+
+      // Latest is no revision.
+      row.Cells[1].Value = "<Latest>";
+      made.Compilers.SaveSettingsToStorage();
+      using (var selected = Registry.CurrentUser.OpenSubKey(@"Software\Intel\Suites\SelectedTools\VS17\2024\C++\IA32"))
+        Assert.Null(selected.GetValue("Revision"));
+    }
+  }
+}
