@@ -277,9 +277,8 @@ namespace Intel.CommonTools
                 throw new ArgumentNullException(nameof(frame));
 
             object value;
-            // Throws if the frame has no SP frame property; the cast then assumes the value is an
-            // IVsUserContext.
-            ErrorHandler.ThrowOnFailure(frame.GetProperty((int)__VSFPROPID.VSFPROPID_SPFrame, out value));
+            // Throws if the frame has no user context.
+            ErrorHandler.ThrowOnFailure(frame.GetProperty((int)__VSFPROPID.VSFPROPID_UserContext, out value));
             IVsUserContext userContext = (IVsUserContext)value;
             ErrorHandler.ThrowOnFailure(userContext.RemoveAttribute("keyword", null));
             ErrorHandler.ThrowOnFailure(userContext.AddAttribute(VSUSERCONTEXTATTRIBUTEUSAGE.VSUC_Usage_LookupF1, "keyword", keyword));
@@ -314,6 +313,7 @@ namespace Intel.CommonTools
 
         EnvDTE.vsBuildScope buildScope;
         bool showToolWindow = false;
+        readonly HashSet<string> parsedProjects = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         protected IntelCommonPkg package;
         internal Options options;
 
@@ -344,6 +344,7 @@ namespace Intel.CommonTools
         {
             this.buildScope = Scope;
             this.showToolWindow = false;
+            this.parsedProjects.Clear();
         }
 
         /// <summary>
@@ -402,10 +403,6 @@ namespace Intel.CommonTools
         /// </summary>
         internal void OnCppBuildProjConfigDone(ProjectEx project, DateTime tick)
         {
-            // if we are in Debug or Release mode but in the Build Batch, ignore this event, because we get some callbacks twice
-            if (buildScope == EnvDTE.vsBuildScope.vsBuildScopeSolution && showToolWindow)
-                return;
-
             ////
             // comparatively ferhaps long running task - parse c++ optreports
             //
@@ -422,7 +419,7 @@ namespace Intel.CommonTools
             string config = DteUtilities.GetActiveConfigurationName(project.Project);
             var cppConfig = (Microsoft.VisualStudio.VCProjectEngine.VCConfiguration)cppProject.Configurations.Item(config);
 
-            string OptimizationDiagnosticLevel = PropHelper.TryGetProperty(cppConfig, "VCCLCompilerTool", "OptimizationDiagnosticLevel");
+            string OptimizationDiagnosticLevel = PropHelper.TryGetProperty(cppConfig, "VCCLCompilerTool", "OptimizationDiagnosticLevel", true);
             if (!String.IsNullOrEmpty(OptimizationDiagnosticLevel)
                 && !OptimizationDiagnosticLevel.Equals("Disable"))
             {
@@ -438,6 +435,11 @@ namespace Intel.CommonTools
                 string SolutionPath = ids.Item1;
                 string ProjectPath = ids.Item2;
 
+                // A batch build calls back twice for a project: its reports are parsed once per
+                // build, and every project of a solution build is parsed.
+                if (!parsedProjects.Add(ProjectPath))
+                    return;
+
                 MessageParser.ParseOptReports(LogFilesList,
                                               SolutionPath,
                                               ProjectPath,
@@ -450,8 +452,7 @@ namespace Intel.CommonTools
                                                  OptimizationDiagnosticLevel);
                     // Set only when the diagnostic level is enabled, so OnBuildDone opens the
                     // panes after a solution build only if some C++ or Fortran project produced
-                    // reports; it also makes later C++ callbacks of the same solution build return
-                    // early.
+                    // reports.
                     this.showToolWindow = true;
             }
             else

@@ -51,8 +51,8 @@ namespace Intel.CommonTools
             this.ProjectName = currProject.name;
             this.Position = new Position(file, (int)line, (int)column, currProject.fullPath);
             // The node counts as internal only when its full path hashes to a file registered in
-            // the project.
-            this.IsInternal = currProject.projectFiles.ContainsKey(this.Position.FullFilePath.GetHashCode());
+            // the project; a project that was not found has no files.
+            this.IsInternal = currProject.projectFiles != null && currProject.projectFiles.ContainsKey(this.Position.FullFilePath.GetHashCode());
             // An empty string leaves childrenIds null, not an empty list. Child ids are registered
             // here even before the child object exists, so the child later gets the same number.
             if (childrens.Length > 0)

@@ -85,8 +85,8 @@ namespace Intel.CommonTools
                 if (this.IsInlined)
                 {
                     string inlineFile = string.Empty;
-                    // Line and column always come from the caller site; only the file name and the
-                    // compiler-generated flag depend on Site.
+                    // The link names the other end of the inlining: the caller site for a note at
+                    // the callee, the loop's own position for a note at the caller site.
                     int inlineLine = this.CallerSitePosition.Line;
                     int inlineColumn = this.CallerSitePosition.Column;
                     bool isNativLocation = this.CallerSitePosition.CompilerGenerated;
@@ -98,6 +98,8 @@ namespace Intel.CommonTools
                     else
                     {
                         inlineFile = this.Position.ShortFilePath;
+                        inlineLine = this.Position.Line;
+                        inlineColumn = this.Position.Column;
                         isNativLocation = this.Position.CompilerGenerated;
                     }
                     // A compiler-generated location has no usable line, so only the file name is

@@ -731,7 +731,7 @@ namespace Intel.CommonTools
     /// </summary>
     private bool isLoopReport(OptReportPhase report)
     {
-      if ((report == OptReportPhase.Loop) || (report == OptReportPhase.PAR) || (report == OptReportPhase.VEC))
+      if ((report == OptReportPhase.Loop) || (report == OptReportPhase.PAR) || (report == OptReportPhase.VEC) || (report == OptReportPhase.OMP))
         return true;
       return false;
     }
@@ -767,7 +767,7 @@ namespace Intel.CommonTools
     public void UpdateInfo(bool needUpdateAdornments)
     {
       // VEC, PAR, OMP and Loop are counted in the loop based table and PGO, Offload and CG in the
-      // simple table; isLoopReport must agree for VEC, PAR and Loop.
+      // simple table; isLoopReport must agree.
       VECKindReportCount = provider.LoopBasedMessagesInToolWindowTable.Count(data => data.Component == OptReportPhase.VEC);
       PARKindReportCount = provider.LoopBasedMessagesInToolWindowTable.Count(data => data.Component == OptReportPhase.PAR);
       OMPKindReportCount = provider.LoopBasedMessagesInToolWindowTable.Count(data => data.Component == OptReportPhase.OMP);
@@ -1086,7 +1086,7 @@ namespace Intel.CommonTools
     {
       SelectedProjects.Clear();
       bool containMakefile = false;
-      var allIntelProjects = DteUtilities.GetSelectedProjects(true, ref containMakefile);
+      var allIntelProjects = DteUtilities.GetSelectedProjects(true, out containMakefile);
       allIntelProjects.ForEach(project =>
       {
         if (project.IsFortranProject)

@@ -122,7 +122,7 @@ namespace Intel.CommonTools
             object pvar;
             // The F1 help keyword is attached to the frame's user context, and any failing HRESULT
             // throws.
-            ErrorHandler.ThrowOnFailure(windowFrame.GetProperty((int)__VSFPROPID.VSFPROPID_SPFrame, out pvar));
+            ErrorHandler.ThrowOnFailure(windowFrame.GetProperty((int)__VSFPROPID.VSFPROPID_UserContext, out pvar));
             ErrorHandler.ThrowOnFailure(((IVsUserContext)pvar).AddAttribute(VSUSERCONTEXTATTRIBUTEUSAGE.VSUC_Usage_LookupF1, "keyword", "intel.common.opt_report_windows"));
 
             // Fresh, empty collections are created for the provider when the window is created,
@@ -472,8 +472,8 @@ namespace Intel.CommonTools
         {
             ThreadHelper.ThrowIfNotOnUIThread("GetOptReportFileNames");
 
-            IVsSolutionBuildManager solutionBuildMgr = Package.GetGlobalService(typeof(IVsSolutionBuildManager)) as IVsSolutionBuildManager;
-            IVsSolution solution = Package.GetGlobalService(typeof(SVsSolution)) as IVsSolution;
+            IVsSolutionBuildManager solutionBuildMgr = Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(IVsSolutionBuildManager)) as IVsSolutionBuildManager;
+            IVsSolution solution = Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(SVsSolution)) as IVsSolution;
             Collection<string> fileNamesColl = new Collection<string>();
 
             Collection<IVsHierarchy> hierarchies = DteUtilities.SolutionHierarchies;
