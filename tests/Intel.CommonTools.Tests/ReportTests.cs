@@ -4,6 +4,11 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using Intel.CommonTools;
 using Intel.Misc.Utilities;
+using System.Collections.ObjectModel;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using Microsoft.VisualStudio.Text;
+using Microsoft.VisualStudio.Text.Tagging;
 using Xunit;
 
 // The optimization report window, editor notes and margin marks of the common package. The panes,
@@ -69,5 +74,141 @@ public class ReportTests
     Assert.Equal((Source, 40), (tags.Single().Location.Key, tags.Single().Location.Value));
     // The note at the call site links to the loop's own line and column.
     Assert.EndsWith("b.h(14,1)", inlined.InlinedLink);
+  }
+
+  // The package's report provider, as IntelCommonPkg hands it to the windows, notes and margin.
+  static CompilerReportProvider Provider()
+  {
+    var provider = new CompilerReportProvider(null, new Options());
+    var package = FormatterServices.GetUninitializedObject(typeof(IntelCommonPkg));
+    typeof(IntelCommonPkg).GetField("package", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, package);
+    typeof(IntelCommonPkg).GetProperty("ReportsProvider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(package, provider);
+    provider.LoopBasedMessagesInAdornmentTable = new Collection<LoopBasedDetailedMessage>();
+    return provider;
+  }
+
+  static InliningData Node(uint id, uint parent, string prefix, string name, int line, uint footnote = 0) =>
+    Make<InliningData>(new { ReportID = 1u, Id = id, ParentId = parent, Prefix = prefix, Name = name, Position = At(Source, line), IsExternal = prefix == "EXTERN:", FootNoteId = footnote });
+
+  [Fact]
+  public void InlineTreeShowsTheRoutineAtTheCaretOrWhereItWasInlined()
+  {
+    var provider = Provider();
+    var table = new KeyedCollectionExtension<uint, InliningData>(data => data.Id);
+    table.AddRange(new[] { Node(1, 0, "", "main()", 5), Node(2, 1, "-> INLINE:", "foo(int)", 7), Node(3, 2, "EXTERN:", "printf", 8),
+      Node(4, 1, "-> NOFORCE:", "bar", 9, 1), Node(5, 0, "", "other()", 50), Node(6, 5, "-> INLINE:", "foo(int)", 52) });
+    provider.InlineMessagesTable = table;
+    provider.InlineFootnotesTable = new[] { Make<InliningFootnotesData>(new { ReportID = 1u, FootnoteId = 1u, Footnote = "The callee is larger than the limit." }) };
+
+    // The window's filter and view model; the filter's constructor takes the WPF window, so the
+    // filter gets its provider and search box here.
+    var filter = (InlineReportContextFilter)FormatterServices.GetUninitializedObject(typeof(InlineReportContextFilter));
+    typeof(InlineReportContextFilter).GetField("provider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(filter, provider);
+    typeof(InlineReportContextFilter).GetProperty("searchPatternFilter").SetValue(filter, new SearchPatternFilter("inlineReportSearchFilter") { SearchString = "" });
+    var model = new InlineReportViewModel(filter);
+    filter.UpdateLocalFilter();
+    Assert.Equal(new[] { "main()", "other()" }, model.Functions.Select(node => node.Data.Name));
+    var main = model.Functions[0];
+    Assert.Equal(new[] { "foo(int)", "bar" }, main.Children.Select(node => node.Data.Name));
+    Assert.Equal("printf", main.Children[0].Children.Single().Data.Name);
+    Assert.Equal("The callee is larger than the limit.", main.Children[1].Footnote);
+    Assert.Null(main.Children[0].Children.Single().GotoSourceLineCommand);
+
+    // The routine at the caret: its own report only.
+    filter.SetFilter(new RoutineFilterInfo { RoutineName = "int main()", RoutineFile = Source, RoutineStartLine = 4, RoutineEndLine = 20, IsRoutine = true });
+    Assert.Equal("main()", model.Functions.Single().Data.Name);
+    Assert.Equal(3, model.Functions.Single().Children.Sum(node => 1 + node.Children.Count));
+
+    // Where it was inlined: every call of foo, under the routines that call it.
+    filter.SetFilter(new RoutineFilterInfo { RoutineName = "void foo(int)", RoutineFile = Header, RoutineStartLine = 1, RoutineEndLine = 3, IsRoutine = false });
+    Assert.Equal(new[] { "main()", "other()" }, model.Functions.Select(node => node.Data.Name));
+    Assert.All(model.Functions, node => Assert.Equal("foo(int)", node.Children.Single().Data.Name));
+    Assert.Empty(model.Functions[0].Children[0].Children);
+
+    // The search text keeps the matching calls with the routines above them.
+    filter.SetFilter(null);
+    filter.searchPatternFilter.SearchString = "PRINTF";
+    filter.UpdateLocalFilter();
+    Assert.Equal("printf", model.Functions.Single().Children.Single().Children.Single().Data.Name);
+    filter.searchPatternFilter.SearchString = "";
+    filter.UpdateLocalFilter();
+    Assert.Equal(2, model.Functions.Count);
+  }
+
+  [Fact]
+  public void NoteShowsTheCountOfVisibleMessagesAndAToolTipOfAtMost23Lines()
+  {
+    var provider = Provider();
+    var tags = new TagsCollection();
+    var loop = Loop(7, 12, 1);
+    var registers = Simple("34051", "REGISTER ALLOCATION", 12, 2);
+    tags.Add(loop);
+    tags.Add(registers);
+    for (int i = 0; i < 30; i++)
+      provider.LoopBasedMessagesInAdornmentTable.Add(Remark(7, "15300", "remark " + i, 12, 3 + i));
+    provider.LoopBasedMessagesInAdornmentTable.Add(Remark(8, "15300", "other loop", 40, 40));
+
+    var tag = new Intel.CommonTools.Tags.AnnotationTag(tags.Single(), false);
+    var model = new Intel.CommonTools.Annotations.AdornmentViewModel(tag, null);
+    Assert.Equal("No optimization notes", model.AnnotationHeader);
+    loop.IsVisible = true;
+    Assert.Equal("1 optimization note", model.AnnotationHeader);
+    registers.IsVisible = true;
+    Assert.Equal("2 optimization notes", model.AnnotationHeader);
+
+    // Expanded, the note shows its tree and no tool tip; collapsed, the tool tip lists the loop's
+    // remarks under it, cut after 22 lines.
+    Assert.Null(model.ToolTipMessage);
+    model.IsReportExpanded = false;
+    var lines = model.ToolTipMessage.TrimEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+    Assert.Equal(23, lines.Length);
+    Assert.StartsWith("LOOP", lines[0]);
+    Assert.Equal("    15300: remark 0 at (12, 1)", lines[1]);
+    Assert.Equal("...", lines[22]);
+    Assert.DoesNotContain(lines, line => line.Contains("other loop"));
+  }
+
+  [Fact]
+  public void MarginMarksTheVisibleNotesOfItsBuffer()
+  {
+    var tags = new TagsCollection();
+    var loop = Loop(1, 12, 1);
+    var registers = Simple("34051", "REGISTER ALLOCATION", 20, 2);
+    var hidden = Simple("34051", "HIDDEN", 30, 3);
+    tags.Add(loop); tags.Add(registers); tags.Add(hidden);
+    loop.IsVisible = registers.IsVisible = true;
+
+    // The editor's buffer of 100 lines and its overview-mark tags: one AnnotationTag per noted line.
+    ITextSnapshot snapshot = null;
+    snapshot = Fake<ITextSnapshot>(call => call == "get_Length" ? 1000 : call == "get_LineCount" ? (object)100 : null);
+    var buffer = Fake<ITextBuffer>(call => snapshot);
+    var aggregator = Fake<ITagAggregator<IOverviewMarkTag>>(call => call == "GetTags"
+      ? tags.Select(data => (IMappingTagSpan<IOverviewMarkTag>)new MappingTagSpan<IOverviewMarkTag>(Fake<IMappingSpan>(c => null), new Intel.CommonTools.Tags.AnnotationTag(data, true))).ToList()
+      : null);
+
+    var model = new Intel.CommonTools.Navigation.NavigationMarginViewModel(buffer, aggregator);
+    Assert.Equal(new[] { 12, 20 }, model.Tags.Select(data => data.Location.Value));
+    Assert.Equal(100, model.LineCount);
+    Assert.Equal(2, model.MarkCount);
+    Assert.Equal("34051: REGISTER ALLOCATION", model.GetTooltipMessage(model.Tags[1]).Split(' ')[0] + " REGISTER ALLOCATION");
+
+    // A note made visible shows up when the tags change.
+    hidden.IsVisible = true;
+    model.OnTagsChanged(null, null);
+    Assert.Equal(new[] { 12, 20, 30 }, model.Tags.Select(data => data.Location.Value));
+  }
+
+  // An editor object answering each call through the given function.
+  static T Fake<T>(Func<string, object> answer) => (T)new FakeObject(typeof(T), answer).GetTransparentProxy();
+
+  class FakeObject : RealProxy
+  {
+    readonly Func<string, object> answer;
+    public FakeObject(Type type, Func<string, object> answer) : base(type) { this.answer = answer; }
+    public override IMessage Invoke(IMessage message)
+    {
+      var call = (IMethodCallMessage)message;
+      return new ReturnMessage(answer(call.MethodName), null, 0, call.LogicalCallContext, call);
+    }
   }
 }
