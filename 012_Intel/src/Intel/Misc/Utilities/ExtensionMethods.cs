@@ -176,14 +176,6 @@ namespace Intel.Misc.Utilities
         }
 
         /// <summary>
-        /// Copies the items of a sequence into a new ObservableCollection.
-        /// </summary>
-        public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> source)
-        {
-            return new ObservableCollection<T>(source);
-        }
-
-        /// <summary>
         /// Perform copy by value for ObservableCollection.
         /// </summary>
         /// <exception cref="System.InvalidCastException">
