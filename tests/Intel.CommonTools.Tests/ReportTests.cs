@@ -95,8 +95,9 @@ public class ReportTests
   {
     var provider = Provider();
     var table = new KeyedCollectionExtension<uint, InliningData>(data => data.Id);
-    table.AddRange(new[] { Node(1, 0, "", "main()", 5), Node(2, 1, "-> INLINE:", "foo(int)", 7), Node(3, 2, "EXTERN:", "printf", 8),
-      Node(4, 1, "-> NOFORCE:", "bar", 9, 1), Node(5, 0, "", "other()", 50), Node(6, 5, "-> INLINE:", "foo(int)", 52) });
+    foreach (var node in new[] { Node(1, 0, "", "main()", 5), Node(2, 1, "-> INLINE:", "foo(int)", 7), Node(3, 2, "EXTERN:", "printf", 8),
+      Node(4, 1, "-> NOFORCE:", "bar", 9, 1), Node(5, 0, "", "other()", 50), Node(6, 5, "-> INLINE:", "foo(int)", 52) })
+      table.Add(node);
     provider.InlineMessagesTable = table;
     provider.InlineFootnotesTable = new[] { Make<InliningFootnotesData>(new { ReportID = 1u, FootnoteId = 1u, Footnote = "The callee is larger than the limit." }) };
 
