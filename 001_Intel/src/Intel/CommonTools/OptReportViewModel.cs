@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Intel.Misc.Utilities;
@@ -36,13 +37,13 @@ namespace Intel.CommonTools
             Messages.Clear();
             if (provider.LoopBasedHeaderMessagesInToolWindowTable != null && provider.ToolWindowDetailsFilterPredicate != null)
             {
-                var details = provider.LoopBasedMessagesInToolWindowTable.Where(provider.ToolWindowDetailsFilterPredicate.Compile()).ToList();
+                var details = provider.LoopBasedMessagesInToolWindowTable.Where(provider.ToolWindowDetailsFilterPredicate.Compile()).ToLookup(detail => detail.LoopId);
                 var messagePredicate = PredicateConstructor.InitializeWithTrue<CategorizedMessage>()
                     .AND(ContextFilter.FilterPredicate).AND(ContextFilter.ReportPredicate).AND(ContextFilter.PatternPredicate).Compile();
                 provider.LoopBasedHeaderMessagesInToolWindowTable.SelectMany(tag => tag.CategorizedMessages).OrderBy(message => message.Number).ForEach(message =>
                 {
                     var header = message as LoopBasedHeaderMessage;
-                    var loopDetails = header == null ? null : details.Where(detail => detail.LoopId == header.LoopId).ToList();
+                    var loopDetails = header == null ? null : details[header.LoopId].ToList();
                     if ((loopDetails != null && loopDetails.Count > 0) || messagePredicate(message))
                     {
                         Messages.Add(message);
@@ -67,13 +68,14 @@ namespace Intel.CommonTools
 
             var detailPredicate = provider.AdornmentDetailsFilterPredicate.Compile();
             provider.LoopBasedMessagesInAdornmentTable.ForEach(detail => detail.IsVisible = detailPredicate(detail));
+            var loopsWithVisibleDetails = new HashSet<int>(provider.LoopBasedMessagesInAdornmentTable.Where(detail => detail.IsVisible).Select(detail => detail.LoopId));
             var messagePredicate = PredicateConstructor.InitializeWithTrue<CategorizedMessage>()
                 .AND(ContextFilter.ReportPredicate).AND(ContextFilter.PatternPredicate).Compile();
             provider.LoopBasedHeaderMessagesInAdornmentTable.SelectMany(tag => tag.CategorizedMessages).ForEach(message =>
             {
                 var header = message as LoopBasedHeaderMessage;
                 message.IsVisible = messagePredicate(message)
-                    || (header != null && provider.LoopBasedMessagesInAdornmentTable.Any(detail => detail.LoopId == header.LoopId && detail.IsVisible));
+                    || (header != null && loopsWithVisibleDetails.Contains(header.LoopId));
             });
         }
 
