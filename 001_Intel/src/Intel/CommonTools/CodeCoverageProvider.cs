@@ -88,6 +88,19 @@ namespace Intel.CommonTools
         }
         #endregion Constructors
 
+        #region Internal Methods
+
+        /// <summary>
+        /// The saved options replace the defaults, so the command lines are built again from them.
+        /// </summary>
+        internal override void LoadFromStorage()
+        {
+            base.LoadFromStorage();
+            CreateProperties();
+        }
+
+        #endregion Internal Methods
+
         #region Protected Methods
 
         private async Task<string> GetProjectNameAsync()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Collections.Specialized;
 
@@ -28,6 +29,10 @@ namespace Intel.CommonTools {
                 throw new ArgumentNullException("source");
 
             source.ForEach(item => destination.Add(item));
+        }
+
+        public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> source) {
+            return new ObservableCollection<T>(source);
         }
 
         /// <summary>

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Windows;
 using EnvDTE;
+using Microsoft.VisualStudio.PlatformUI;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 
@@ -78,6 +80,38 @@ namespace Intel.CommonTools
                 {
                     yield return folder;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Shows a hosted dialog modally in a Visual Studio dialog window with the control's
+        /// title. Its OK and Cancel buttons close the window with their result.
+        /// </summary>
+        public static System.Windows.Forms.DialogResult ShowModalForm(object form, bool showInTaskbar, ResizeMode resizeMode)
+        {
+            var control = (HostedUserControl)form;
+            var window = new DialogWindow
+            {
+                Title = control.Title,
+                Content = control,
+                ShowInTaskbar = showInTaskbar,
+                ResizeMode = resizeMode,
+                SizeToContent = SizeToContent.WidthAndHeight,
+                WindowStartupLocation = WindowStartupLocation.CenterOwner
+            };
+            EventHandler<ButtonEventArgs> onButtonClick = (sender, e) =>
+            {
+                window.DialogResult = e.ButtonAction == ButtonAction.OK;
+            };
+            control.ButtonClick += onButtonClick;
+            try
+            {
+                return window.ShowModal() == true ? System.Windows.Forms.DialogResult.OK : System.Windows.Forms.DialogResult.Cancel;
+            }
+            finally
+            {
+                control.ButtonClick -= onButtonClick;
+                window.Content = null;
             }
         }
     }

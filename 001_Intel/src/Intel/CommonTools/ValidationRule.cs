@@ -2,6 +2,7 @@ using System;
 using System.Windows.Controls;
 using System.Globalization;
 using System.IO;
+using Intel.Misc.Utilities;
 
 namespace Intel.CommonTools
 {

@@ -428,6 +428,24 @@ namespace Intel.CommonTools {
         /// <summary>
         ///   Looks up a localized string similar to Generating the code coverage report....
         /// </summary>
+        internal static string GENERATING_APPLICATION {
+            get {
+                return ResourceManager.GetString("GENERATING_APPLICATION", resourceCulture);
+            }
+        }
+        
+        internal static string GENERATING_APPLICATION_FROM_PROJECT {
+            get {
+                return ResourceManager.GetString("GENERATING_APPLICATION_FROM_PROJECT", resourceCulture);
+            }
+        }
+        
+        internal static string BUILD_FAILED {
+            get {
+                return ResourceManager.GetString("BUILD_FAILED", resourceCulture);
+            }
+        }
+        
         internal static string GENERATING_REPORT {
             get {
                 return ResourceManager.GetString("GENERATING_REPORT", resourceCulture);
