@@ -253,9 +253,9 @@ namespace Intel.CommonTools {
             else if (ActionHelper.PreviousAction == ProviderAction.Optimize)
                msg = Resources.OPTIMIZATION;
             else if (ActionHelper.PreviousAction == ProviderAction.ProfMerge)
-               msg = "profmerge.exe";
+               msg = "llvm-profdata.exe";
             else if (ActionHelper.PreviousAction == ProviderAction.CodeCoverage)
-                msg = "codecov.exe";
+                msg = "llvm-cov.exe";
 
             provider.ErrorMessage = string.Format(CultureInfo.CurrentCulture, Resources.TARGET_CANCELED, msg);
             // Running the build command in the IDE also cancels a solution build that is still in

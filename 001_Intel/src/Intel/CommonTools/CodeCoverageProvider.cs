@@ -459,11 +459,11 @@ namespace Intel.CommonTools
             
             string profileDirectory = Utils.GetFullPath(RefProject.Evaluate(SelectedProjects[0], ProfileDirectory), RefProject.GetProjectDirectory(SelectedProjects[0]), false);
 
-            // The tool's working directory is given relative to the startup project directory. For
-            // example, a project at C:\p\app\ and a profile directory C:\p\app\prof give "prof".
+            // The tool's working directory is given relative to the startup project directory, unescaped
+            // (%20 back to a space). For example, C:\p\app\ and C:\p\app\my prof give "my prof".
             Uri u1 = new Uri(RefProject.GetProjectDirectory(DataProvider.StartupProject));
             Uri u2 = new Uri(profileDirectory);
-            string relativeWorkingDir = u1.MakeRelativeUri(u2).ToString();
+            string relativeWorkingDir = Uri.UnescapeDataString(u1.MakeRelativeUri(u2).ToString());
 
             string parameters = GetParameters(action);
 
@@ -484,7 +484,7 @@ namespace Intel.CommonTools
                 args += " -output-dir=\"code coverage\"";
                 // Each application is passed as an -object, so llvm-cov can map the merged
                 // counters back to the source of every binary that was run.
-                foreach (var model in ViewModel.AppCollection) args += " -object " + model.ApplicationExpanded;
+                foreach (var model in ViewModel.AppCollection) args += " -object \"" + model.ApplicationExpanded + "\"";
             }
 
             var modelToRun = new AppDataViewModel()

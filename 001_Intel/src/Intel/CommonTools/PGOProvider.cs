@@ -606,11 +606,11 @@ namespace Intel.CommonTools
                                             RefProject.GetProjectDirectory(SelectedProjects[0]), false);
 
             // The working directory is given relative to the startup project's directory.
-            // MakeRelativeUri returns forward slashes and escaped characters; for example, a space
-            // becomes %20.
+            // MakeRelativeUri returns forward slashes and escaped characters (a space becomes %20),
+            // which are unescaped.
             Uri baseUri = new Uri(RefProject.GetProjectDirectory(DataProvider.StartupProject));
             Uri fileUri = new Uri(toolDirPath);
-            relativeDirectory = baseUri.MakeRelativeUri(fileUri).ToString();
+            relativeDirectory = Uri.UnescapeDataString(baseUri.MakeRelativeUri(fileUri).ToString());
             
             // The wildcard merges every .profraw file in the working directory into one
             // PGO.profdata file.
