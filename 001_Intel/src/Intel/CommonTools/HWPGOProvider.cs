@@ -4,9 +4,8 @@ using Microsoft.VisualStudio.Shell;
 namespace Intel.CommonTools
 {
     /// <summary>
-    /// Hardware PGO: the PGO workflow with the sampling methods, whose instrumenting switch
-    /// (<c>/fprofile-sample-generate</c> and its fidelity) the selected method gives, and the
-    /// hardware profile to collect.
+    /// Hardware PGO: the PGO workflow offering the sampling methods (<c>/fprofile-sample-generate</c>
+    /// and its fidelity, <c>/fprofile-sample-use</c>) and the hardware profile to collect.
     /// </summary>
     class HWPGOProvider : PGOProvider
     {
@@ -32,17 +31,6 @@ namespace Intel.CommonTools
             get
             {
                 return hwpgoMethods;
-            }
-        }
-
-        /// <summary>
-        /// The switch that builds the instrumented application for the selected method.
-        /// </summary>
-        public string SelectedInstrumentOption
-        {
-            get
-            {
-                return PGOCompilerOptionConverter.GetProfileOption(this.SelectedPGOMethod);
             }
         }
 
