@@ -41,6 +41,7 @@ namespace Intel.Cpp
         private IVsRegisterPriorityCommandTarget rpcTarget = null;
         private EnvDTE.SolutionEvents solutionEvents = null;
         private VCProjectEngineEvents vcProjEngineEvents = null;
+        private IntelCppHelper cppHelper;
         #endregion
 
         #region Initialization
@@ -180,7 +181,7 @@ namespace Intel.Cpp
                             bool retVal = false;
                             // The project list is needed here only to build the warning text for
                             // the active configuration.
-                            IList<ProjectEx> projects = DteUtilities.GetSelectedProjects(true, ref retVal);
+                            IList<ProjectEx> projects = DteUtilities.GetSelectedProjects(true, out retVal);
                             if (projects == null || projects.Count == 0)
                                 return VSConstants.E_FAIL;
 
@@ -253,21 +254,21 @@ namespace Intel.Cpp
                     if (11u == nCmdID || 40971u == nCmdID ||
                         12u == nCmdID || 40972u == nCmdID)
                     {
-                        string toolPropertyName = "";
+                        string activePlatformName = "";
                         IVsHierarchy hierarchy = null;
                         Collection<uint> selectedFileIDs = new Collection<uint>();
-                        Collection<string> selectedFilePaths = new Collection<string>();
+                        Collection<string> platformNames = new Collection<string>();
 
                         // The final true distinguishes this call from the QueryStatus call, which
                         // passes false for the same selection lookup.
-                        HierUtils.GetFileConversionMenuItemInfo(out hierarchy, ref selectedFileIDs, ref toolPropertyName, ref selectedFilePaths, true, (int)nCmdID);
+                        HierUtils.GetFileConversionMenuItemInfo(out hierarchy, ref selectedFileIDs, ref activePlatformName, ref platformNames, true, (int)nCmdID);
                         // A null hierarchy means the selection gave nothing to convert; S_OK is
                         // still returned so the shell does not route the command elsewhere.
                         if (hierarchy != null)
                         {
                             DteUtilities.IVsHierarchyToProject(hierarchy);
                             // Show dialog
-                            using (UseIntelCppFileDialog dlg = new UseIntelCppFileDialog(toolPropertyName, selectedFilePaths, (int)nCmdID))
+                            using (UseIntelCppFileDialog dlg = new UseIntelCppFileDialog(activePlatformName, platformNames, (int)nCmdID))
                             {
                                 try
                                 {
@@ -452,6 +453,18 @@ namespace Intel.Cpp
             ErrorHandler.ThrowOnFailure(resourceManager.LoadResourceString(ref packageGuid, -1, resourceName, out result));
             return result;
         }
+
+        /// <summary>
+        /// Serves the IntelCppHelper automation object that the package registers.
+        /// </summary>
+        protected override object GetAutomationObject(string name)
+        {
+            if (name == "IntelCppHelper")
+            {
+                return cppHelper ?? (cppHelper = new IntelCppHelper());
+            }
+            return base.GetAutomationObject(name);
+        }
         #endregion public methods
 
         #region VCProjectEngineEvents
@@ -590,9 +603,9 @@ namespace Intel.Cpp
             {
                 try
                 {
-                    // SYCL offload counts as enabled for any value except "False", compared
-                    // without case; an empty value counts as enabled.
-                    UpdateBooleanPropertyInGeneralPage(Item, bstrPropertyName, propVal => !(propVal.Equals("False", StringComparison.OrdinalIgnoreCase)));
+                    // SYCL offload counts as enabled for any set value except "False", compared
+                    // without case.
+                    UpdateBooleanPropertyInGeneralPage(Item, bstrPropertyName, propVal => !string.IsNullOrEmpty(propVal) && !(propVal.Equals("False", StringComparison.OrdinalIgnoreCase)));
                 }
                 catch { }
             }
@@ -600,9 +613,9 @@ namespace Intel.Cpp
             {
                 try
                 {
-                    // OpenMP offload counts as enabled for any value except "None", compared
+                    // OpenMP offload counts as enabled for any set value except "None", compared
                     // without case.
-                    UpdateBooleanPropertyInGeneralPage(Item, bstrPropertyName, propVal => !(propVal.Equals("None", StringComparison.OrdinalIgnoreCase)));
+                    UpdateBooleanPropertyInGeneralPage(Item, bstrPropertyName, propVal => !string.IsNullOrEmpty(propVal) && !(propVal.Equals("None", StringComparison.OrdinalIgnoreCase)));
                 }
                 catch { }
             }
@@ -747,9 +760,11 @@ namespace Intel.Cpp
             ThreadHelper.JoinableTaskFactory.Run(async () =>
             {
                 await JoinableTaskFactory.SwitchToMainThreadAsync();
-                // The engine is reached through the first project of the solution; if that yields
-                // nothing, no subscription is made and a later open or project add tries again.
-                var vcPrjEngine = ((dynamic)dte.Solution)?.Projects?.Item(1)?.Object?.VCProjectEngine as VCProjectEngine;
+                // The engine is reached through the added project, or else the first project of the
+                // solution; if that yields nothing (no project, not a C++ one), no subscription is
+                // made and a later open or project add tries again.
+                EnvDTE.Projects projects = dte.Solution?.Projects;
+                var vcPrjEngine = ((project ?? (projects?.Count > 0 ? projects.Item(1) : null))?.Object as VCProject)?.VCProjectEngine as VCProjectEngine;
 
                 if(vcPrjEngine != null)
                 {
@@ -763,6 +778,18 @@ namespace Intel.Cpp
                     }
                 }
             });            
+        }
+
+        /// <summary>
+        /// Detaches the handler when the solution closes, so the next solution subscribes again.
+        /// </summary>
+        private void UnAdviseVCProjectEngineEvents()
+        {
+            if (vcProjEngineEvents != null)
+            {
+                vcProjEngineEvents.ItemPropertyChange2 -= this.ItemPropertyChange2;
+                vcProjEngineEvents = null;
+            }
         }
         #endregion
     }
