@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Intel.Cpp.Ide.Common;
 using Intel.Misc.Utilities.ToolsOptions;
@@ -11,6 +12,7 @@ namespace Intel.Cpp.Settings
     /// Represents the C++ Compilers page in the Tools|Options of Visual Studio: the compiler
     /// selected for each suite and platform, with its default options and environment.
     /// </summary>
+    [Guid("9511B5D0-35B1-472B-BB54-E6E2F4DB152E")]
     public sealed class CompilersPage : DialogPageEx
     {
         /// <summary>

@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using Intel.Misc.Utilities.ToolsOptions;
 using Microsoft.Win32;
 
@@ -7,6 +8,7 @@ namespace Intel.Cpp.Settings
     /// Represents the C++ Converter page in the Tools|Options of Visual Studio: the platform
     /// toolset the converter gives Win32 and x64 projects.
     /// </summary>
+    [Guid("5658B74A-32A0-4E42-84AA-0D97B1AE8A87")]
     public sealed class ConverterPage : DialogPageEx
     {
         public static bool ReloadRequired { get; set; }

@@ -9,12 +9,12 @@ namespace Intel.Cpp.Settings
 {
     /// <summary>
     /// The C++ compiler settings package. It registers the Compilers and Converter pages under
-    /// Tools|Options|Intel_Composer_XE|C++ and serves AOIntelCppSettings under both names that the
-    /// utilities ask DTE.GetObject for.
+    /// Tools|Options|Intel_Composer_XE|C++ (the root is the common package's) and serves
+    /// AOIntelCppSettings under both names that the utilities ask DTE.GetObject for.
     /// </summary>
     [PackageRegistration(UseManagedResourcesOnly = true, AllowsBackgroundLoading = true)]
-    [ProvideIntelOptionPage(typeof(CompilersPage), "Intel_Composer_XE", "C++", "Compilers", 101, 110, 111, true, 10)]
-    [ProvideIntelOptionPage(typeof(ConverterPage), "Intel_Composer_XE", "C++", "Converter", 101, 110, 112, true, 10)]
+    [ProvideIntelOptionPage(typeof(CompilersPage), "Intel_Composer_XE", "C++", "Compilers", -1, 110, 111, true, 10)]
+    [ProvideIntelOptionPage(typeof(ConverterPage), "Intel_Composer_XE", "C++", "Converter", -1, 110, 112, true, 10)]
     [ProvideAutomationObject(AutomationObjectName)]
     [ProvideAutomationObject(IcxAutomationObjectName)]
     [ComVisible(true)]
