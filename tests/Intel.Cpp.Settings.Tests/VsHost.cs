@@ -15,6 +15,8 @@ static class VsHost
 {
   // The members a test's DTE answers, by name ("get_LocaleID", "GetObject"...); others give null.
   internal static readonly Dictionary<string, Func<object[], object>> Dte = new Dictionary<string, Func<object[], object>>();
+  // Other services a test hands in, by service GUID.
+  internal static readonly Dictionary<Guid, object> Services = new Dictionary<Guid, object>();
 
   static VsHost()
   {
@@ -32,18 +34,19 @@ static class VsHost
     };
     Dte["get_LocaleID"] = args => 1033;
     // The shell's global service provider, as the shell sets it when it sites the first package.
-    typeof(ServiceProvider).Assembly.GetType("Microsoft.VisualStudio.Shell.OleServiceProvider")
-      .GetField("globalProvider", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Services());
+    typeof(Microsoft.VisualStudio.Shell.ServiceProvider).Assembly.GetType("Microsoft.VisualStudio.Shell.OleServiceProvider")
+      .GetField("globalProvider", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new ServiceProvider());
   }
 
   internal static void Start() { }
 
-  class Services : IOleServiceProvider
+  class ServiceProvider : IOleServiceProvider
   {
     readonly object dte = new DteProxy().GetTransparentProxy();
     public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
     {
-      ppvObject = guidService == typeof(EnvDTE.DTE).GUID ? Marshal.GetIUnknownForObject(dte) : IntPtr.Zero;
+      object service = guidService == typeof(EnvDTE.DTE).GUID ? dte : Services.TryGetValue(guidService, out var other) ? other : null;
+      ppvObject = service != null ? Marshal.GetIUnknownForObject(service) : IntPtr.Zero;
       return ppvObject == IntPtr.Zero ? unchecked((int)0x80004002) : 0;
     }
   }
