@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using System.Runtime.Serialization;
 using Intel.Cpp.Settings;
 using Microsoft.Win32;
@@ -16,9 +18,20 @@ public class MadeSuites : IDisposable
   internal readonly CompilersPage Compilers = (CompilersPage)FormatterServices.GetUninitializedObject(typeof(CompilersPage));
   internal readonly ConverterPage Converter = (ConverterPage)FormatterServices.GetUninitializedObject(typeof(ConverterPage));
 
+  // The C++ settings and retargeting tests both make these keys, and `dotnet test` runs the two
+  // projects side by side: one holds them at a time (a lock left by a killed run is taken after 2 minutes).
+  static readonly string LockFile = Path.Combine(Path.GetTempPath(), "Intel.Cpp.MadeSuites.lock");
+  readonly FileStream held;
+
   public MadeSuites()
   {
-    Dispose();
+    for (var waited = Stopwatch.StartNew(); held == null; Thread.Sleep(100))
+    {
+      try { held = new FileStream(LockFile, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose); }
+      catch (IOException) when (waited.Elapsed < TimeSpan.FromMinutes(2)) { }
+      catch (IOException) { File.Delete(LockFile); }
+    }
+    Clean();
     string programFiles = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
     Environment.SetEnvironmentVariable("ProgramFiles", programFiles);
     foreach (var toolset in new[] { "Win32|" + Icx2024, "x64|" + Icx2024, "Win32|" + Icx2026, "x64|" + Icx2026, "Win32|" + Icx2021, "Win32|" + Icl192 })
@@ -44,8 +57,14 @@ public class MadeSuites : IDisposable
     Settings.Init(Compilers, Converter);
   }
 
-  // Mono keeps HKCU in the user's home whatever MONO_REGISTRY_PATH says: the keys made here go.
   public void Dispose()
+  {
+    Clean();
+    held.Dispose();
+  }
+
+  // Mono keeps HKCU in the user's home whatever MONO_REGISTRY_PATH says: the keys made here go.
+  static void Clean()
   {
     foreach (var key in new[] { @"Software\Intel\Suites", @"Software\Intel\1ASuites", @"Software\Intel\IDE\C++\192" })
     {
