@@ -31,5 +31,12 @@ public class CommandTableTests
 
     var cmdSet = (Guid)Package.GetType("Intel.CommonTools.GuidList").GetField("guidIntelCommonPkgCmdSet").GetValue(null);
     Assert.Equal(cmdSet, new Guid((string)Symbol("guidIntelCommonPkgCmdSet").Attribute("value")));
+    Assert.Equal(typeof(IntelCommonPkg).GUID, new Guid((string)Symbol((string)Table.Root.Element(Vsct + "Commands").Attribute("package")).Attribute("value")));
+
+    // Every command that Exec and QueryStatus answer is a button or menu of the table.
+    var answered = typeof(IntelCommonPkg).GetFields(BindingFlags.NonPublic | BindingFlags.Static)
+      .Where(f => f.IsLiteral && f.Name.StartsWith("cmdid")).Select(f => (uint)f.GetValue(null)).ToList();
+    Assert.Equal(11, answered.Count);
+    Assert.Empty(answered.Except(commands.Select(c => ids[c])));
   }
 }

@@ -14,7 +14,8 @@ static class VsHost
   internal static readonly HashSet<Guid> InstalledPackages = new HashSet<Guid>();
   // The configuration hive the shell gives packages (ApplicationRegistryRoot), under HKCU (which Mono
   // keeps in the user's home whatever MONO_REGISTRY_PATH says: tests remove what they make there).
-  internal const string ConfigurationRoot = @"Software\IntelCommonToolsTests\17.0_Config";
+  internal const string TestKey = @"Software\IntelCommonToolsTests";
+  internal const string ConfigurationRoot = TestKey + @"\17.0_Config";
   internal static readonly IOleServiceProvider Services = new ShellServices();
 
   static VsHost()

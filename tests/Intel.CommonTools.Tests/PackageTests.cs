@@ -1,0 +1,63 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Intel.CommonTools;
+using Intel.Cpp.Settings;
+using Intel.Misc.Utilities;
+using Microsoft.VisualStudio.Shell;
+using Xunit;
+
+// IntelCommonPkg as Visual Studio meets it: the automation objects under the names that are asked
+// for, and the "compiler not installed" info bar's decision at load.
+[Collection("Visual Studio")]
+public class PackageTests
+{
+  [Fact]
+  public void AutomationObjectsAreServedUnderTheirRegisteredNames()
+  {
+    VsHost.OnUIThread();
+    var package = new IntelCommonPkg();
+    var names = typeof(IntelCommonPkg).GetCustomAttributes<ProvideAutomationObjectAttribute>().Select(a => a.Name).ToList();
+    Func<string, object> getObject = name => typeof(IntelCommonPkg).GetMethod("GetAutomationObject", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(package, new object[] { name });
+
+    // 004's PGOHelper.RunPGO asks the DTE for "IcxPGOHelper".
+    Assert.Equal(new[] { "IcxPGOHelper", "IcxCodeCoverageHelper", "IcxOptReportHelper" }, names);
+    Assert.IsAssignableFrom<IProfilerHelper>(getObject("IcxPGOHelper"));
+    Assert.IsAssignableFrom<IProfilerHelper>(getObject("IcxCodeCoverageHelper"));
+    Assert.IsType<AutomationObjectOptReport>(getObject("IcxOptReportHelper"));
+  }
+
+  [Fact]
+  public void InfoBarShowsWhenNoSupportedCompilerSuiteIsRegistered()
+  {
+    VsHost.OnUIThread();
+    var package = new IntelCommonPkg();
+    Func<bool> compilerFound = () => (bool)typeof(IntelCommonPkg).GetMethod("SupportedCompilerExists", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(package, null);
+    // RegLoader reads the machine's suites once; the C++ test projects make theirs in the same
+    // registry under a lock file, so it reads under that lock.
+    using (HoldSuitesLock())
+      RegLoader.MapPlatforms = null;
+
+    Assert.False(compilerFound());
+    var platform = new CICPlatformObj("IA32", "Win32");
+    platform.GetSuite("19.2", true);
+    RegLoader.MapPlatforms = new CICPlatformCollection { platform };
+    Assert.False(compilerFound());
+    platform.GetSuite("2024", true);
+    Assert.True(compilerFound());
+  }
+
+  static IDisposable HoldSuitesLock()
+  {
+    string lockFile = Path.Combine(Path.GetTempPath(), "Intel.Cpp.MadeSuites.lock");
+    for (var waited = Stopwatch.StartNew(); ; Thread.Sleep(100))
+    {
+      try { return new FileStream(lockFile, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose); }
+      catch (IOException) when (waited.Elapsed < TimeSpan.FromMinutes(2)) { }
+      catch (IOException) { File.Delete(lockFile); }
+    }
+  }
+}
