@@ -38,5 +38,11 @@ public class CommandTableTests
       .Where(f => f.IsLiteral && f.Name.StartsWith("cmdid")).Select(f => (uint)f.GetValue(null)).ToList();
     Assert.Equal(11, answered.Count);
     Assert.Empty(answered.Except(commands.Select(c => ids[c])));
+
+    // Exec reads "silent [phase]" for these three: the shell passes Command Window arguments only to
+    // commands that allow them.
+    var withParams = Table.Descendants(Vsct + "Button").Where(b => b.Elements(Vsct + "CommandFlag").Any(f => f.Value == "AllowParams"))
+      .Select(b => (string)b.Attribute("id"));
+    Assert.Equal(new[] { "cmdidCodeCoverage", "cmdidHWPGO", "cmdidPGO" }, withParams.OrderBy(n => n, StringComparer.Ordinal));
   }
 }
