@@ -36,20 +36,10 @@ public class HelpTests
   {
     VsHost.Start();
     string root = Path.Combine(Path.GetTempPath(), "f1help-" + Guid.NewGuid().ToString("N"));
-    Docs = Path.Combine(root, "documentation", "compiler_c");
-    Directory.CreateDirectory(Docs);
-    File.WriteAllText(Path.Combine(Docs, "index.xml"),
-      "<interchange><internal><keyword term=\"intel.cpp.pgo_main_dialog\" target=\"pgo.htm\" index=\"false\"/></internal><external/></interchange>");
-    File.WriteAllText(Path.Combine(Docs, "pgo.htm"), "<html/>");
-    using (RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32)
-      .CreateSubKey(@"Software\Intel\1AProducts\Compiler\2026.2"))
-    {
-      key.SetValue("ProductDir", root);
-      key.SetValue("DocumentationDir", Path.Combine(root, "documentation"));
-      key.SetValue("MajorVersion", 2026);
-      key.SetValue("MinorVersion", 2);
-      key.SetValue("PackageNumber", 0);
-    }
+    // The compiler 2026.2 and an older 2025.1, registered under the product key read last; both index
+    // the keyword: the newest one's page opens.
+    Docs = Product(@"Software\Intel\Products\Compiler\2026.2", Path.Combine(root, "2026"), 2026, "pgo.htm");
+    Product(@"Software\Intel\1AProducts\Compiler\2025.1", Path.Combine(root, "2025"), 2025, "old.htm");
     string bin = Bin = Path.Combine(root, "bin");
     Directory.CreateDirectory(bin);
     Opened = Path.Combine(root, "opened.txt");
@@ -58,8 +48,27 @@ public class HelpTests
     Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
   }
 
+  // A product's registry entry and its documentation: an index in the compiler_c folder.
+  static string Product(string key, string productDir, int major, string page)
+  {
+    string docs = Path.Combine(productDir, "documentation", "compiler_c");
+    Directory.CreateDirectory(docs);
+    File.WriteAllText(Path.Combine(docs, "index.xml"),
+      "<interchange><internal><keyword term=\"intel.cpp.pgo_main_dialog\" target=\"" + page + "\" index=\"false\"/></internal><external/></interchange>");
+    File.WriteAllText(Path.Combine(docs, page), "<html/>");
+    using (RegistryKey entry = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).CreateSubKey(key))
+    {
+      entry.SetValue("ProductDir", productDir);
+      entry.SetValue("DocumentationDir", Path.Combine(productDir, "documentation"));
+      entry.SetValue("MajorVersion", major);
+      entry.SetValue("MinorVersion", 1);
+      entry.SetValue("PackageNumber", 0);
+    }
+    return docs;
+  }
+
   [Fact]
-  public void KeywordOpensItsPageFromTheRegisteredDocumentation()
+  public void KeywordOpensItsPageFromTheNewestRegisteredDocumentation()
   {
     VsHost.OnUIThread();
     var site = new Site();
