@@ -8,6 +8,8 @@ using Intel.CommonTools;
 using Intel.Cpp.Settings;
 using Intel.Misc.Utilities;
 using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
+using Microsoft.Win32;
 using Xunit;
 
 // IntelCommonPkg as Visual Studio meets it: the automation objects under the names that are asked
@@ -48,6 +50,39 @@ public class PackageTests
     Assert.False(compilerFound());
     platform.GetSuite("2024", true);
     Assert.True(compilerFound());
+  }
+
+  class ShownBar : IVsInfoBarUIElement
+  {
+    internal bool Closed;
+    public int Close() { Closed = true; return 0; }
+    public int Unadvise(uint cookie) => 0;
+    public int Advise(IVsInfoBarUIEvents eventSink, out uint cookie) { cookie = 1; return 0; }
+    public int get_DataSource(out IVsUISimpleDataSource ppDataSource) => throw new NotImplementedException();
+    public int put_DataSource(IVsUISimpleDataSource pDataSource) => throw new NotImplementedException();
+    public int TranslateAccelerator(IVsUIAccelerator pAccel) => throw new NotImplementedException();
+    public int GetUIObject(out object ppUnk) => throw new NotImplementedException();
+  }
+
+  [Fact]
+  public void InfoBarIsNotShownAgainOnceTheUserDeclines()
+  {
+    VsHost.OnUIThread();
+    const string flagKey = @"Software\Intel\IDE\Infobar\cpp";
+    Registry.CurrentUser.DeleteSubKeyTree(flagKey, false);
+    try
+    {
+      Assert.True(InfoBar.visibleFlag);
+      var bar = new ShownBar();
+      new InfoBar(null, null).OnActionItemClicked(bar, new InfoBarHyperlink("Don't show this message again", "notShowMessage"));
+      Assert.True(bar.Closed);
+      Assert.Equal("False", Registry.CurrentUser.OpenSubKey(flagKey + @"\2026.2").GetValue("visibleFlag"));
+      Assert.False(InfoBar.visibleFlag);
+    }
+    finally
+    {
+      Registry.CurrentUser.DeleteSubKeyTree(flagKey, false);
+    }
   }
 
   static IDisposable HoldSuitesLock()
