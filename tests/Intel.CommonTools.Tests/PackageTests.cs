@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Intel.CommonTools;
 using Intel.Cpp.Settings;
@@ -36,20 +37,38 @@ public class PackageTests
   public void InfoBarShowsWhenNoSupportedCompilerSuiteIsRegistered()
   {
     VsHost.OnUIThread();
+    // RegLoader reads the machine's suites once, when first used; the C++ test projects make theirs
+    // in the same registry under a lock file: RegLoader is first used (in the method below) under it.
+    using (HoldSuitesLock())
+      CompilerFoundWithoutAndWithSuites();
+  }
+
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  static void CompilerFoundWithoutAndWithSuites()
+  {
     var package = new IntelCommonPkg();
     Func<bool> compilerFound = () => (bool)typeof(IntelCommonPkg).GetMethod("SupportedCompilerExists", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(package, null);
-    // RegLoader reads the machine's suites once; the C++ test projects make theirs in the same
-    // registry under a lock file, so it reads under that lock.
-    using (HoldSuitesLock())
-      RegLoader.MapPlatforms = null;
-
+    RegLoader.MapPlatforms = null;
     Assert.False(compilerFound());
+
+    // Suites as 008's RegLoader gives them from the registry (its own tests make them there).
     var platform = new CICPlatformObj("IA32", "Win32");
     platform.GetSuite("19.2", true);
     RegLoader.MapPlatforms = new CICPlatformCollection { platform };
     Assert.False(compilerFound());
     platform.GetSuite("2024", true);
     Assert.True(compilerFound());
+  }
+
+  static IDisposable HoldSuitesLock()
+  {
+    string lockFile = Path.Combine(Path.GetTempPath(), "Intel.Cpp.MadeSuites.lock");
+    for (var waited = Stopwatch.StartNew(); ; Thread.Sleep(100))
+    {
+      try { return new FileStream(lockFile, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose); }
+      catch (IOException) when (waited.Elapsed < TimeSpan.FromMinutes(2)) { }
+      catch (IOException) { File.Delete(lockFile); }
+    }
   }
 
   class ShownBar : IVsInfoBarUIElement
@@ -82,17 +101,6 @@ public class PackageTests
     finally
     {
       Registry.CurrentUser.DeleteSubKeyTree(flagKey, false);
-    }
-  }
-
-  static IDisposable HoldSuitesLock()
-  {
-    string lockFile = Path.Combine(Path.GetTempPath(), "Intel.Cpp.MadeSuites.lock");
-    for (var waited = Stopwatch.StartNew(); ; Thread.Sleep(100))
-    {
-      try { return new FileStream(lockFile, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose); }
-      catch (IOException) when (waited.Elapsed < TimeSpan.FromMinutes(2)) { }
-      catch (IOException) { File.Delete(lockFile); }
     }
   }
 }
