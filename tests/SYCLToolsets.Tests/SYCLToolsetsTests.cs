@@ -15,7 +15,7 @@ using SYCLToolsets.ToolOptions;
 using Xunit;
 
 // The DPC++ packages (006) on a made registry (Mono's file store under MONO_REGISTRY_PATH), a made
-// Visual Studio instance folder with the toolset folders of 2025 and 2026, and the aoc.exe stand-in
+// Visual Studio instance with the toolset folders of 2025 and 2026, and the aoc.exe stand-in
 // under the newest suite's product folder. RegLoader reads the registry once per process, so the
 // fixture makes it first.
 public class MadeSuites
@@ -25,6 +25,7 @@ public class MadeSuites
   internal const string Build2024 = "{e0000000-0000-0000-0000-000000020242}", Build2025 = "{a0000000-0000-0000-0000-000000020250}",
     Build2025Newer = "{b0000000-0000-0000-0000-000000020251}", Build2026Old = "{d0000000-0000-0000-0000-000000020260}", Build2026 = "{c0000000-0000-0000-0000-000000020261}";
   internal static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
+  internal static readonly string Instance = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
   // The suites as loaded, before a test changes them.
   internal readonly DPCPPSuites Loaded;
 
@@ -34,7 +35,7 @@ public class MadeSuites
     Registry.CurrentUser.DeleteSubKeyTree(@"Software\Intel\DPCPPSuites", false);
     Registry.CurrentUser.DeleteSubKeyTree(@"Software\Intel\IDE\Infobar\dpcpp", false);
     foreach (string toolset in new[] { Dpcpp2025, Dpcpp2026 })
-      Directory.CreateDirectory(VsHost.Instance + @"/MSBuild/Microsoft/VC/v180/Platforms/x64/PlatformToolsets/" + toolset);
+      Directory.CreateDirectory(Instance + @"/MSBuild/Microsoft/VC/v180/Platforms/x64/PlatformToolsets/" + toolset);
     // 2024 has no toolset folder in the instance: its build is not loaded. 2025.0 and 2025.1 share a toolset.
     Build("2024.2", Build2024, 2024, 2, 0, "Intel® oneAPI DPC++ Compiler 2024");
     Build("2025.0", Build2025, 2025, 0, 0, "Intel® oneAPI DPC++ Compiler 2025");
@@ -53,6 +54,9 @@ public class MadeSuites
     foreach (string board in new[] { "agilex7", "stratix10" })
       Directory.CreateDirectory(product + "/board/" + board);
     VsHost.Start();
+    // The Visual Studio instances, which the setup COM service (Windows only) hands in: the made one.
+    typeof(Utilities).GetField("vsInstancesInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null,
+      new System.Collections.Generic.List<Utilities.VSInstanceInfo> { new Utilities.VSInstanceInfo { InstallPath = Instance, VCTargetsPath = Instance + Utilities.VS2026VCTARGETS } });
     Loaded = Load();
   }
 
@@ -61,7 +65,7 @@ public class MadeSuites
   [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
   static DPCPPSuites Load() => new DPCPPSuites(RegLoader.DPCPPSuites);
 
-  internal static string ProductDir(string suite) => Path.Combine(VsHost.Instance, "oneAPI", suite);
+  internal static string ProductDir(string suite) => Path.Combine(Instance, "oneAPI", suite);
 
   // A build of a suite, which its Defaults key names (the last one made).
   static void Build(string suite, string build, int major, int minor, int revision, string toolset)

@@ -6,16 +6,17 @@ using System.Runtime.InteropServices;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using Microsoft.VisualStudio.Shell;
-using SYCLToolsets;
 using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 
-// What Visual Studio hands the code: through Package.GetGlobalService the DTE (its LocaleID), and
-// through the setup COM service (Windows only) the Visual Studio instances, here one made instance
-// folder. Under Mono, ThreadHelper's look for WPF's Application.Current gets an empty Application
-// (no UI thread), as in a process without WPF.
+// What Visual Studio hands the code through Package.GetGlobalService: the DTE, answering the members
+// the tests reach (LocaleID, GetObject). Under Mono, ThreadHelper's look for WPF's Application.Current
+// gets an empty Application (no UI thread), as in a process without WPF.
 static class VsHost
 {
-  internal static readonly string Instance = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
+  // The members a test's DTE answers, by name ("get_LocaleID", "GetObject"...); others give null.
+  internal static readonly Dictionary<string, Func<object[], object>> Dte = new Dictionary<string, Func<object[], object>>();
+  // Other services a test hands in, by service GUID.
+  internal static readonly Dictionary<Guid, object> Services = new Dictionary<Guid, object>();
 
   static VsHost()
   {
@@ -31,22 +32,21 @@ static class VsHost
       application.CreateType();
       return assembly;
     };
-    typeof(ServiceProvider).Assembly.GetType("Microsoft.VisualStudio.Shell.OleServiceProvider")
-      .GetField("globalProvider", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Services());
-    typeof(Utilities).GetField("vsInstancesInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<Utilities.VSInstanceInfo>
-    {
-      new Utilities.VSInstanceInfo { DisplayName = "Visual Studio", InstallPath = Instance, VCTargetsPath = Instance + Utilities.VS2026VCTARGETS }
-    });
+    Dte["get_LocaleID"] = args => 1033;
+    // The shell's global service provider, as the shell sets it when it sites the first package.
+    typeof(Microsoft.VisualStudio.Shell.ServiceProvider).Assembly.GetType("Microsoft.VisualStudio.Shell.OleServiceProvider")
+      .GetField("globalProvider", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new ServiceProvider());
   }
 
   internal static void Start() { }
 
-  class Services : IOleServiceProvider
+  class ServiceProvider : IOleServiceProvider
   {
     readonly object dte = new DteProxy().GetTransparentProxy();
     public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
     {
-      ppvObject = guidService == typeof(EnvDTE.DTE).GUID ? Marshal.GetIUnknownForObject(dte) : IntPtr.Zero;
+      object service = guidService == typeof(EnvDTE.DTE).GUID ? dte : Services.TryGetValue(guidService, out var other) ? other : null;
+      ppvObject = service != null ? Marshal.GetIUnknownForObject(service) : IntPtr.Zero;
       return ppvObject == IntPtr.Zero ? unchecked((int)0x80004002) : 0;
     }
   }
@@ -57,7 +57,8 @@ static class VsHost
     public override IMessage Invoke(IMessage msg)
     {
       var call = (IMethodCallMessage)msg;
-      return new ReturnMessage(call.MethodName == "get_LocaleID" ? (object)1033 : null, null, 0, call.LogicalCallContext, call);
+      object result = Dte.TryGetValue(call.MethodName, out var answer) ? answer(call.InArgs) : null;
+      return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
     }
   }
 }
