@@ -111,7 +111,7 @@ public class SYCLToolsetsTests : IClassFixture<MadeSuites>
   }
 
   [Fact]
-  public void InfoBarIsNotShownWithACompilerOrOnceTheUserSaysNotAgain()
+  public void InfoBarIsNotShownWithACompilerOrTheCommonPackageOrOnceTheUserSaysNotAgain()
   {
     Type infoBar = typeof(SYCLPackage).Assembly.GetType("SYCLToolsets.InfoBar");
     Assert.True((bool)typeof(SYCLPackage).GetMethod("SupportedCompilerExists", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
