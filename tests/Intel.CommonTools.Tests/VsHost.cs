@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
@@ -17,17 +19,27 @@ static class VsHost
   internal const string TestKey = @"Software\IntelCommonToolsTests";
   internal const string ConfigurationRoot = TestKey + @"\17.0_Config";
   internal static readonly IOleServiceProvider Services = new ShellServices();
+  // The DTE that Package.GetGlobalService hands out, and other services a test hands in, by service GUID.
+  internal static readonly ShellObject Dte = new ShellObject(typeof(EnvDTE80.DTE2));
+  internal static readonly Dictionary<Guid, object> OtherServices = new Dictionary<Guid, object>();
 
   static VsHost()
   {
     // ThreadHelper asks WPF's Application.Current for the UI thread; Mono has no WPF: an empty
-    // Application (none running, as in a process without WPF) answers.
+    // Application (none running, as in a process without WPF) answers. The report windows' controls
+    // (never built here) name WPF classes as their bases and fields: empty ones let their types load.
     AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
     {
       if (!e.Name.StartsWith("PresentationFramework,"))
         return null;
       var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
-      var application = assembly.DefineDynamicModule("PresentationFramework").DefineType("System.Windows.Application", TypeAttributes.Public);
+      var module = assembly.DefineDynamicModule("PresentationFramework");
+      foreach (var control in new[] { "UserControl", "Border", "ToolBar", "TreeView", "DataGrid", "TextBox" })
+        module.DefineType("System.Windows.Controls." + control, TypeAttributes.Public).CreateType();
+      var connector = module.DefineType("System.Windows.Markup.IStyleConnector", TypeAttributes.Public | TypeAttributes.Interface | TypeAttributes.Abstract);
+      connector.DefineMethod("Connect", MethodAttributes.Public | MethodAttributes.Abstract | MethodAttributes.Virtual | MethodAttributes.NewSlot, null, new[] { typeof(int), typeof(object) });
+      connector.CreateType();
+      var application = module.DefineType("System.Windows.Application", TypeAttributes.Public);
       var il = application.DefineMethod("get_Current", MethodAttributes.Public | MethodAttributes.Static, application, Type.EmptyTypes).GetILGenerator();
       il.Emit(OpCodes.Ldnull);
       il.Emit(OpCodes.Ret);
@@ -53,8 +65,9 @@ static class VsHost
     public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
     {
       bool known = guidService == typeof(SVsShell).GUID || guidService == typeof(IVsShell).GUID || guidService == typeof(SLocalRegistry).GUID;
-      ppvObject = known ? Marshal.GetIUnknownForObject(this) : IntPtr.Zero;
-      return known ? 0 : unchecked((int)0x80004002);
+      object service = known ? this : guidService == typeof(EnvDTE.DTE).GUID ? Dte.Object : OtherServices.TryGetValue(guidService, out var other) ? other : null;
+      ppvObject = service != null ? Marshal.GetIUnknownForObject(service) : IntPtr.Zero;
+      return service != null ? 0 : unchecked((int)0x80004002);
     }
 
     public int IsPackageInstalled(ref Guid guidPackage, out int pfInstalled)
@@ -102,5 +115,25 @@ static class VsHost
     typeof(ThreadHelper).GetField("_joinableTaskContextCache", BindingFlags.NonPublic | BindingFlags.Static)
       .SetValue(null, new Microsoft.VisualStudio.Threading.JoinableTaskContext());
 #pragma warning restore VSSDK005
+  }
+
+  // A shell object answering the members a test gives by name ("get_Solution", "Item"...), others
+  // with null; an answer fills the out arguments in the array it gets. It passes for any interface,
+  // as a COM object does, and so for the VC project engine types each assembly embeds.
+  internal class ShellObject : RealProxy, System.Runtime.Remoting.IRemotingTypeInfo
+  {
+    internal readonly Dictionary<string, Func<object[], object>> Members = new Dictionary<string, Func<object[], object>>();
+    public ShellObject(Type type) : base(type) { }
+    public string TypeName { get; set; }
+    public bool CanCastTo(Type fromType, object o) => true;
+    internal object Object => GetTransparentProxy();
+
+    public override IMessage Invoke(IMessage msg)
+    {
+      var call = (IMethodCallMessage)msg;
+      object[] args = call.Args;
+      object result = Members.TryGetValue(call.MethodName, out var member) ? member(args) : null;
+      return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+    }
   }
 }

@@ -389,10 +389,10 @@ namespace Intel.CommonTools
                     DB.DBUtilities.GetInstance().CleanTables(DB.DBTableType.All);
                     DB.DBUtilities.GetInstance().CleanServiceTableRecord();
                     OnBuildBegin();
-                    // Set only after a successful clean; if the database is invalid, the next C++
-                    // or Fortran project config tries again.
-                    DataBaseCleaned = true;
                 }
+                // Set also when there is no database yet: the one this build's first projects
+                // make holds only their reports, which a later project must not clean.
+                DataBaseCleaned = true;
             }
         }
 
