@@ -13,19 +13,21 @@ using Microsoft.Win32;
 using Xunit;
 
 // A solution build with optimization reports, as the common package meets it: the shell's build
-// events reach IntelCommonPkg, its CompilerReportProvider parses each C++ project's reports through
-// 011 into <solution>.db3, and the report windows read the database into the tables and rows they
-// show. Visual Studio's objects (solution, projects) are shell objects answering
-// the members the path reads; the windows' WPF content is not built (Mono has no WPF).
+// events reach IntelCommonPkg and its CompilerReportProvider, each C++ project's reports go through
+// 011 into <solution>.db3, and at the build's end the report windows read the database into the
+// tables and rows they show. Visual Studio's objects (solution, projects, window frames) are shell
+// objects answering the members the path reads; the windows' WPF content is not built (Mono has no WPF).
 [Collection("Visual Studio")]
 public class ReportBuildTests : IDisposable
 {
   const string FilterKey = @"Software\Microsoft\VisualStudio\18.0\OptReport";
+  IntelCommonPkg package;
+  System.Collections.Generic.Dictionary<string, VsHost.ShellObject> projects;
   readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 
   public ReportBuildTests()
   {
-    VsHost.OnUIThread();
+    VsHost.Start();
     Registry.CurrentUser.DeleteSubKeyTree(FilterKey, false);
   }
 
@@ -63,12 +65,12 @@ public class ReportBuildTests : IDisposable
     return project;
   }
 
-  // The build of solution App (projects A and B, by their unique names) with the package's report
-  // windows made; A's compiler writes an .optrpt beside its object files, B's an .opt.yaml beside
-  // its source. The Optimization Report window's view model comes back.
+  // Solution App (projects A and B, by their unique names) open, with the package's report windows
+  // made, and built; the Optimization Report window's view model comes back.
   OptReportViewModel Build()
   {
-    var projects = new[] { "A", "B" }.ToDictionary(name => Path.Combine(name, name + ".vcxproj"), Project);
+    VsHost.OnUIThread();
+    projects = new[] { "A", "B" }.ToDictionary(name => Path.Combine(name, name + ".vcxproj"), Project);
     var solution = new VsHost.ShellObject(typeof(Solution));
     solution.Members["get_FullName"] = args => Path.Combine(root, "App.sln");
     solution.Members["get_IsOpen"] = args => true;
@@ -83,7 +85,7 @@ public class ReportBuildTests : IDisposable
     };
     VsHost.OtherServices[typeof(SVsSolution).GUID] = shellSolution.Object;
 
-    var package = new IntelCommonPkg();
+    package = new IntelCommonPkg();
     var options = new Options();
     options.AddProperty<bool>("ShowCompilerInlineReport", true, "General", "Inline", "Shows the inline report");
     options.AddProperty<bool>("ShowCompilerOptReport", true, "General", "Optimization", "Shows the optimization report");
@@ -113,25 +115,32 @@ public class ReportBuildTests : IDisposable
     foreach (var pane in new[] { Set(optPane, "frame", frame.Object), Set(inlinePane, "frame", frame.Object) })
       windows.GetType().GetMethod("GetLazyToolWindowPane").Invoke(windows, new object[] { pane.GetType().GUID, 0, (Func<Task<ToolWindowPane>>)(() => Task.FromResult((ToolWindowPane)pane)) });
 
+    BuildSolution(true);
+    return model;
+  }
+
+  // A solution build: A's compiler writes an .optrpt (unless told not to), B's an .opt.yaml.
+  void BuildSolution(bool withA)
+  {
     string a = Path.Combine(root, "A", "a.cpp");
     Raise(package, "buildEvents_OnBuildBegin", vsBuildScope.vsBuildScopeSolution, vsBuildAction.vsBuildActionBuild);
     Raise(package, "buildEvents_OnBuildProjConfigBegin", projects.Keys.First(), "Release|x64", "x64", "Release|x64");
-    Parse(projects.Keys.First(), "a.optrpt",
-      "LOOP BEGIN at " + a + "(12,5)",
-      "   remark #15300: LOOP WAS VECTORIZED",
-      "LOOP END",
-      "",
-      "LOOP BEGIN at " + a + "(30,5)",
-      "   remark #16200: OpenMP DEFINED LOOP WAS PARALLELIZED",
-      "   remark #25436: completely unrolled by 4",
-      "LOOP END",
-      "",
-      a + "(20,5):remark #34051: REGISTER ALLOCATION");
+    if (withA)
+      Parse(projects.Keys.First(), "a.optrpt",
+        "LOOP BEGIN at " + a + "(12,5)",
+        "   remark #15300: LOOP WAS VECTORIZED",
+        "LOOP END",
+        "",
+        "LOOP BEGIN at " + a + "(30,5)",
+        "   remark #16200: OpenMP DEFINED LOOP WAS PARALLELIZED",
+        "   remark #25436: completely unrolled by 4",
+        "LOOP END",
+        "",
+        a + "(20,5):remark #34051: REGISTER ALLOCATION");
     Raise(package, "buildEvents_OnBuildProjConfigBegin", projects.Keys.Last(), "Release|x64", "x64", "Release|x64");
     Parse(projects.Keys.Last(), "b.opt.yaml", "--- !Passed", "Pass: loop-vectorize", "Name: Vectorized", "DebugLoc: { File: b.cpp, Line: 7, Column: 3 }", "Function: main",
       "Args:", "  - String: 'vectorized loop'", "...");
     Raise(package, "buildEvents_OnBuildDone", vsBuildScope.vsBuildScopeSolution, vsBuildAction.vsBuildActionBuild);
-    return model;
   }
 
   // A project's build done: its compiler's report goes through 011's parser as the provider's
@@ -152,7 +161,7 @@ public class ReportBuildTests : IDisposable
     model.Messages.Select(message => (message is LoopBasedHeaderMessage ? "" : "  ") + message.Position.ShortFilePath + "(" + message.Position.Line + ") " + message.Message).ToArray();
 
   [Fact]
-  public void SolutionBuildParsesEachCppProjectsNewReportsOnceIntoTheReportWindow()
+  public void SolutionBuildReportsOfEveryProjectFillTheOptimizationReportWindowAndTheNextBuildReplacesThem()
   {
     var model = Build();
     var provider = IntelCommonPkg.Package.ReportsProvider;
@@ -173,5 +182,42 @@ public class ReportBuildTests : IDisposable
       "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED", "  a.cpp(30) completely unrolled by 4", "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
     Assert.Equal(new[] { "VEC (1)", "OMP (1)", "Loop (1)", "CG (1)", "PGO (0)" }, new[] { model.ContextFilter.VECFilterButtonText,
       model.ContextFilter.OMPFilterButtonText, model.ContextFilter.LoopFilterButtonText, model.ContextFilter.CGFilterButtonText, model.ContextFilter.PGOFilterButtonText });
+
+    // The next build's first project cleans the database: A's old reports go.
+    BuildSolution(false);
+    Assert.Equal(new[] { "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
+    Assert.Empty(provider.SimpleMessagesTable);
+  }
+
+  [Fact]
+  public void KindSearchAndFileFiltersNarrowTheRowsAndEachKindIsCountedInItsOwnTable()
+  {
+    var model = Build();
+    var filter = model.ContextFilter;
+    Func<string[]> captions = () => new[] { filter.OMPFilterButtonText, filter.VECFilterButtonText, filter.CGFilterButtonText };
+
+    // The search text keeps the matching remarks under their loops; a kind's filtered count and its
+    // total come from the same table (OMP remarks are loop remarks).
+    filter.searchPatternFilter.SearchString = "openmp";
+    Assert.Equal(new[] { "a.cpp(30) MAIN LOOP", "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED" }, Rows(model));
+    Assert.Equal(new[] { "OMP (1)", "VEC (0 of 1)", "CG (0 of 1)" }, captions());
+    filter.searchPatternFilter.SearchString = "";
+    Assert.Equal(8, model.Messages.Count);
+    Assert.Equal(new[] { "OMP (1)", "VEC (1)", "CG (1)" }, captions());
+
+    // A hidden kind leaves the rows and the editor notes, with the messages of no kind; the choice is kept.
+    filter.ShowVECReport = false;
+    Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "a.cpp(30) MAIN LOOP", "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED", "  a.cpp(30) completely unrolled by 4" }, Rows(model));
+    Assert.Equal(new[] { false, true, true, false }, IntelCommonPkg.Package.ReportsProvider.LoopBasedMessagesInAdornmentTable.Select(message => message.IsVisible).ToArray());
+    Assert.Equal("False", Registry.GetValue(@"HKEY_CURRENT_USER\" + FilterKey, "showVECReport", null));
+    filter.ShowVECReport = true;
+
+    // The file scope: the document open in the editor.
+    var document = new VsHost.ShellObject(typeof(Document));
+    document.Members["get_FullName"] = args => Path.Combine(root, "B", "b.cpp");
+    document.Members["get_Name"] = args => "b.cpp";
+    VsHost.Dte.Members["get_ActiveDocument"] = args => document.Object;
+    filter.ShowForCurrentDocument = true;
+    Assert.Equal(new[] { "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
   }
 }

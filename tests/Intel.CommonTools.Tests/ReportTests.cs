@@ -16,7 +16,6 @@ using Xunit;
 // tables the provider holds, the filters and view models that read them, and TagsCollection.
 // Messages are made as the panes make them from the database rows, without their Visual Studio
 // project lookup.
-[Collection("Visual Studio")]
 public class ReportTests
 {
   static readonly string Source = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "a.cpp");
