@@ -760,15 +760,12 @@ namespace Intel.Cpp
             ThreadHelper.JoinableTaskFactory.Run(async () =>
             {
                 await JoinableTaskFactory.SwitchToMainThreadAsync();
-                // The engine is reached through the added project, or else the first project of the
-                // solution; if that yields nothing (no project, not a C++ one), no subscription is
-                // made and a later open or project add tries again.
-                EnvDTE.Projects projects = dte.Solution?.Projects;
-                var vcPrjEngine = ((project ?? (projects?.Count > 0 ? projects.Item(1) : null))?.Object as VCProject)?.VCProjectEngine as VCProjectEngine;
-
-                if(vcPrjEngine != null)
+                // The engine is reached through the added project, or else the first C++ project of
+                // the solution; if that yields nothing, no subscription is made and a later open or
+                // project add tries again.
+                if (DteUtilities.AdviseVCProjectEngineEvents(project, out object events))
                 {
-                    vcProjEngineEvents = vcPrjEngine.Events as VCProjectEngineEvents;
+                    vcProjEngineEvents = events as VCProjectEngineEvents;
 
                     // The events object is kept in a field so the subscription lives as long as
                     // the package.
