@@ -126,34 +126,28 @@ namespace Microsoft.Build.CPPTasks
             return TrackedInputFiles.Where(item => outOfDate.Contains(item.GetMetadata("FullPath"))).ToArray();
         }
 
-        /// <summary>
-        /// The sources whose stored command line differs from the current one: for composite rooting
-        /// the whole command under the sources' joined marker, else the command without the sources
-        /// followed by each source's upper-case full path.
-        /// </summary>
+        /// <summary>The sources whose stored command line differs from the current one.</summary>
         protected List<ITaskItem> GenerateSourcesOutOfDateDueToCommandLine()
         {
             IDictionary<string, string> sourcesToCommandLines = MapSourcesToCommandLines();
-            List<ITaskItem> outOfDate = new List<ITaskItem>();
+            return TrackedCommandLines(TrackedInputFiles)
+                .Where(entry => !sourcesToCommandLines.TryGetValue(FileTracker.FormatRootingMarker(entry.Key), out string stored)
+                    || ApplyPrecompareCommandFilter(stored) != ApplyPrecompareCommandFilter(entry.Value))
+                .SelectMany(entry => entry.Key).ToList();
+        }
+
+        /// <summary>
+        /// The command line kept for the sources: for composite rooting the whole command for all of
+        /// them, else for each source the command without the sources followed by its upper-case full path.
+        /// </summary>
+        private IEnumerable<KeyValuePair<ITaskItem[], string>> TrackedCommandLines(ITaskItem[] sources)
+        {
             if (MaintainCompositeRootingMarkers)
             {
-                string current = ApplyPrecompareCommandFilter(GenerateCommandLine(CommandLineFormat.ForTracking));
-                if (!sourcesToCommandLines.TryGetValue(FileTracker.FormatRootingMarker(TrackedInputFiles), out string stored) || ApplyPrecompareCommandFilter(stored) != current)
-                {
-                    outOfDate.AddRange(TrackedInputFiles);
-                }
-                return outOfDate;
+                return new[] { new KeyValuePair<ITaskItem[], string>(sources, GenerateCommandLine(CommandLineFormat.ForTracking)) };
             }
             string baseline = GenerateCommandLineExceptSwitches(new[] { "Sources" }, CommandLineFormat.ForTracking);
-            foreach (ITaskItem source in TrackedInputFiles)
-            {
-                string current = ApplyPrecompareCommandFilter(baseline + " " + source.GetMetadata("FullPath").ToUpperInvariant());
-                if (!sourcesToCommandLines.TryGetValue(FileTracker.FormatRootingMarker(source), out string stored) || ApplyPrecompareCommandFilter(stored) != current)
-                {
-                    outOfDate.Add(source);
-                }
-            }
-            return outOfDate;
+            return sources.Select(source => new KeyValuePair<ITaskItem[], string>(new[] { source }, baseline + " " + source.GetMetadata("FullPath").ToUpperInvariant()));
         }
 
         /// <summary>Reads the command tlog: "^" and a rooting marker, then the command line on the lines after it.</summary>
@@ -290,17 +284,9 @@ namespace Microsoft.Build.CPPTasks
                 outputs.RemoveDependenciesFromEntryIfMissing(SourcesCompiled);
                 RemoveTaskSpecificInputs(inputs);
                 inputs.RemoveDependenciesFromEntryIfMissing(SourcesCompiled);
-                if (MaintainCompositeRootingMarkers)
+                foreach (KeyValuePair<ITaskItem[], string> entry in TrackedCommandLines(SourcesCompiled))
                 {
-                    sourcesToCommandLines[FileTracker.FormatRootingMarker(SourcesCompiled)] = GenerateCommandLine(CommandLineFormat.ForTracking);
-                }
-                else
-                {
-                    string baseline = GenerateCommandLineExceptSwitches(new[] { "Sources" }, CommandLineFormat.ForTracking);
-                    foreach (ITaskItem source in SourcesCompiled)
-                    {
-                        sourcesToCommandLines[FileTracker.FormatRootingMarker(source)] = baseline + " " + source.GetMetadata("FullPath").ToUpperInvariant();
-                    }
+                    sourcesToCommandLines[FileTracker.FormatRootingMarker(entry.Key)] = entry.Value;
                 }
             }
             outputs.SaveTlog();
