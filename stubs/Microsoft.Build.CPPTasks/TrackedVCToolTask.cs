@@ -33,8 +33,6 @@ namespace Microsoft.Build.CPPTasks
 
         public ITaskItem[] TLogWriteFiles { get; set; }
 
-        public ITaskItem[] TLogDeleteFiles { get; set; }
-
         public ITaskItem TLogCommandFile { get; set; }
 
         public ITaskItem[] ExcludedInputPaths { get; set; } = new ITaskItem[0];
@@ -77,7 +75,6 @@ namespace Microsoft.Build.CPPTasks
             ITaskItem[] Items(string[] names) => (names ?? new string[0]).Select(name => (ITaskItem)new TaskItem(Path.Combine(directory, name))).ToArray();
             TLogReadFiles = TLogReadFiles ?? Items(ReadTLogNames);
             TLogWriteFiles = TLogWriteFiles ?? Items(WriteTLogNames);
-            TLogDeleteFiles = TLogDeleteFiles ?? Items(DeleteTLogNames);
             TLogCommandFile = TLogCommandFile ?? new TaskItem(Path.Combine(directory, CommandTLogName));
         }
 
