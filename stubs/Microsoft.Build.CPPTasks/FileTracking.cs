@@ -44,7 +44,7 @@ namespace Microsoft.Build.Utilities
                     }
                     else if (entry != null)
                     {
-                        entry[line] = File.Exists(line) ? File.GetLastWriteTimeUtc(line) : DateTime.MinValue;
+                        entry[line] = LastWriteTime(line);
                     }
                 }
             }
@@ -66,6 +66,9 @@ namespace Microsoft.Build.Utilities
                 ? Directory.GetFiles(directory, Path.GetFileName(path)).OrderBy(file => file, StringComparer.Ordinal).Select(file => (ITaskItem)new TaskItem(file))
                 : new ITaskItem[0];
         }
+
+        /// <summary>The file's last write time, or DateTime.MinValue when it is missing.</summary>
+        protected static DateTime LastWriteTime(string path) => File.Exists(path) ? File.GetLastWriteTimeUtc(path) : DateTime.MinValue;
 
         protected Dictionary<string, DateTime> Entry(string root)
         {
@@ -158,7 +161,7 @@ namespace Microsoft.Build.Utilities
         public void AddComputedOutputForSourceRoot(string sourceKey, string computedOutput)
         {
             string fullPath = Path.GetFullPath(computedOutput);
-            Entry(sourceKey)[fullPath] = File.Exists(fullPath) ? File.GetLastWriteTimeUtc(fullPath) : DateTime.MinValue;
+            Entry(sourceKey)[fullPath] = LastWriteTime(fullPath);
         }
 
         public void AddComputedOutputsForSourceRoot(string sourceKey, ITaskItem[] computedOutputs)
@@ -211,14 +214,14 @@ namespace Microsoft.Build.Utilities
         {
             if (!DependencyTable.TryGetValue(root, out Dictionary<string, DateTime> inputs) || outputs == null
                 || !outputs.DependencyTable.TryGetValue(root, out Dictionary<string, DateTime> written) || written.Count == 0
-                || written.Keys.Any(file => !File.Exists(file)))
+                || written.ContainsValue(DateTime.MinValue))
             {
                 return true;
             }
-            DateTime oldestOutput = written.Keys.Min(file => File.GetLastWriteTimeUtc(file));
-            IEnumerable<string> files = inputs.Keys.Where(file => !excludedInputPaths.Any(excluded => file.StartsWith(Path.GetFullPath(excluded.ItemSpec), StringComparison.OrdinalIgnoreCase)))
-                .Concat(sources.Select(source => Path.GetFullPath(source.ItemSpec)));
-            return files.Any(file => !File.Exists(file) || File.GetLastWriteTimeUtc(file) > oldestOutput);
+            DateTime oldestOutput = written.Values.Min();
+            IEnumerable<DateTime> times = inputs.Where(input => !excludedInputPaths.Any(excluded => input.Key.StartsWith(Path.GetFullPath(excluded.ItemSpec), StringComparison.OrdinalIgnoreCase)))
+                .Select(input => input.Value).Concat(sources.Select(source => LastWriteTime(Path.GetFullPath(source.ItemSpec))));
+            return times.Any(time => time == DateTime.MinValue || time > oldestOutput);
         }
 
         public void RemoveDependencyFromEntry(ITaskItem source, ITaskItem dependencyToRemove)
