@@ -35,7 +35,7 @@ public class ReportBuildTests : IDisposable
   {
     Registry.CurrentUser.DeleteSubKeyTree(FilterKey, false);
     VsHost.Dte.Members.Clear();
-    VsHost.OtherServices.Clear();
+    VsHost.Services.Clear();
   }
 
   static object Set(object target, string name, object value)
@@ -83,7 +83,7 @@ public class ReportBuildTests : IDisposable
       args[1] = hierarchy.Object;
       return 0;
     };
-    VsHost.OtherServices[typeof(SVsSolution).GUID] = shellSolution.Object;
+    VsHost.Services[typeof(SVsSolution).GUID] = shellSolution.Object;
 
     package = new IntelCommonPkg();
     var options = new Options();

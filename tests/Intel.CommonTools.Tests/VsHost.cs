@@ -9,7 +9,8 @@ using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 
-// What Visual Studio gives the package code at start, under Mono.
+// What Visual Studio gives the package code at start, under Mono (the common package's tests, and
+// linked into the C++ settings, C++ and SYCL tests).
 static class VsHost
 {
   // The packages the shell reports installed (IVsShell.IsPackageInstalled).
@@ -18,10 +19,11 @@ static class VsHost
   // keeps in the user's home whatever MONO_REGISTRY_PATH says: tests remove what they make there).
   internal const string TestKey = @"Software\IntelCommonToolsTests";
   internal const string ConfigurationRoot = TestKey + @"\17.0_Config";
-  internal static readonly IOleServiceProvider Services = new ShellServices();
-  // The DTE that Package.GetGlobalService hands out, and other services a test hands in, by service GUID.
+  static readonly IOleServiceProvider Shell = new ShellServices();
+  // The DTE that Package.GetGlobalService hands out (in English, LocaleID 1033), and services a test
+  // hands in, by service GUID (before the shell's own).
   internal static readonly ShellObject Dte = new ShellObject(typeof(EnvDTE80.DTE2));
-  internal static readonly Dictionary<Guid, object> OtherServices = new Dictionary<Guid, object>();
+  internal static readonly Dictionary<Guid, object> Services = new Dictionary<Guid, object>();
 
   static VsHost()
   {
@@ -46,9 +48,10 @@ static class VsHost
       application.CreateType();
       return assembly;
     };
+    Dte.Members["get_LocaleID"] = args => 1033;
     // The shell's global service provider, as the shell sets it when it sites the first package.
     typeof(ServiceProvider).Assembly.GetType("Microsoft.VisualStudio.Shell.OleServiceProvider")
-      .GetField("globalProvider", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Services);
+      .GetField("globalProvider", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Shell);
   }
 
   internal static void Start() { }
@@ -56,7 +59,7 @@ static class VsHost
   // The package sited by the shell.
   internal static T Site<T>(T package) where T : Package
   {
-    typeof(Package).GetField("_provider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(package, new ServiceProvider(Services));
+    typeof(Package).GetField("_provider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(package, new ServiceProvider(Shell));
     return package;
   }
 
@@ -65,7 +68,7 @@ static class VsHost
     public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
     {
       bool known = guidService == typeof(SVsShell).GUID || guidService == typeof(IVsShell).GUID || guidService == typeof(SLocalRegistry).GUID;
-      object service = known ? this : guidService == typeof(EnvDTE.DTE).GUID ? Dte.Object : OtherServices.TryGetValue(guidService, out var other) ? other : null;
+      object service = Services.TryGetValue(guidService, out var given) ? given : known ? this : guidService == typeof(EnvDTE.DTE).GUID ? Dte.Object : null;
       ppvObject = service != null ? Marshal.GetIUnknownForObject(service) : IntPtr.Zero;
       return service != null ? 0 : unchecked((int)0x80004002);
     }

@@ -52,7 +52,7 @@ public class MadeSuites : IDisposable
     }
 
     VsHost.Start();
-    VsHost.Dte["GetObject"] = args => (string)args[0] == "IntelIcxCppOptions" ? Settings : null;
+    VsHost.Dte.Members["GetObject"] = args => (string)args[0] == "IntelIcxCppOptions" ? Settings : null;
     Compilers.LoadSettingsFromStorage();
     Settings.Init(Compilers, Converter);
   }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using Intel.Misc.Utilities.Cpp;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
@@ -59,24 +57,6 @@ public class IntelPackageTests
     }
   }
 
-  // A shell object answering the members a test gives by name; an answer fills the out arguments in
-  // the array it gets.
-  class ShellObject : RealProxy, System.Runtime.Remoting.IRemotingTypeInfo
-  {
-    public string TypeName { get; set; }
-    public bool CanCastTo(Type fromType, object o) => true;
-    internal readonly Dictionary<string, Func<object[], object>> Members = new Dictionary<string, Func<object[], object>>();
-    public ShellObject(Type type) : base(type) { }
-    public override IMessage Invoke(IMessage msg)
-    {
-      var call = (IMethodCallMessage)msg;
-      object[] args = call.Args;
-      object result = Members.TryGetValue(call.MethodName, out var member) ? member(args) : null;
-      return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
-    }
-    internal object Object => GetTransparentProxy();
-  }
-
   [Fact]
   public void UseIntelCppTakesTheNewestValidIntelToolsetOfTheSelectedProjects()
   {
@@ -84,26 +64,26 @@ public class IntelPackageTests
     {
       typeof(ThreadHelper).GetMethod("SetUIThread", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
       // The shell's task scheduler, whose context has this thread as the main thread.
-      var scheduler = new ShellObject(typeof(IVsTaskSchedulerService2));
+      var scheduler = new VsHost.ShellObject(typeof(IVsTaskSchedulerService2));
 #pragma warning disable VSSDK005 // the shell makes this one context
       scheduler.Members["GetAsyncTaskContext"] = args => new Microsoft.VisualStudio.Threading.JoinableTaskContext();
 #pragma warning restore VSSDK005
       VsHost.Services[typeof(SVsTaskSchedulerService).GUID] = scheduler.Object;
       // The solution selected in Solution Explorer: its C++ project, whose platforms are ARM64 (no
       // Intel compiler) and x64.
-      var configurations = new ShellObject(typeof(EnvDTE.ConfigurationManager));
+      var configurations = new VsHost.ShellObject(typeof(EnvDTE.ConfigurationManager));
       configurations.Members["get_PlatformNames"] = args => new object[] { "ARM64", "x64" };
-      var project = new ShellObject(typeof(EnvDTE.Project));
+      var project = new VsHost.ShellObject(typeof(EnvDTE.Project));
       project.Members["get_Kind"] = args => "{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}";
       project.Members["get_Object"] = args => new object();
       project.Members["get_ConfigurationManager"] = args => configurations.Object;
-      var projects = new ShellObject(typeof(EnvDTE.Projects));
+      var projects = new VsHost.ShellObject(typeof(EnvDTE.Projects));
       projects.Members["get_Count"] = args => 1;
       projects.Members["Item"] = args => project.Object;
-      var solution = new ShellObject(typeof(EnvDTE.Solution));
+      var solution = new VsHost.ShellObject(typeof(EnvDTE.Solution));
       solution.Members["get_Projects"] = args => projects.Object;
-      VsHost.Dte["get_Solution"] = args => solution.Object;
-      var selection = new ShellObject(typeof(IVsMonitorSelection));
+      VsHost.Dte.Members["get_Solution"] = args => solution.Object;
+      var selection = new VsHost.ShellObject(typeof(IVsMonitorSelection));
       selection.Members["GetCurrentSelection"] = args => { args[0] = IntPtr.Zero; args[1] = (uint)VSConstants.VSITEMID.Root; return 0; };
       VsHost.Services[typeof(SVsShellMonitorSelection).GUID] = selection.Object;
 
