@@ -117,12 +117,9 @@ public class SYCLToolsetsTests : IClassFixture<MadeSuites>
     Assert.True((bool)typeof(SYCLPackage).GetMethod("SupportedCompilerExists", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
     Assert.True((bool)Get(infoBar, "visibleFlag"));
     // Nor with the common package installed, which shows its own.
-    VsHost.Services[typeof(IVsShell).GUID] = new Shell();
+    VsHost.InstalledPackages.Add(new Guid("58A44240-AB8D-45AF-B1E5-272766BB299E"));
     // The test's thread is the shell's main thread.
-    typeof(ThreadHelper).GetMethod("SetUIThread", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-#pragma warning disable VSSDK005 // the shell's own task context, as it sets it at start
-    typeof(ThreadHelper).GetField("_joinableTaskContextCache", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Microsoft.VisualStudio.Threading.JoinableTaskContext());
-#pragma warning restore VSSDK005
+    VsHost.OnUIThread();
     Assert.True((bool)typeof(SYCLPackage).GetMethod("IsICXIntegrationInstalled", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
 
     var bar = (IVsInfoBarUIEvents)Activator.CreateInstance(infoBar, new object[] { null, null });
@@ -131,23 +128,6 @@ public class SYCLToolsetsTests : IClassFixture<MadeSuites>
     Assert.True(element.Closed);
     Assert.Equal("False", Registry.CurrentUser.OpenSubKey(@"Software\Intel\IDE\Infobar\dpcpp\2026.2").GetValue("visibleFlag"));
     Assert.False((bool)Get(infoBar, "visibleFlag"));
-  }
-
-  // The shell, which reports the common package {58A44240-...} installed.
-  class Shell : IVsShell
-  {
-    public int IsPackageInstalled(ref Guid guidPackage, out int pfInstalled) { pfInstalled = guidPackage == new Guid("58A44240-AB8D-45AF-B1E5-272766BB299E") ? 1 : 0; return 0; }
-    public int GetProperty(int propid, out object pvar) => throw new NotImplementedException();
-    public int SetProperty(int propid, object var) => throw new NotImplementedException();
-    public int AdviseBroadcastMessages(IVsBroadcastMessageEvents pSink, out uint pdwCookie) => throw new NotImplementedException();
-    public int UnadviseBroadcastMessages(uint dwCookie) => throw new NotImplementedException();
-    public int AdviseShellPropertyChanges(IVsShellPropertyEvents pSink, out uint pdwCookie) => throw new NotImplementedException();
-    public int UnadviseShellPropertyChanges(uint dwCookie) => throw new NotImplementedException();
-    public int GetPackageEnum(out IEnumPackages ppenum) => throw new NotImplementedException();
-    public int IsPackageLoaded(ref Guid guidPackage, out IVsPackage ppPackage) => throw new NotImplementedException();
-    public int LoadPackage(ref Guid guidPackage, out IVsPackage ppPackage) => throw new NotImplementedException();
-    public int LoadPackageString(ref Guid guidPackage, uint resid, out string pbstrOut) => throw new NotImplementedException();
-    public int LoadUILibrary(ref Guid guidPackage, uint dwExFlags, out IntPtr phinstOut) => throw new NotImplementedException();
   }
 
   class Element : IVsInfoBarUIElement
