@@ -22,36 +22,10 @@ public class ToolsOptionsTests
 {
   static readonly ResourceManager Strings = new ResourceManager("Intel.CommonTools.Resources.Resources", typeof(ToolsOptionsPkg).Assembly);
 
-  // Records what the registration attributes write.
-  class Context : RegistrationAttribute.RegistrationContext
-  {
-    internal readonly Dictionary<string, object> Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-    class RecordingKey : RegistrationAttribute.Key
-    {
-      readonly Context context; readonly string path;
-      internal RecordingKey(Context context, string path) { this.context = context; this.path = path; }
-      public override void Close() { }
-      public override RegistrationAttribute.Key CreateSubkey(string name) => new RecordingKey(context, path + "\\" + name);
-      public override void SetValue(string valueName, object value) => context.Values[path + "@" + valueName] = value;
-    }
-    public override string ComponentPath => "";
-    public override Type ComponentType => typeof(ToolsOptionsPkg);
-    public override string InprocServerPath => "";
-    public override string CodeBase => "";
-    public override string RootFolder => "";
-    public override RegistrationMethod RegistrationMethod => RegistrationMethod.Default;
-    public override System.IO.TextWriter Log => System.IO.TextWriter.Null;
-    public override string EscapePath(string str) => str;
-    public override RegistrationAttribute.Key CreateKey(string name) => new RecordingKey(this, name);
-    public override void RemoveKey(string name) { }
-    public override void RemoveValue(string keyname, string valuename) { }
-    public override void RemoveKeyIfEmpty(string name) { }
-  }
-
   [Fact]
   public void PackageRegistersItsFourPagesUnderNamesItsResourcesHold()
   {
-    var context = new Context();
+    var context = new RegistrationRecorder(typeof(ToolsOptionsPkg));
     foreach (ProvideIntelOptionPageAttribute page in typeof(ToolsOptionsPkg).GetCustomAttributes(typeof(ProvideIntelOptionPageAttribute), false))
       page.Register(context);
 

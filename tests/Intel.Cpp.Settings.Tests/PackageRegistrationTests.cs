@@ -10,36 +10,10 @@ using Xunit;
 // What the package's registration attributes write for Visual Studio.
 public class PackageRegistrationTests
 {
-  // Records what the registration attributes write.
-  class Context : RegistrationAttribute.RegistrationContext
-  {
-    internal readonly Dictionary<string, object> Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-    class RecordingKey : RegistrationAttribute.Key
-    {
-      readonly Context context; readonly string path;
-      internal RecordingKey(Context context, string path) { this.context = context; this.path = path; }
-      public override void Close() { }
-      public override RegistrationAttribute.Key CreateSubkey(string name) => new RecordingKey(context, path + "\\" + name);
-      public override void SetValue(string valueName, object value) => context.Values[path + "@" + valueName] = value;
-    }
-    public override string ComponentPath => "";
-    public override Type ComponentType => typeof(IntelCppOptPkg);
-    public override string InprocServerPath => "";
-    public override string CodeBase => "";
-    public override string RootFolder => "";
-    public override RegistrationMethod RegistrationMethod => RegistrationMethod.Default;
-    public override System.IO.TextWriter Log => System.IO.TextWriter.Null;
-    public override string EscapePath(string str) => str;
-    public override RegistrationAttribute.Key CreateKey(string name) => new RecordingKey(this, name);
-    public override void RemoveKey(string name) { }
-    public override void RemoveValue(string keyname, string valuename) { }
-    public override void RemoveKeyIfEmpty(string name) { }
-  }
-
   [Fact]
   public void PackageRegistersThePagesCommonToolsRewritesAndTheAutomationObjectUnderBothNames()
   {
-    var context = new Context();
+    var context = new RegistrationRecorder(typeof(IntelCppOptPkg));
     foreach (RegistrationAttribute attribute in typeof(IntelCppOptPkg).GetCustomAttributes(typeof(ProvideIntelOptionPageAttribute), false)
       .Concat(typeof(IntelCppOptPkg).GetCustomAttributes(typeof(ProvideAutomationObjectAttribute), false)))
       attribute.Register(context);
