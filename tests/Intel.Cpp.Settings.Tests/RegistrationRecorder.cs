@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Microsoft.VisualStudio.Shell;
 
 // Records what a package's registration attributes write (as Visual Studio's registration tool hands
-// them the keys), by "key@value name"; linked into the C++ settings tests.
+// them the keys), by "key@value name"; linked also by the common package tests.
 class RegistrationRecorder : RegistrationAttribute.RegistrationContext
 {
   internal readonly Dictionary<string, object> Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);

@@ -9,8 +9,8 @@ using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 
-// What Visual Studio gives the package code at start, under Mono (the common package's tests, and
-// linked into the C++ settings, C++ and SYCL tests).
+// What Visual Studio gives the package code at start, under Mono (linked also by the common package,
+// C++ and SYCL tests and the 006 and 008 examples).
 static class VsHost
 {
   // The packages the shell reports installed (IVsShell.IsPackageInstalled).
