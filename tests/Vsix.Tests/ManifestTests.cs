@@ -25,6 +25,15 @@ namespace Vsix.Tests
         private static readonly string Root = FindRoot();
         private static readonly string[] Sources = Files("*.cs").ToArray();
 
+        /// <summary>The projects the VSIX project references (full paths).</summary>
+        private static readonly string[] References = XDocument.Load(Path.Combine(Root, "Vsix", "IntelTools.Vsix.csproj")).Descendants("ProjectReference")
+            .Select(r => Full(Path.Combine(Root, "Vsix"), (string)r.Attribute("Include"))).ToArray();
+
+        /// <summary>The parts' Compile and VSCTCompile items: each one's project and the path its files start with.</summary>
+        private static readonly (string Project, string Prefix)[] Items = Files("*.csproj")
+            .SelectMany(p => XDocument.Load(p).Descendants().Where(e => e.Name == "Compile" || e.Name == "VSCTCompile").Select(c => (Project: p, Prefix: Full(Path.GetDirectoryName(p), Stem((string)c.Attribute("Include"))))))
+            .ToArray();
+
         [Fact]
         public void ManifestRegistersTheProjectOfEveryPackageClass()
         {
@@ -70,9 +79,7 @@ namespace Vsix.Tests
 
         private static bool Packed(string project, ISet<string> assets)
         {
-            var references = XDocument.Load(Path.Combine(Root, "Vsix", "IntelTools.Vsix.csproj")).Descendants("ProjectReference")
-                .Select(r => Full(Path.Combine(Root, "Vsix"), (string)r.Attribute("Include")));
-            return project != null && references.Contains(project) && assets.Contains(Name(project));
+            return project != null && References.Contains(project) && assets.Contains(Name(project));
         }
 
         /// <summary>The projects that the manifest's assets of one type come from.</summary>
@@ -115,9 +122,7 @@ namespace Vsix.Tests
         /// <summary>The project that builds a file or compiles a command table (full path of its .csproj, which may not exist yet).</summary>
         private static string Owner(string file)
         {
-            var covering = Directory.EnumerateFiles(Root, "*.csproj", SearchOption.AllDirectories).Where(Ours)
-                .SelectMany(p => XDocument.Load(p).Descendants().Where(e => e.Name == "Compile" || e.Name == "VSCTCompile").Select(c => (Project: p, Prefix: Full(Path.GetDirectoryName(p), Stem((string)c.Attribute("Include"))))))
-                .Where(c => c.Prefix != null && file.StartsWith(c.Prefix, StringComparison.Ordinal))
+            var covering = Items.Where(c => c.Prefix != null && file.StartsWith(c.Prefix, StringComparison.Ordinal))
                 .OrderByDescending(c => c.Prefix.Length).Select(c => c.Project).FirstOrDefault();
             if (covering != null)
             {
@@ -125,9 +130,7 @@ namespace Vsix.Tests
             }
 
             string folder = Path.Combine(Root, Relative(file).Split('/')[0]) + "/";
-            return XDocument.Load(Path.Combine(Root, "Vsix", "IntelTools.Vsix.csproj")).Descendants("ProjectReference")
-                .Select(r => Full(Path.Combine(Root, "Vsix"), (string)r.Attribute("Include")))
-                .FirstOrDefault(p => p.StartsWith(folder, StringComparison.Ordinal));
+            return References.FirstOrDefault(p => p.StartsWith(folder, StringComparison.Ordinal));
         }
 
         /// <summary>The part of a Compile item's path before its first wildcard.</summary>
