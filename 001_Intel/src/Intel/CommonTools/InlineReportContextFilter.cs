@@ -43,8 +43,7 @@ namespace Intel.CommonTools
         }
 
         /// <summary>
-        /// Marks the nodes that pass the routine and search filters visible, and hands the
-        /// predicate to the provider.
+        /// Marks the nodes that pass the routine and search filters visible.
         /// </summary>
         public void UpdateLocalFilter()
         {
@@ -76,7 +75,6 @@ namespace Intel.CommonTools
                                                        || node.Location.IndexOf(pattern, StringComparison.OrdinalIgnoreCase) >= 0), byId);
 
             var visible = new HashSet<uint>(scope.Select(node => node.Id));
-            provider.InliningToolWindowDetailsFilterPredicateCompiled = node => visible.Contains(node.Id);
             nodes.ForEach(node => node.IsVisible = visible.Contains(node.Id));
 
             if (FilterUpdated != null)
