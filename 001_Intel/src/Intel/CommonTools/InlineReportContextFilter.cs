@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using Intel.Misc.Utilities;
 
@@ -51,7 +52,6 @@ namespace Intel.CommonTools
             if (nodes == null)
                 return;
 
-            var byId = nodes.ToDictionary(node => node.Id);
             IEnumerable<InliningData> scope = nodes;
             if (routine != null && routine.IsRoutine)
             {
@@ -66,13 +66,13 @@ namespace Intel.CommonTools
             else if (routine != null)
             {
                 string signature = WithoutBlanks(routine.RoutineName);
-                scope = WithParents(nodes.Where(node => node.ParentId != 0 && signature.EndsWith(WithoutBlanks(node.Name), StringComparison.Ordinal)), byId);
+                scope = WithParents(nodes.Where(node => node.ParentId != 0 && signature.EndsWith(WithoutBlanks(node.Name), StringComparison.Ordinal)), nodes);
             }
 
             string pattern = searchPatternFilter.SearchPattern;
             if (!string.IsNullOrEmpty(pattern))
                 scope = WithParents(scope.Where(node => node.Name.IndexOf(pattern, StringComparison.OrdinalIgnoreCase) >= 0
-                                                       || node.Location.IndexOf(pattern, StringComparison.OrdinalIgnoreCase) >= 0), byId);
+                                                       || node.Location.IndexOf(pattern, StringComparison.OrdinalIgnoreCase) >= 0), nodes);
 
             var visible = new HashSet<uint>(scope.Select(node => node.Id));
             nodes.ForEach(node => node.IsVisible = visible.Contains(node.Id));
@@ -81,7 +81,7 @@ namespace Intel.CommonTools
                 FilterUpdated(this, EventArgs.Empty);
         }
 
-        private static IEnumerable<InliningData> WithParents(IEnumerable<InliningData> found, Dictionary<uint, InliningData> byId)
+        private static IEnumerable<InliningData> WithParents(IEnumerable<InliningData> found, KeyedCollection<uint, InliningData> nodes)
         {
             var result = new Dictionary<uint, InliningData>();
             foreach (var node in found)
@@ -90,7 +90,7 @@ namespace Intel.CommonTools
                 while (current != null && !result.ContainsKey(current.Id))
                 {
                     result.Add(current.Id, current);
-                    byId.TryGetValue(current.ParentId, out current);
+                    current = nodes.Contains(current.ParentId) ? nodes[current.ParentId] : null;
                 }
             }
             return result.Values;
