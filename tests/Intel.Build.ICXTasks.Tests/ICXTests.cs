@@ -23,6 +23,22 @@ namespace Intel.Build.ICXTasks.Tests
         }
 
         [Fact]
+        public void ProjectsProfilingPropertiesReachTheCompilerAndLinker()
+        {
+            using (var project = new MSBuildProject())
+            {
+                project.Write("a.cpp", "int main() { return 0; }\n");
+                // As the PGO and code coverage workflows set them on the project.
+                string profile = "<IclCodeCoverageOperations>Disabled</IclCodeCoverageOperations><IclProfileDirectory>prof/test.profraw</IclProfileDirectory>";
+                var log = project.Build("<ClCompile Include=\"a.cpp\" />", profile + "<IclProfileGuidedOptimization>PGOInstrument</IclProfileGuidedOptimization>").Log;
+                var hardwareLog = project.Build("<ClCompile Include=\"a.cpp\" />", profile + "<IclProfileGuidedOptimization>Disabled</IclProfileGuidedOptimization><IclHWPGOProfile>MaxFidelity</IclHWPGOProfile>").Log;
+
+                Assert.Equal(new[] { "icx-cl.exe /c /fprofile-instr-generate=prof/test.profraw /Foobj/ a.cpp", "xilink.exe /OUT:bin/test.exe -qprofile-instr-generate obj/a.obj" }, MSBuildProject.ToolRuns(log));
+                Assert.Equal(new[] { "icx-cl.exe /c /fprofile-sample-generate=max-fidelity /Foobj/ a.cpp", "xilink.exe /OUT:bin/test.exe obj/a.obj" }, MSBuildProject.ToolRuns(hardwareLog));
+            }
+        }
+
+        [Fact]
         public void UnsupportedToolsetIsRefusedWithItsMessage()
         {
             using (var project = new MSBuildProject())

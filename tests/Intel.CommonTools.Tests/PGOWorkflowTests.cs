@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Intel.CommonTools;
@@ -14,9 +18,13 @@ using Xunit;
 // ThreadHelper and run tools under a WPF progress dialog, and Mono has no WPF; nor does it treat the
 // embedded VC project engine types of two assemblies as one. So the tests run what lies under them:
 // the build settings of each phase and method, the build's end handed on, the settings file's format,
-// the launch of an application, and the coverage command lines, run by the Debian LLVM tools.
+// the launch of an application, and the coverage workflow from its application runs to the merge, with
+// its command lines run by the Debian LLVM tools.
+[Collection("Visual Studio")]
 public class PGOWorkflowTests
 {
+  public PGOWorkflowTests() => VsHost.Start();
+
   // A provider as far as its phase settings go (its constructor asks Visual Studio for the selection).
   static T Provider<T>() where T : DataProvider => (T)FormatterServices.GetUninitializedObject(typeof(T));
 
@@ -41,6 +49,10 @@ public class PGOWorkflowTests
     pgo.SelectedPGOMethod = PGOMethod.InstrumentClang;
     Assert.Equal("PGOInstrument", PhaseSetting(pgo, PGOOption.Instrument));
     Assert.Equal("PGOOptimize", PhaseSetting(pgo, PGOOption.Optimize));
+    // Hardware PGO samples: the build's instrumentation stays off (its own switches carry the phase).
+    var hwpgo = Provider<HWPGOProvider>();
+    hwpgo.SelectedPGOMethod = PGOMethod.HWPGOMaxFidelity;
+    Assert.Equal(new[] { "Disabled", "Disabled" }, new[] { PhaseSetting(hwpgo, PGOOption.Instrument), PhaseSetting(hwpgo, PGOOption.Optimize) });
 
     // The build that a phase starts ends: its result goes to the provider, which moves on or stops.
     var provider = new BuildResults();
@@ -129,30 +141,92 @@ public class PGOWorkflowTests
     }
   }
 
-  [Fact]
-  public void SavedCoverageOptionsMakeTheMergeAndReportCommandLinesThatLlvmRuns()
+  // Work posted to the UI thread (the background worker's end), run when the test asks, on the test's
+  // thread, which is Visual Studio's main thread here.
+  class UIThread : SynchronizationContext
   {
-    // The options as the settings file gives them back, loaded into a provider: the command lines follow them.
-    var saved = RoundTrip(new CommonSettings { CCov = new CodeCoverageSettings { Dictionary = new SerializableDictionary<string, object> { { "cc_format", "html" }, { "cc_expansions", true } } } },
-      Path.Combine(NewDirectory(), "App.common.settings"));
-    var provider = Provider<CodeCoverageProvider>();
-    provider.PropertiesMap = saved.CCov.Dictionary;
-    typeof(CodeCoverageProvider).GetMethod("CreateProperties", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(provider, null);
-    Assert.Equal(" -o \"codecov.profdata\"", provider.ProfmergeCommandLine);
-    Assert.Equal(" -instr-profile=codecov.profdata -format=\"html\" -show-expansions", provider.CodeCovCommandLine);
+    readonly BlockingCollection<Action> posted = new BlockingCollection<Action>();
+    public override void Post(SendOrPostCallback callback, object state) => posted.Add(() => callback(state));
+    public Exception RunNext() => posted.TryTake(out var work, 60000) ? Record.Exception(work) : new TimeoutException();
+  }
 
-    // A small instrumented program and the profile of one run, in the profile directory.
+  // The startup project in the given folder, as the DTE shows it. Mono cannot cast a shell object to
+  // the VC project engine's embedded interfaces, so it stands as a C# project, whose directory the DTE
+  // gives and whose text has no macros to expand; the tools' launch, for C++ projects alone, is left out.
+  static ProjectEx StartupProject(string directory)
+  {
+    var fullPath = new VsHost.ShellObject(typeof(EnvDTE.Property));
+    fullPath.Members["get_Value"] = args => directory + "/";
+    var properties = new VsHost.ShellObject(typeof(EnvDTE.Properties));
+    properties.Members["Item"] = args => fullPath.Object;
+    var configuration = new VsHost.ShellObject(typeof(EnvDTE.Configuration));
+    configuration.Members["get_ActiveConfiguration"] = args => configuration.Object;
+    configuration.Members["get_PlatformName"] = args => "x64";
+    var project = new VsHost.ShellObject(typeof(EnvDTE.Project));
+    project.Members["get_ConfigurationManager"] = args => configuration.Object;
+    project.Members["get_Kind"] = args => "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
+    project.Members["get_Properties"] = args => properties.Object;
+    return new ProjectEx((EnvDTE.Project)project.Object);
+  }
+
+  [Fact]
+  public void CoverageRunsEachApplicationOnceThenMergesAndTheReportCountsEveryRun()
+  {
+    // App built as the coverage phase builds it: ICX's /fprofile-instr-generate=<profile dir>/App%p.profraw
+    // and /fcoverage-mapping, given to clang.
     string profileDir = NewDirectory();
-    File.WriteAllText(Path.Combine(profileDir, "app.c"), "int f(int x) { return x ? 1 : 2; }\nint main(void) { return f(0); }\n");
-    var (compiled, compilerOutput) = Launch("clang-14", "-c -fprofile-instr-generate -fcoverage-mapping app.c -o app.o", profileDir);
+    File.WriteAllText(Path.Combine(profileDir, "app.c"), "#include <stdlib.h>\nint square(int x) { return x * x; }\nint main(int argc, char **argv) {\n"
+      + "  int n = atoi(argv[1]);\n  if (n < 0)\n    return 1;\n  return square(n) > 100;\n}\n");
+    var (compiled, compilerOutput) = Launch("clang-14", "-fprofile-instr-generate=" + profileDir + "/App%p.profraw -fcoverage-mapping app.c -o app", profileDir);
     Assert.True(compiled == 0, compilerOutput);
-    File.WriteAllText(Path.Combine(profileDir, "App.profraw"), "main\n# Func Hash:\n24\n# Num Counters:\n1\n# Counter Values:\n1\n\n");
 
-    // The provider's own argument order; the Windows tools expand "*.profraw" themselves, here it is named.
-    var (merged, mergeOutput) = Launch("llvm-profdata", "merge " + provider.ProfmergeCommandLine + " App.profraw", profileDir);
+    // The coverage provider at its application run (phase 2): App with two inputs, then the report.
+    VsHost.OnUIThread();
+    var thread = new UIThread();
+    SynchronizationContext.SetSynchronizationContext(thread);
+    var outputPane = new VsHost.ShellObject(typeof(IVsOutputWindowPane));
+    outputPane.Members["OutputString"] = args => 0;
+    var output = new VsHost.ShellObject(typeof(IVsOutputWindow));
+    output.Members["GetPane"] = args => { args[1] = outputPane.Object; return 0; };
+    VsHost.Services[typeof(SVsOutputWindow).GUID] = output.Object;
+    var provider = Provider<CodeCoverageProvider>();
+    DataProvider.StartupProject = StartupProject(profileDir);
+    typeof(DataProvider).GetProperty("SelectedProjects").SetValue(provider, new List<ProjectEx> { DataProvider.StartupProject });
+    provider.ViewModel = new DataViewModel { ProfileDirectory = profileDir };
+    foreach (string input in new[] { "-3", "5" })
+      provider.ViewModel.AppCollection.Add(new AppDataViewModel { ApplicationExpanded = Path.Combine(profileDir, "app"), ArgumentsExpanded = input, DirectoryExpanded = profileDir });
+    provider.PropertiesMap = new SerializableDictionary<string, object> { { "cc_format", "text" } };
+    typeof(CodeCoverageProvider).GetMethod("CreateProperties", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(provider, null);
+    typeof(DataProvider).GetProperty("Logger", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(provider, new Logger(provider));
+    // The applications' runner without its progress dialog (a WPF control, which Mono cannot build).
+    var runner = (AppRunHelper)FormatterServices.GetUninitializedObject(typeof(AppRunHelper));
+    foreach (var (field, value) in new (string, object)[] { ("provider", provider), ("standardOutputBuffer", new StringBuilder()), ("standardErrorBuffer", new StringBuilder()) })
+      typeof(AppRunHelper).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(runner, value);
+    typeof(DataProvider).GetField("applicationRunHelper", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(provider, runner);
+    ActionHelper.CurrentAction = ProviderAction.RunApplication;
+    try
+    {
+      // The applications run while the dialog would show (Mono cannot show it, and says so), and their
+      // end comes back to the workflow on the UI thread.
+      Assert.Contains("Presentation", Record.Exception(() => provider.RunPhase()).Message);
+      Assert.Null(thread.RunNext());
+    }
+    finally
+    {
+      SynchronizationContext.SetSynchronizationContext(null);
+      VsHost.Services.Clear();
+    }
+
+    // Each application ran once and wrote its own profile; the run was logged and the workflow went
+    // on to the merge, whose tools run here with the command lines it made.
+    Assert.Equal(2, Directory.GetFiles(profileDir, "App*.profraw").Length);
+    Assert.Contains("SaveRunLog: done", File.ReadAllText(Path.Combine(profileDir, provider.Title + ".log")));
+    Assert.Equal(ProviderAction.CodeCoverage, ActionHelper.CurrentAction);
+    var (merged, mergeOutput) = Launch("llvm-profdata", "merge " + provider.ProfmergeCommandLine + " " + string.Join(" ", Directory.GetFiles(profileDir, "*.profraw")), profileDir);
     Assert.True(merged == 0, mergeOutput);
-    var (shown, reportOutput) = Launch("llvm-cov", "show " + provider.CodeCovCommandLine + " -output-dir=\"code coverage\" -object app.o", profileDir);
+    var (shown, reportOutput) = Launch("llvm-cov", "show " + provider.CodeCovCommandLine + " -output-dir=\"code coverage\" -object app", profileDir);
     Assert.True(shown == 0, reportOutput);
-    Assert.True(File.Exists(Path.Combine(profileDir, "code coverage", "index.html")));
+    // Both runs count: every line of app.c ran (the last run alone leaves the early return out).
+    Assert.Matches(@"app\.c(\s+\S+){7}\s+0\s+100\.00%", File.ReadAllText(Path.Combine(profileDir, "code coverage", "index.txt")));
   }
 }

@@ -132,10 +132,10 @@ namespace Intel.CommonTools
                         profileDirectory = ThreadHelper.JoinableTaskFactory.Run(async () =>
                         {
                             await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
-                            // Each project writes its own raw profile file, named after the
-                            // project, inside the shared profile directory. That directory is
-                            // resolved from the first selected project.
-                            return Path.Combine(profileDirectory, $"{project.Project.Name}.profraw");
+                            // Each project writes its own raw profile files, named after the
+                            // project and the run's process id, inside the shared profile
+                            // directory. That directory is resolved from the first selected project.
+                            return Path.Combine(profileDirectory, $"{project.Project.Name}%p.profraw");
                         });
                         PropHelper.SetProperty(project.ActiveVCConfiguration, "IclProfileDirectory", profileDirectory);
                         PropHelper.TryGetProperty(project.ActiveVCConfiguration, "ConfigurationGeneral", "PlatformToolset", true);
@@ -472,8 +472,8 @@ namespace Intel.CommonTools
             if (isMergeAction)
             {
                 // The merge takes every .profraw file in the working directory. This matches the
-                // per-project "<ProjectName>.profraw" names set in RunBuildAction, so all selected
-                // projects are merged into one profile.
+                // per-project "<ProjectName><process id>.profraw" names set in RunBuildAction, so
+                // all runs of all selected projects are merged into one profile.
                 args += " *.profraw";
             }
             else

@@ -1,4 +1,6 @@
 using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
 using Intel.Misc.Utilities;
 
 namespace Intel.CommonTools
@@ -15,6 +17,20 @@ namespace Intel.CommonTools
             InitializeComponent();
             Title = isEdit ? "Edit Application" : "Add Application";
             DataContext = ViewModel;
+        }
+
+        /// <summary>
+        /// OK closes the dialog only with a valid application path; otherwise the rule's message
+        /// is shown.
+        /// </summary>
+        protected override void OnOkClick(object sender, RoutedEventArgs e)
+        {
+            if (Validation.GetHasError(applicationTextBox))
+            {
+                Messages.ShowExclamationMessage((string)Validation.GetErrors(applicationTextBox)[0].ErrorContent, Title);
+                return;
+            }
+            base.OnOkClick(sender, e);
         }
     }
 

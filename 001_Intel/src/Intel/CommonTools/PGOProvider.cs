@@ -281,14 +281,15 @@ namespace Intel.CommonTools
                         {
                             PropHelper.SetProperty(project.ActiveVCConfiguration, "IclProfileGuidedOptimization", PGOPhaseToString(pgoPhase));
                             PropHelper.SetProperty(project.ActiveVCConfiguration, "IclCodeCoverageOperations", "Disabled");
-                            if (this.SelectedPGOMethod == PGOMethod.InstrumentLLVM)
+                            if (this.SelectedPGOMethod == PGOMethod.InstrumentClang)
                             {
-                                // Project.Name is read on the main thread. In LLVM instrument
-                                // mode, each project gets its own <name>.profraw file inside the
-                                // profile directory.
+                                // Project.Name is read on the main thread. The clang method's
+                                // switch takes a file name (the LLVM method's takes the folder):
+                                // each project gets its own <name><process id>.profraw files
+                                // inside the profile directory, one per run.
                                 ThreadHelper.JoinableTaskFactory.Run(async () => {
                                     await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
-                                    profileDirectory = Path.Combine(profileDirectory, project.Project.Name + ".profraw");
+                                    profileDirectory = Path.Combine(profileDirectory, project.Project.Name + "%p.profraw");
                                 });
                             }
                             PropHelper.SetProperty(project.ActiveVCConfiguration, "IclProfileDirectory", profileDirectory);
