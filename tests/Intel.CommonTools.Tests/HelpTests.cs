@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Intel.CommonTools;
 using Microsoft.VisualStudio;
@@ -31,6 +32,7 @@ public class HelpTests
   static readonly string Docs;
   static readonly string Opened;
   static readonly string Bin;
+  static readonly string Standalone;
 
   static HelpTests()
   {
@@ -40,6 +42,19 @@ public class HelpTests
     // the keyword: the newest one's page opens.
     Docs = Product(@"Software\Intel\Products\Compiler\2026.2", Path.Combine(root, "2026"), 2026, "pgo.htm");
     Product(@"Software\Intel\1AProducts\Compiler\2025.1", Path.Combine(root, "2025"), 2025, "old.htm");
+    // A standalone Fortran compiler whose documentation is under its product folder, not the registered one.
+    Standalone = Product(@"Software\Intel\Compilers\Fortran\2024.0", Path.Combine(root, "2024"), 2024, "start.htm",
+      Path.Combine("share", "documentation", "en", "compiler_f"), "intel.for.compiler_get_start");
+    // Mono's registry gives key names in lower case, and the scan takes a standalone named "...Fortran": while the
+    // products are read, a folder of that name beside the key's in Mono's store lists it so (opening it opens the key).
+    string listed;
+    using (RegistryKey standalones = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey(@"Software\Intel\Compilers"))
+    {
+      object store = typeof(RegistryKey).GetField("handle", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(standalones);
+      Directory.CreateDirectory(listed = Path.Combine((string)store.GetType().GetField("Dir").GetValue(store), "Fortran"));
+    }
+    CustomHelpProvider.IsDocumentationInstalled("compiler_f");
+    Directory.Delete(listed);
     string bin = Bin = Path.Combine(root, "bin");
     Directory.CreateDirectory(bin);
     Opened = Path.Combine(root, "opened.txt");
@@ -48,13 +63,13 @@ public class HelpTests
     Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
   }
 
-  // A product's registry entry and its documentation: an index in the compiler_c folder.
-  static string Product(string key, string productDir, int major, string page)
+  // A product's registry entry and its documentation: an index in the compiler_c folder (or the one given).
+  static string Product(string key, string productDir, int major, string page, string folder = @"documentation/compiler_c", string term = "intel.cpp.pgo_main_dialog")
   {
-    string docs = Path.Combine(productDir, "documentation", "compiler_c");
+    string docs = Path.Combine(productDir, folder);
     Directory.CreateDirectory(docs);
     File.WriteAllText(Path.Combine(docs, "index.xml"),
-      "<interchange><internal><keyword term=\"intel.cpp.pgo_main_dialog\" target=\"" + page + "\" index=\"false\"/></internal><external/></interchange>");
+      "<interchange><internal><keyword term=\"" + term + "\" target=\"" + page + "\" index=\"false\"/></internal><external/></interchange>");
     File.WriteAllText(Path.Combine(docs, page), "<html/>");
     using (RegistryKey entry = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).CreateSubKey(key))
     {
@@ -71,6 +86,7 @@ public class HelpTests
   public void KeywordOpensItsPageFromTheNewestRegisteredDocumentation()
   {
     VsHost.OnUIThread();
+    File.Delete(Opened);
     var site = new Site();
     var help = new CustomHelpProvider(site, null);
 
@@ -79,6 +95,19 @@ public class HelpTests
     for (int i = 0; i < 100 && !File.Exists(Opened); i++) Thread.Sleep(100);
     Assert.Equal(new Uri(Path.Combine(Docs, "pgo.htm")).ToString(), File.ReadAllText(Opened));
     Assert.Empty(site.Help.Keywords);
+  }
+
+  [Fact]
+  public void StandaloneDocumentationFolderServesItsComponent()
+  {
+    VsHost.OnUIThread();
+    File.Delete(Opened);
+    var site = new Site();
+
+    Assert.Equal(VSConstants.S_OK, new CustomHelpProvider(site, null).DisplayTopic(new[] { "intel.for.compiler_get_start" }, null));
+
+    for (int i = 0; i < 100 && !File.Exists(Opened); i++) Thread.Sleep(100);
+    Assert.Equal(new Uri(Path.Combine(Standalone, "start.htm")).ToString(), File.ReadAllText(Opened));
   }
 
   [Fact]

@@ -254,13 +254,15 @@ namespace Intel.CommonTools
 
                 // For standalones, the path built is
                 // ProductDir\share\documentation\en\<docFolder>. It replaces DocumentationDir only
-                // when that directory exists.
+                // when that directory exists, and the index files in it belong to <docFolder>.
+                string sDocComponent = string.Empty;
                 if (docFolder != null && sProductDir != null)
                 {
                     string docPath = Path.Combine(sProductDir, "share", "documentation", "en", docFolder);
                     if (Directory.Exists(docPath))
                     {
                         sDocDir = docPath;
+                        sDocComponent = docFolder;
                     }
                 }
 
@@ -272,7 +274,7 @@ namespace Intel.CommonTools
                 }
                 InstalledProduct installedProduct = new InstalledProduct(
                     productKeyName, nMajorVersion, nMinorVersion, nPackageNumber,
-                    sProductDir, sDocDir, sSampleDir)
+                    sProductDir, sDocDir, sSampleDir, sDocComponent)
                 {
                     Is1AProduct = is1AProduct
                 };

@@ -23,12 +23,13 @@ namespace Intel.CommonTools
         /// <summary>
         /// Index files by documentation component ID: the XML files in each folder directly under
         /// the documentation folder go under that folder's name ("compiler_c", "mkl"...), and those
-        /// in the documentation folder itself under "".
+        /// in the documentation folder itself under the component given for it ("" for a product's
+        /// registered folder, "compiler_c" or "compiler_f" for a standalone's).
         /// </summary>
         public Dictionary<string, IEnumerable<InterchangeFile>> InterchangeFiles { get; private set; }
 
         public InstalledProduct(string name, int majorVersion, int minorVersion, int packageNumber,
-            string productDir, string documentationDir, string samplesDir)
+            string productDir, string documentationDir, string samplesDir, string documentationComponent)
         {
             this.Name = name;
             this.MajorVersion = majorVersion;
@@ -40,7 +41,7 @@ namespace Intel.CommonTools
             this.InterchangeFiles = new Dictionary<string, IEnumerable<InterchangeFile>>();
             if (Directory.Exists(documentationDir))
             {
-                this.AddComponent(documentationDir, string.Empty);
+                this.AddComponent(documentationDir, documentationComponent);
                 foreach (string folder in Directory.GetDirectories(documentationDir))
                 {
                     this.AddComponent(folder, Path.GetFileName(folder));
