@@ -138,7 +138,7 @@ namespace SYCLToolsets.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to runtime library is not supported.
+        ///   Looks up a localized string similar to {0} runtime library is not supported.
         /// </summary>
         internal static string RUNTIME_LIBRARY_NOT_SUPPORTED_SWITCH_TEXT {
             get {
