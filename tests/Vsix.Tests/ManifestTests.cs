@@ -77,6 +77,35 @@ namespace Vsix.Tests
             }
         }
 
+        [Fact]
+        public void BuildTasksAndReportDatabaseArePackedWithWhatTheyLoad()
+        {
+            // Each file the VSIX project packs: (install root, sub path, file name, path given).
+            var vsix = XDocument.Load(Path.Combine(Root, "Vsix", "IntelTools.Vsix.csproj")).Descendants().ToList();
+            var packed = vsix.Where(e => (string)e.Attribute("IncludeInVSIX") == "true")
+                .SelectMany(e => ((string)e.Attribute("Include")).Split(';').Select(f => (Root: (string)e.Attribute("InstallRoot"), Sub: (string)e.Attribute("VSIXSubPath"), File: Path.GetFileName(f), Include: f)))
+                .Concat(vsix.Where(e => e.Name == "ProjectReference" && e.Attribute("IncludeOutputGroupsInVSIX") != null)
+                    .Select(e => (Root: (string)e.Attribute("InstallRoot"), Sub: (string)e.Attribute("VSIXSubPath"), File: Assembly(Full(Path.Combine(Root, "Vsix"), (string)e.Attribute("Include"))) + ".dll", Include: (string)e.Attribute("Include"))))
+                .ToList();
+
+            // The task assembly, in MSBuild\Intel, loads the parts it references from its own folder; the stand-ins are Visual Studio's.
+            var tasks = packed.Single(p => p.File == "Intel.Build.ICXTasks.dll");
+            Assert.Equal(("MSBuild", "Intel"), (tasks.Root, tasks.Sub));
+            string project = Full(Path.Combine(Root, "Vsix"), tasks.Include);
+            var loaded = XDocument.Load(project).Descendants("ProjectReference").Select(r => Full(Path.GetDirectoryName(project), (string)r.Attribute("Include"))).ToList();
+            Assert.All(loaded.Where(r => !Relative(r).StartsWith("stubs/")), r => Assert.Contains(("MSBuild", "Intel", Assembly(r) + ".dll"), packed.Select(p => (p.Root, p.Sub, p.File))));
+            Assert.All(loaded.Where(r => Relative(r).StartsWith("stubs/")), r => Assert.DoesNotContain(packed, p => p.File == Assembly(r) + ".dll"));
+
+            // System.Data.SQLite, beside the report database in the extension's folder, loads the native library from there.
+            var native = packed.Single(p => p.File == "e_sqlite3.dll");
+            Assert.Equal((null, @"runtimes\win-x64\native"), (native.Root, native.Sub));
+            Assert.EndsWith("/runtimes/win-x64/native/e_sqlite3.dll", native.Include);
+        }
+
+        /// <summary>The assembly name a project builds.</summary>
+        private static string Assembly(string project) =>
+            (string)XDocument.Load(project).Descendants("AssemblyName").FirstOrDefault() ?? Path.GetFileNameWithoutExtension(project);
+
         private static bool Packed(string project, ISet<string> assets)
         {
             return project != null && References.Contains(project) && assets.Contains(Name(project));
