@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using SYCLToolsets.ToolOptions;
 
-// Visual Studio's part for the two DPC++ option pages and no more: each page's control, made by the
+// Visual Studio's part for the two SYCL option pages and no more: each page's control, made by the
 // page, in a window; the Compilers page is filled by RegLoader from a made registry, the FPGA Settings
 // page runs the aoc.exe stand-in when it is activated. OK saves as the Options dialog's OK does; "Reset
 // All" is the page's own. With "--ok" it presses "Reset All" and OK itself.

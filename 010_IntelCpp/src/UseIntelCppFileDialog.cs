@@ -8,7 +8,7 @@ namespace Intel.Cpp
     /// <summary>
     /// Asks, before the selected files change compiler, which platform toolset the project takes
     /// and whether only the active configuration changes. Commands 11 and 40971 move the files to
-    /// the Intel compiler, 12 and 40972 back to Visual C++.
+    /// an Intel toolset, 12 and 40972 back to Visual C++.
     /// </summary>
     internal class UseIntelCppFileDialog : Form
     {

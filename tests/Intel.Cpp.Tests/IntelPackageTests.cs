@@ -70,7 +70,7 @@ public class IntelPackageTests
 #pragma warning restore VSSDK005
       VsHost.Services[typeof(SVsTaskSchedulerService).GUID] = scheduler.Object;
       // The solution selected in Solution Explorer: its C++ project, whose platforms are ARM64 (no
-      // Intel compiler) and x64.
+      // Intel toolset) and x64.
       var configurations = new VsHost.ShellObject(typeof(EnvDTE.ConfigurationManager));
       configurations.Members["get_PlatformNames"] = args => new object[] { "ARM64", "x64" };
       var project = new VsHost.ShellObject(typeof(EnvDTE.Project));

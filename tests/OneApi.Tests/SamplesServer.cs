@@ -16,7 +16,7 @@ namespace OneApi.Tests
     /// <summary>
     /// A samples server made for the tests: feeds and sample archives in a temporary folder (with a
     /// space in its name), served by Python's http.server on 127.0.0.1; an offline archive; the
-    /// oneAPI root naming the feed version; the cmake stand-in first on the PATH. Messages sent on
+    /// ONEAPI_ROOT folder naming the feed version; the cmake stand-in first on the PATH. Messages sent on
     /// the bus are recorded.
     /// </summary>
     public sealed class SamplesServer : IDisposable, IOneApiMessageConsumer

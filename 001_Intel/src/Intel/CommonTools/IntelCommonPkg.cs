@@ -821,7 +821,7 @@ namespace Intel.CommonTools
         if(project.IsCppProject)
         {
           var activeToolset = Intel.Misc.Utilities.Cpp.Toolsets.GetActivePlatformToolset(project.Project);
-          // Hardware PGO needs an ICX toolset of oneAPI 2022 or later (the toolset types go from
+          // Hardware PGO needs an ICX toolset of type oneApi2022 or later (the toolset types go from
           // 2021 to 2023); one such project is enough.
           if((activeToolset != null) && Intel.Misc.Utilities.Cpp.Toolsets.IsIntelIcxToolset(activeToolset) &&
               Intel.Misc.Utilities.Cpp.Toolsets.GetToolsetTypeByName(activeToolset) >= Intel.Misc.Utilities.Cpp.Toolsets.EToolsetType.COMPPRO2023)

@@ -6,7 +6,7 @@ namespace Intel.CommonTools
     public partial class OptReportContextFilter
     {
         /// <summary>
-        /// The Intel C++ and Fortran projects selected in Solution Explorer, whose files the
+        /// The C++ and Fortran projects selected in Solution Explorer, whose files the
         /// "current project" scope shows.
         /// </summary>
         public Collection<ProjectEx> SelectedProjects { get; private set; }
