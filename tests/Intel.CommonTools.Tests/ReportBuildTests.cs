@@ -136,7 +136,8 @@ public class ReportBuildTests : IDisposable
         "   remark #25436: completely unrolled by 4",
         "LOOP END",
         "",
-        a + "(20,5):remark #34051: REGISTER ALLOCATION");
+        a + "(20,5):remark #34051: REGISTER ALLOCATION",
+        "Compiler generated:remark #34051: REGISTER ALLOCATION");
     Raise(package, "buildEvents_OnBuildProjConfigBegin", projects.Keys.Last(), "Release|x64", "x64", "Release|x64");
     Parse(projects.Keys.Last(), "b.opt.yaml", "--- !Passed", "Pass: loop-vectorize", "Name: Vectorized", "DebugLoc: { File: b.cpp, Line: 7, Column: 3 }", "Function: main",
       "Args:", "  - String: 'vectorized loop'", "...");
@@ -167,20 +168,24 @@ public class ReportBuildTests : IDisposable
     var provider = IntelCommonPkg.Package.ReportsProvider;
 
     Assert.True(File.Exists(Path.Combine(root, "App.db3")));
-    Assert.Equal(new[] { "REGISTER ALLOCATION" }, provider.SimpleMessagesTable.Select(message => message.Message));
+    Assert.Equal(new[] { "REGISTER ALLOCATION", "REGISTER ALLOCATION" }, provider.SimpleMessagesTable.Select(message => message.Message));
+    // A remark at a compiler-generated position is flagged so: its text names no line.
+    var generated = provider.SimpleMessagesTable.Last();
+    Assert.True(generated.Position.CompilerGenerated);
+    Assert.Equal("34051: REGISTER ALLOCATION", generated.AnnotationMessage);
     Assert.Equal(new[] { "LOOP WAS VECTORIZED", "OpenMP DEFINED LOOP WAS PARALLELIZED", "completely unrolled by 4", "vectorized loop" },
       provider.LoopBasedMessagesInToolWindowTable.Select(message => message.Message));
     Assert.Equal(new[] { OptReportPhase.VEC, OptReportPhase.OMP, OptReportPhase.Loop, OptReportPhase.Undefined },
       provider.LoopBasedMessagesInToolWindowTable.Select(message => message.Component).ToArray());
     Assert.Equal("B", provider.LoopBasedMessagesInToolWindowTable.Last().ProjectName);
     // The notes: one per noted line of each file.
-    Assert.Equal(new[] { "a.cpp(12)", "a.cpp(30)", "b.cpp(7)", "a.cpp(20)" },
+    Assert.Equal(new[] { "a.cpp(12)", "a.cpp(30)", "b.cpp(7)", "a.cpp(20)", "Compiler generated(0)" },
       provider.LoopBasedHeaderMessagesInAdornmentTable.Select(tag => Path.GetFileName(tag.Location.Key) + "(" + tag.Location.Value + ")"));
 
     // The window's rows: the simple messages, then each loop with its remarks.
-    Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "a.cpp(12) MAIN LOOP", "  a.cpp(12) LOOP WAS VECTORIZED", "a.cpp(30) MAIN LOOP",
+    Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "  Compiler generated(0) REGISTER ALLOCATION", "a.cpp(12) MAIN LOOP", "  a.cpp(12) LOOP WAS VECTORIZED", "a.cpp(30) MAIN LOOP",
       "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED", "  a.cpp(30) completely unrolled by 4", "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
-    Assert.Equal(new[] { "VEC (1)", "OMP (1)", "Loop (1)", "CG (1)", "PGO (0)" }, new[] { model.ContextFilter.VECFilterButtonText,
+    Assert.Equal(new[] { "VEC (1)", "OMP (1)", "Loop (1)", "CG (2)", "PGO (0)" }, new[] { model.ContextFilter.VECFilterButtonText,
       model.ContextFilter.OMPFilterButtonText, model.ContextFilter.LoopFilterButtonText, model.ContextFilter.CGFilterButtonText, model.ContextFilter.PGOFilterButtonText });
 
     // The next build's first project cleans the database: A's old reports go.
@@ -200,14 +205,14 @@ public class ReportBuildTests : IDisposable
     // total come from the same table (OMP remarks are loop remarks).
     filter.searchPatternFilter.SearchString = "openmp";
     Assert.Equal(new[] { "a.cpp(30) MAIN LOOP", "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED" }, Rows(model));
-    Assert.Equal(new[] { "OMP (1)", "VEC (0 of 1)", "CG (0 of 1)" }, captions());
+    Assert.Equal(new[] { "OMP (1)", "VEC (0 of 1)", "CG (0 of 2)" }, captions());
     filter.searchPatternFilter.SearchString = "";
-    Assert.Equal(8, model.Messages.Count);
-    Assert.Equal(new[] { "OMP (1)", "VEC (1)", "CG (1)" }, captions());
+    Assert.Equal(9, model.Messages.Count);
+    Assert.Equal(new[] { "OMP (1)", "VEC (1)", "CG (2)" }, captions());
 
     // A hidden kind leaves the rows and the editor notes, with the messages of no kind; the choice is kept.
     filter.ShowVECReport = false;
-    Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "a.cpp(30) MAIN LOOP", "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED", "  a.cpp(30) completely unrolled by 4" }, Rows(model));
+    Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "  Compiler generated(0) REGISTER ALLOCATION", "a.cpp(30) MAIN LOOP", "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED", "  a.cpp(30) completely unrolled by 4" }, Rows(model));
     Assert.Equal(new[] { false, true, true, false }, IntelCommonPkg.Package.ReportsProvider.LoopBasedMessagesInAdornmentTable.Select(message => message.IsVisible).ToArray());
     Assert.Equal("False", Registry.GetValue(@"HKEY_CURRENT_USER\" + FilterKey, "showVECReport", null));
     filter.ShowVECReport = true;

@@ -561,7 +561,7 @@ namespace Intel.CommonTools {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to &lt;compiler generated&gt;.
+        ///   Looks up a localized string similar to Compiler generated.
         /// </summary>
         internal static string MarkerCompilerGenerated {
             get {
