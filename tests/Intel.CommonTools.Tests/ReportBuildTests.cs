@@ -175,7 +175,7 @@ public class ReportBuildTests : IDisposable
     Assert.Equal("34051: REGISTER ALLOCATION", generated.AnnotationMessage);
     Assert.Equal(new[] { "LOOP WAS VECTORIZED", "OpenMP DEFINED LOOP WAS PARALLELIZED", "completely unrolled by 4", "vectorized loop" },
       provider.LoopBasedMessagesInToolWindowTable.Select(message => message.Message));
-    Assert.Equal(new[] { OptReportPhase.VEC, OptReportPhase.OMP, OptReportPhase.Loop, OptReportPhase.Undefined },
+    Assert.Equal(new[] { OptReportPhase.VEC, OptReportPhase.OMP, OptReportPhase.Loop, OptReportPhase.VEC },
       provider.LoopBasedMessagesInToolWindowTable.Select(message => message.Component).ToArray());
     Assert.Equal("B", provider.LoopBasedMessagesInToolWindowTable.Last().ProjectName);
     // The notes: one per noted line of each file.
@@ -185,7 +185,7 @@ public class ReportBuildTests : IDisposable
     // The window's rows: the simple messages, then each loop with its remarks.
     Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "  Compiler generated(0) REGISTER ALLOCATION", "a.cpp(12) MAIN LOOP", "  a.cpp(12) LOOP WAS VECTORIZED", "a.cpp(30) MAIN LOOP",
       "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED", "  a.cpp(30) completely unrolled by 4", "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
-    Assert.Equal(new[] { "VEC (1)", "OMP (1)", "Loop (1)", "CG (2)", "PGO (0)" }, new[] { model.ContextFilter.VECFilterButtonText,
+    Assert.Equal(new[] { "VEC (2)", "OMP (1)", "Loop (1)", "CG (2)", "PGO (0)" }, new[] { model.ContextFilter.VECFilterButtonText,
       model.ContextFilter.OMPFilterButtonText, model.ContextFilter.LoopFilterButtonText, model.ContextFilter.CGFilterButtonText, model.ContextFilter.PGOFilterButtonText });
 
     // The next build's first project cleans the database: A's old reports go.
@@ -205,17 +205,21 @@ public class ReportBuildTests : IDisposable
     // total come from the same table (OMP remarks are loop remarks).
     filter.searchPatternFilter.SearchString = "openmp";
     Assert.Equal(new[] { "a.cpp(30) MAIN LOOP", "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED" }, Rows(model));
-    Assert.Equal(new[] { "OMP (1)", "VEC (0 of 1)", "CG (0 of 2)" }, captions());
+    Assert.Equal(new[] { "OMP (1)", "VEC (0 of 2)", "CG (0 of 2)" }, captions());
+    // The .opt.yaml remark has its pass's kind (VEC), so it is searched and counted with the others.
+    filter.searchPatternFilter.SearchString = "vectorized";
+    Assert.Equal(new[] { "a.cpp(12) MAIN LOOP", "  a.cpp(12) LOOP WAS VECTORIZED", "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
     filter.searchPatternFilter.SearchString = "";
     Assert.Equal(9, model.Messages.Count);
-    Assert.Equal(new[] { "OMP (1)", "VEC (1)", "CG (2)" }, captions());
+    Assert.Equal(new[] { "OMP (1)", "VEC (2)", "CG (2)" }, captions());
 
-    // A hidden kind leaves the rows and the editor notes, with the messages of no kind; the choice is kept.
-    filter.ShowVECReport = false;
-    Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "  Compiler generated(0) REGISTER ALLOCATION", "a.cpp(30) MAIN LOOP", "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED", "  a.cpp(30) completely unrolled by 4" }, Rows(model));
-    Assert.Equal(new[] { false, true, true, false }, IntelCommonPkg.Package.ReportsProvider.LoopBasedMessagesInAdornmentTable.Select(message => message.IsVisible).ToArray());
-    Assert.Equal("False", Registry.GetValue(@"HKEY_CURRENT_USER\" + FilterKey, "showVECReport", null));
-    filter.ShowVECReport = true;
+    // A hidden kind leaves the rows and the editor notes, the other kinds' .opt.yaml rows stay; the choice is kept.
+    filter.ShowOMPReport = false;
+    Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "  Compiler generated(0) REGISTER ALLOCATION", "a.cpp(12) MAIN LOOP", "  a.cpp(12) LOOP WAS VECTORIZED",
+      "a.cpp(30) MAIN LOOP", "  a.cpp(30) completely unrolled by 4", "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
+    Assert.Equal(new[] { true, false, true, true }, IntelCommonPkg.Package.ReportsProvider.LoopBasedMessagesInAdornmentTable.Select(message => message.IsVisible).ToArray());
+    Assert.Equal("False", Registry.GetValue(@"HKEY_CURRENT_USER\" + FilterKey, "showOMPReport", null));
+    filter.ShowOMPReport = true;
 
     // The file scope: the document open in the editor.
     var document = new VsHost.ShellObject(typeof(Document));

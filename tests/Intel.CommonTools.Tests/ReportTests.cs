@@ -50,6 +50,9 @@ public class ReportTests
   {
     Assert.Equal(new[] { OptReportPhase.VEC, OptReportPhase.OMP, OptReportPhase.PAR, OptReportPhase.Loop, OptReportPhase.Offload, OptReportPhase.PGO, OptReportPhase.CG, OptReportPhase.Undefined, OptReportPhase.Undefined },
       new[] { "15300", "16200", "17108", "25436", "26001", "30010", "34051", "00000", "x" }.Select(PhaseRanges.GetPhaseById).ToArray());
+    // An .opt.yaml record's code is its pass name.
+    Assert.Equal(new[] { OptReportPhase.VEC, OptReportPhase.OMP, OptReportPhase.Loop, OptReportPhase.PGO, OptReportPhase.CG, OptReportPhase.Undefined },
+      new[] { "slp-vectorizer", "openmp-opt", "loop-unroll", "pgo-icall-prom", "regalloc", "inline" }.Select(PhaseRanges.GetPhaseById).ToArray());
   }
 
   [Fact]

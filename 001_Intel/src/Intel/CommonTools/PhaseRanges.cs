@@ -18,14 +18,21 @@ namespace Intel.CommonTools
         };
 
         /// <summary>
-        /// The phase of a remark number such as "15300"; a code outside every range, or no number,
-        /// gives Undefined.
+        /// The phase of a remark number such as "15300"; a code outside every range gives Undefined.
+        /// A code that is no number is the pass name of a *.opt.yaml record: vectorizer passes
+        /// ("loop-vectorize", "slp-vectorizer") give VEC, OpenMP passes OMP, the other loop passes
+        /// Loop, PGO passes PGO, the register allocator CG, and any other pass Undefined.
         /// </summary>
         internal static OptReportPhase GetPhaseById(string code)
         {
             int id;
             if (!int.TryParse(code, out id))
-                return OptReportPhase.Undefined;
+                return code.Contains("vectorize") ? OptReportPhase.VEC
+                    : code.Contains("openmp") ? OptReportPhase.OMP
+                    : code.StartsWith("loop") ? OptReportPhase.Loop
+                    : code.StartsWith("pgo") ? OptReportPhase.PGO
+                    : code == "regalloc" ? OptReportPhase.CG
+                    : OptReportPhase.Undefined;
             for (int i = 0; i < ranges.GetLength(0); i++)
             {
                 if (id >= ranges[i, 0] && id <= ranges[i, 1])
