@@ -23,6 +23,7 @@ public class ReportBuildTests : IDisposable
   const string FilterKey = @"Software\Microsoft\VisualStudio\18.0\OptReport";
   IntelCommonPkg package;
   System.Collections.Generic.Dictionary<string, VsHost.ShellObject> projects;
+  InlineReportViewModel inlineModel;
   readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 
   public ReportBuildTests()
@@ -62,6 +63,10 @@ public class ReportBuildTests : IDisposable
     project.Members["get_Kind"] = args => "{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}";
     project.Members["get_Name"] = args => name;
     project.Members["get_FullName"] = args => file;
+    // No items: the inline report's rows ask their project for its files.
+    var items = new VsHost.ShellObject(typeof(ProjectItems));
+    items.Members["GetEnumerator"] = args => new object[0].GetEnumerator();
+    project.Members["get_ProjectItems"] = args => items.Object;
     return project;
   }
 
@@ -105,7 +110,7 @@ public class ReportBuildTests : IDisposable
     provider.SimpleMessagesTable = new System.Collections.ObjectModel.Collection<SimpleDetailedMessage>();
     var inlineFilter = new InlineReportContextFilter(null);
     var inlineControl = Set(Set(Set(FormatterServices.GetUninitializedObject(typeof(InlineReportToolWindow)), "provider", provider),
-      "viewModel", new InlineReportViewModel(inlineFilter)), "<filter>k__BackingField", inlineFilter);
+      "viewModel", inlineModel = new InlineReportViewModel(inlineFilter)), "<filter>k__BackingField", inlineFilter);
     var inlinePane = Set(Set(FormatterServices.GetUninitializedObject(typeof(InlineReportPane)), "provider", provider), "control", inlineControl);
     provider.InlineMessagesTable = new KeyedCollectionExtension<uint, InliningData>(data => data.Id);
     var frame = new VsHost.ShellObject(typeof(IVsWindowFrame2));
@@ -119,7 +124,8 @@ public class ReportBuildTests : IDisposable
     return model;
   }
 
-  // A solution build: A's compiler writes an .optrpt (unless told not to), B's an .opt.yaml.
+  // A solution build: A's compiler writes an .optrpt (unless told not to), B's an .opt.yaml (a
+  // vectorized loop, and heavy inlined into main).
   void BuildSolution(bool withA)
   {
     string a = Path.Combine(root, "A", "a.cpp");
@@ -140,7 +146,9 @@ public class ReportBuildTests : IDisposable
         "Compiler generated:remark #34051: REGISTER ALLOCATION");
     Raise(package, "buildEvents_OnBuildProjConfigBegin", projects.Keys.Last(), "Release|x64", "x64", "Release|x64");
     Parse(projects.Keys.Last(), "b.opt.yaml", "--- !Passed", "Pass: loop-vectorize", "Name: Vectorized", "DebugLoc: { File: b.cpp, Line: 7, Column: 3 }", "Function: main",
-      "Args:", "  - String: 'vectorized loop'", "...");
+      "Args:", "  - String: 'vectorized loop'", "...",
+      "--- !Passed", "Pass: inline", "Name: Inlined", "DebugLoc: { File: b.cpp, Line: 8, Column: 10 }", "Function: main",
+      "Args:", "  - Callee: heavy", "  - String: ' inlined into '", "  - Caller: main", "    DebugLoc: { File: b.cpp, Line: 5, Column: 0 }", "...");
     Raise(package, "buildEvents_OnBuildDone", vsBuildScope.vsBuildScopeSolution, vsBuildAction.vsBuildActionBuild);
   }
 
@@ -228,5 +236,15 @@ public class ReportBuildTests : IDisposable
     VsHost.Dte.Members["get_ActiveDocument"] = args => document.Object;
     filter.ShowForCurrentDocument = true;
     Assert.Equal(new[] { "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
+  }
+
+  [Fact]
+  public void WhereInlinedOnAnOptYamlRoutineShowsItsCalls()
+  {
+    Build();
+    // Command 273 on "int heavy(int)" in b.cpp: the .opt.yaml node holds the bare callee.
+    IntelCommonPkg.Package.ReportsProvider.ShowInlineReport(new RoutineFilterInfo { RoutineName = "int heavy(int)", RoutineFile = Path.Combine(root, "B", "b.cpp"), RoutineStartLine = 1, RoutineEndLine = 3 });
+    var main = inlineModel.Functions.Single();
+    Assert.Equal(("main", "heavy"), (main.Data.Name, main.Children.Single().Data.Name));
   }
 }

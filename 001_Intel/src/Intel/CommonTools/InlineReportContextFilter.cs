@@ -65,8 +65,10 @@ namespace Intel.CommonTools
             }
             else if (routine != null)
             {
+                // *.opt.yaml nodes hold the bare callee, which is matched by the routine's name.
                 string signature = WithoutBlanks(routine.RoutineName);
-                scope = WithParents(nodes.Where(node => node.ParentId != 0 && signature.EndsWith(WithoutBlanks(node.Name), StringComparison.Ordinal)), nodes);
+                string name = routine.RoutineName.Split('(')[0].Split(' ').Last();
+                scope = WithParents(nodes.Where(node => node.ParentId != 0 && (signature.EndsWith(WithoutBlanks(node.Name), StringComparison.Ordinal) || node.Name == name)), nodes);
             }
 
             string pattern = searchPatternFilter.SearchPattern;
