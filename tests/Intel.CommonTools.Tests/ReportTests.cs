@@ -176,10 +176,11 @@ public class ReportTests
   public void MarginMarksTheVisibleNotesOfItsBuffer()
   {
     var tags = new TagsCollection();
-    var loop = Loop(1, 12, 1);
+    // A loop of b.h inlined at a.cpp line 12, noted at the call site.
+    var loop = Loop(1, 40, 1, At(Source, 12));
     var registers = Simple("34051", "REGISTER ALLOCATION", 20, 2);
     var hidden = Simple("34051", "HIDDEN", 30, 3);
-    tags.Add(loop); tags.Add(registers); tags.Add(hidden);
+    tags.AddAnnotation(loop, OPTREPLOC.Callee); tags.Add(registers); tags.Add(hidden);
     loop.IsVisible = registers.IsVisible = true;
 
     // The editor's buffer of 100 lines and its overview-mark tags: one AnnotationTag per noted line.
@@ -195,6 +196,8 @@ public class ReportTests
     Assert.Equal(100, model.LineCount);
     Assert.Equal(2, model.MarkCount);
     Assert.Equal("34051: REGISTER ALLOCATION", model.GetTooltipMessage(model.Tags[1]).Split(' ')[0] + " REGISTER ALLOCATION");
+    // The tool tip holds the whole note, with the link text the note shows.
+    Assert.Equal("LOOP -  inlined from b.h(40,1)", model.GetTooltipMessage(model.Tags[0]));
 
     // A note made visible shows up when the tags change.
     hidden.IsVisible = true;

@@ -57,7 +57,7 @@ namespace Intel.CommonTools.Navigation
             if (tagData == null)
                 return null;
             var text = new StringBuilder();
-            tagData.CategorizedMessages.Where(message => message.IsVisible).ForEach(message => text.AppendLine(message.AnnotationMessage));
+            tagData.CategorizedMessages.Where(message => message.IsVisible).ForEach(message => text.AppendLine(message.AnnotationMessage + message.InlinedLink));
             return text.ToString().TrimEnd();
         }
 
