@@ -23,6 +23,7 @@ public class ReportBuildTests : IDisposable
   const string FilterKey = @"Software\Microsoft\VisualStudio\18.0\OptReport";
   IntelCommonPkg package;
   System.Collections.Generic.Dictionary<string, VsHost.ShellObject> projects;
+  InlineReportViewModel inlineModel;
   readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 
   public ReportBuildTests()
@@ -62,6 +63,10 @@ public class ReportBuildTests : IDisposable
     project.Members["get_Kind"] = args => "{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}";
     project.Members["get_Name"] = args => name;
     project.Members["get_FullName"] = args => file;
+    // No items: the inline report's rows ask their project for its files.
+    var items = new VsHost.ShellObject(typeof(ProjectItems));
+    items.Members["GetEnumerator"] = args => new object[0].GetEnumerator();
+    project.Members["get_ProjectItems"] = args => items.Object;
     return project;
   }
 
@@ -105,7 +110,7 @@ public class ReportBuildTests : IDisposable
     provider.SimpleMessagesTable = new System.Collections.ObjectModel.Collection<SimpleDetailedMessage>();
     var inlineFilter = new InlineReportContextFilter(null);
     var inlineControl = Set(Set(Set(FormatterServices.GetUninitializedObject(typeof(InlineReportToolWindow)), "provider", provider),
-      "viewModel", new InlineReportViewModel(inlineFilter)), "<filter>k__BackingField", inlineFilter);
+      "viewModel", inlineModel = new InlineReportViewModel(inlineFilter)), "<filter>k__BackingField", inlineFilter);
     var inlinePane = Set(Set(FormatterServices.GetUninitializedObject(typeof(InlineReportPane)), "provider", provider), "control", inlineControl);
     provider.InlineMessagesTable = new KeyedCollectionExtension<uint, InliningData>(data => data.Id);
     var frame = new VsHost.ShellObject(typeof(IVsWindowFrame2));
@@ -119,7 +124,8 @@ public class ReportBuildTests : IDisposable
     return model;
   }
 
-  // A solution build: A's compiler writes an .optrpt (unless told not to), B's an .opt.yaml.
+  // A solution build: A's compiler writes an .optrpt (unless told not to), B's an .opt.yaml (a
+  // vectorized loop, and heavy inlined into main).
   void BuildSolution(bool withA)
   {
     string a = Path.Combine(root, "A", "a.cpp");
@@ -136,10 +142,13 @@ public class ReportBuildTests : IDisposable
         "   remark #25436: completely unrolled by 4",
         "LOOP END",
         "",
-        a + "(20,5):remark #34051: REGISTER ALLOCATION");
+        a + "(20,5):remark #34051: REGISTER ALLOCATION",
+        "Compiler generated:remark #34051: REGISTER ALLOCATION");
     Raise(package, "buildEvents_OnBuildProjConfigBegin", projects.Keys.Last(), "Release|x64", "x64", "Release|x64");
     Parse(projects.Keys.Last(), "b.opt.yaml", "--- !Passed", "Pass: loop-vectorize", "Name: Vectorized", "DebugLoc: { File: b.cpp, Line: 7, Column: 3 }", "Function: main",
-      "Args:", "  - String: 'vectorized loop'", "...");
+      "Args:", "  - String: 'vectorized loop'", "...",
+      "--- !Passed", "Pass: inline", "Name: Inlined", "DebugLoc: { File: b.cpp, Line: 8, Column: 10 }", "Function: main",
+      "Args:", "  - Callee: heavy", "  - String: ' inlined into '", "  - Caller: main", "    DebugLoc: { File: b.cpp, Line: 5, Column: 0 }", "...");
     Raise(package, "buildEvents_OnBuildDone", vsBuildScope.vsBuildScopeSolution, vsBuildAction.vsBuildActionBuild);
   }
 
@@ -167,20 +176,24 @@ public class ReportBuildTests : IDisposable
     var provider = IntelCommonPkg.Package.ReportsProvider;
 
     Assert.True(File.Exists(Path.Combine(root, "App.db3")));
-    Assert.Equal(new[] { "REGISTER ALLOCATION" }, provider.SimpleMessagesTable.Select(message => message.Message));
+    Assert.Equal(new[] { "REGISTER ALLOCATION", "REGISTER ALLOCATION" }, provider.SimpleMessagesTable.Select(message => message.Message));
+    // A remark at a compiler-generated position is flagged so: its text names no line.
+    var generated = provider.SimpleMessagesTable.Last();
+    Assert.True(generated.Position.CompilerGenerated);
+    Assert.Equal("34051: REGISTER ALLOCATION", generated.AnnotationMessage);
     Assert.Equal(new[] { "LOOP WAS VECTORIZED", "OpenMP DEFINED LOOP WAS PARALLELIZED", "completely unrolled by 4", "vectorized loop" },
       provider.LoopBasedMessagesInToolWindowTable.Select(message => message.Message));
-    Assert.Equal(new[] { OptReportPhase.VEC, OptReportPhase.OMP, OptReportPhase.Loop, OptReportPhase.Undefined },
+    Assert.Equal(new[] { OptReportPhase.VEC, OptReportPhase.OMP, OptReportPhase.Loop, OptReportPhase.VEC },
       provider.LoopBasedMessagesInToolWindowTable.Select(message => message.Component).ToArray());
     Assert.Equal("B", provider.LoopBasedMessagesInToolWindowTable.Last().ProjectName);
     // The notes: one per noted line of each file.
-    Assert.Equal(new[] { "a.cpp(12)", "a.cpp(30)", "b.cpp(7)", "a.cpp(20)" },
+    Assert.Equal(new[] { "a.cpp(12)", "a.cpp(30)", "b.cpp(7)", "a.cpp(20)", "Compiler generated(0)" },
       provider.LoopBasedHeaderMessagesInAdornmentTable.Select(tag => Path.GetFileName(tag.Location.Key) + "(" + tag.Location.Value + ")"));
 
     // The window's rows: the simple messages, then each loop with its remarks.
-    Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "a.cpp(12) MAIN LOOP", "  a.cpp(12) LOOP WAS VECTORIZED", "a.cpp(30) MAIN LOOP",
+    Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "  Compiler generated(0) REGISTER ALLOCATION", "a.cpp(12) MAIN LOOP", "  a.cpp(12) LOOP WAS VECTORIZED", "a.cpp(30) MAIN LOOP",
       "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED", "  a.cpp(30) completely unrolled by 4", "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
-    Assert.Equal(new[] { "VEC (1)", "OMP (1)", "Loop (1)", "CG (1)", "PGO (0)" }, new[] { model.ContextFilter.VECFilterButtonText,
+    Assert.Equal(new[] { "VEC (2)", "OMP (1)", "Loop (1)", "CG (2)", "PGO (0)" }, new[] { model.ContextFilter.VECFilterButtonText,
       model.ContextFilter.OMPFilterButtonText, model.ContextFilter.LoopFilterButtonText, model.ContextFilter.CGFilterButtonText, model.ContextFilter.PGOFilterButtonText });
 
     // The next build's first project cleans the database: A's old reports go.
@@ -200,17 +213,21 @@ public class ReportBuildTests : IDisposable
     // total come from the same table (OMP remarks are loop remarks).
     filter.searchPatternFilter.SearchString = "openmp";
     Assert.Equal(new[] { "a.cpp(30) MAIN LOOP", "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED" }, Rows(model));
-    Assert.Equal(new[] { "OMP (1)", "VEC (0 of 1)", "CG (0 of 1)" }, captions());
+    Assert.Equal(new[] { "OMP (1)", "VEC (0 of 2)", "CG (0 of 2)" }, captions());
+    // The .opt.yaml remark has its pass's kind (VEC), so it is searched and counted with the others.
+    filter.searchPatternFilter.SearchString = "vectorized";
+    Assert.Equal(new[] { "a.cpp(12) MAIN LOOP", "  a.cpp(12) LOOP WAS VECTORIZED", "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
     filter.searchPatternFilter.SearchString = "";
-    Assert.Equal(8, model.Messages.Count);
-    Assert.Equal(new[] { "OMP (1)", "VEC (1)", "CG (1)" }, captions());
+    Assert.Equal(9, model.Messages.Count);
+    Assert.Equal(new[] { "OMP (1)", "VEC (2)", "CG (2)" }, captions());
 
-    // A hidden kind leaves the rows and the editor notes, with the messages of no kind; the choice is kept.
-    filter.ShowVECReport = false;
-    Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "a.cpp(30) MAIN LOOP", "  a.cpp(30) OpenMP DEFINED LOOP WAS PARALLELIZED", "  a.cpp(30) completely unrolled by 4" }, Rows(model));
-    Assert.Equal(new[] { false, true, true, false }, IntelCommonPkg.Package.ReportsProvider.LoopBasedMessagesInAdornmentTable.Select(message => message.IsVisible).ToArray());
-    Assert.Equal("False", Registry.GetValue(@"HKEY_CURRENT_USER\" + FilterKey, "showVECReport", null));
-    filter.ShowVECReport = true;
+    // A hidden kind leaves the rows and the editor notes, the other kinds' .opt.yaml rows stay; the choice is kept.
+    filter.ShowOMPReport = false;
+    Assert.Equal(new[] { "  a.cpp(20) REGISTER ALLOCATION", "  Compiler generated(0) REGISTER ALLOCATION", "a.cpp(12) MAIN LOOP", "  a.cpp(12) LOOP WAS VECTORIZED",
+      "a.cpp(30) MAIN LOOP", "  a.cpp(30) completely unrolled by 4", "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
+    Assert.Equal(new[] { true, false, true, true }, IntelCommonPkg.Package.ReportsProvider.LoopBasedMessagesInAdornmentTable.Select(message => message.IsVisible).ToArray());
+    Assert.Equal("False", Registry.GetValue(@"HKEY_CURRENT_USER\" + FilterKey, "showOMPReport", null));
+    filter.ShowOMPReport = true;
 
     // The file scope: the document open in the editor.
     var document = new VsHost.ShellObject(typeof(Document));
@@ -219,5 +236,15 @@ public class ReportBuildTests : IDisposable
     VsHost.Dte.Members["get_ActiveDocument"] = args => document.Object;
     filter.ShowForCurrentDocument = true;
     Assert.Equal(new[] { "b.cpp(7) MAIN LOOP", "  b.cpp(7) vectorized loop" }, Rows(model));
+  }
+
+  [Fact]
+  public void WhereInlinedOnAnOptYamlRoutineShowsItsCalls()
+  {
+    Build();
+    // Command 273 on "int heavy(int)" in b.cpp: the .opt.yaml node holds the bare callee.
+    IntelCommonPkg.Package.ReportsProvider.ShowInlineReport(new RoutineFilterInfo { RoutineName = "int heavy(int)", RoutineFile = Path.Combine(root, "B", "b.cpp"), RoutineStartLine = 1, RoutineEndLine = 3 });
+    var main = inlineModel.Functions.Single();
+    Assert.Equal(("main", "heavy"), (main.Data.Name, main.Children.Single().Data.Name));
   }
 }
