@@ -123,6 +123,14 @@ namespace Intel.CommonTools.Annotations
         {
             this.tag = tag;
 
+            // The model that this one replaces no longer listens to the tag or its messages.
+            var previous = tag.ViewModel as AdornmentViewModel;
+            if (previous != null && previous != this)
+            {
+                tag.TagData.CategorizedMessages.ForEach(annotation => annotation.PropertyChanged -= previous.LoopData_PropertyChanged);
+                tag.PropertyChanged -= previous.OnPropertyChanged;
+            }
+
             // Any change on a contained message is reported as IsVisible, which makes the factory
             // rebuild tags.
             tag.TagData.CategorizedMessages.ForEach(annotation => annotation.PropertyChanged += LoopData_PropertyChanged);
