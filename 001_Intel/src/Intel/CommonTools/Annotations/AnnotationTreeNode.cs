@@ -25,6 +25,9 @@ namespace Intel.CommonTools.Annotations
 
         private double annotationControlMinWidth = 20;
 
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         /// <summary>
         /// Shared placeholder child so the tree shows an expander before the real children are
         /// loaded; its null data makes Name show the loading text.
@@ -148,8 +151,16 @@ namespace Intel.CommonTools.Annotations
             {
                 if (this.Data.MessageKind == OptReportMessageKind.LoopBasedMessage || this.Data.MessageKind == OptReportMessageKind.CategorizedMessage)
                 {
-                    return Imaging.CreateBitmapSourceFromHBitmap(Intel.CommonTools.Images.Help.GetHbitmap(),
-                        IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    IntPtr hBitmap = Intel.CommonTools.Images.Help.GetHbitmap();
+                    try
+                    {
+                        return Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
+                            IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
                 } return null;
             }
         }
