@@ -313,7 +313,7 @@ namespace Intel.CommonTools.Navigation
         private IViewTagAggregatorFactoryService aggregatorFactory;
 
         /// <summary>
-        /// Margins are only added and never removed, so the bag keeps every margin ever created.
+        /// Margins are added on creation and removed when their text view closes.
         /// </summary>
         private static ConcurrentBag<NavigationMarginForICX> NavigationMargins { get; set; } = new ConcurrentBag<NavigationMarginForICX>();
         public static void SetCompilerReportProvider(CompilerReportProvider provider)
@@ -338,6 +338,7 @@ namespace Intel.CommonTools.Navigation
             // The margin is registered before its DataContext is set so that a later
             // SetCompilerReportProvider call reaches it.
             NavigationMargins.Add(margin);
+            textView.Closed += (s, e) => NavigationMargins = new ConcurrentBag<NavigationMarginForICX>(NavigationMargins.Where(m => m != margin));
             margin.DataContext = new NavigationMarginViewModel(buffer, aggregator);
             
             return margin;
