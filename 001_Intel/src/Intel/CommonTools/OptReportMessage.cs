@@ -71,10 +71,10 @@ namespace Intel.CommonTools
             }
             else
             {
-                // Only the relative path is unescaped; the full path is resolved from the raw
+                // The relative path is unescaped; the full path is resolved from the unescaped
                 // string.
                 this.RelativeFilePath = System.Uri.UnescapeDataString(file);
-                string fullPath = Utils.GetFullPath(file, projectDirectory, false);
+                string fullPath = Utils.GetFullPath(this.RelativeFilePath, projectDirectory, false);
                 FileInfo fileInfo;
                 // FileInfo throws on invalid or unreachable paths; in that case the unnormalized
                 // full path is kept.
