@@ -195,7 +195,7 @@ public class PGOWorkflowTests
     provider.ViewModel = new DataViewModel { ProfileDirectory = profileDir };
     foreach (string input in new[] { "-3", "5" })
       provider.ViewModel.AppCollection.Add(new AppDataViewModel { ApplicationExpanded = Path.Combine(profileDir, "app"), ArgumentsExpanded = input, DirectoryExpanded = profileDir });
-    provider.PropertiesMap = new SerializableDictionary<string, object> { { "cc_format", "text" } };
+    provider.PropertiesMap = new SerializableDictionary<string, object> { { "cc_format", "text" }, { "pm_output_filename", "code coverage.profdata" } };
     typeof(CodeCoverageProvider).GetMethod("CreateProperties", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(provider, null);
     typeof(DataProvider).GetProperty("Logger", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(provider, new Logger(provider));
     // The applications' runner without its progress dialog (a WPF control, which Mono cannot build).

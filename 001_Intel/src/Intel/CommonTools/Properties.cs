@@ -82,9 +82,9 @@ namespace Intel.CommonTools {
                 ProfmergeCommandLine += " " + cmd;
                 // The merged profile data file is also passed to codecov.
                 if(codecovProperty.Name.Equals("pm_output_filename")) {
-                    // The value is appended unquoted, unlike the quoted -o form. For example,
-                    // "codecov.profdata" gives " -instr-profile=codecov.profdata".
-                    CodeCovCommandLine += " -instr-profile=" + val;
+                    // The value is quoted, like the -o form. For example,
+                    // "codecov.profdata" gives " -instr-profile="codecov.profdata"".
+                    CodeCovCommandLine += " -instr-profile=\"" + val + "\"";
                 }
             }
         }
