@@ -42,9 +42,12 @@ namespace OneApi.Gateways
                 //activate browser
                 uint createFlags = 0u; // use (uint)__VSCREATEWEBBROWSER.VSCWB_ForceNew if you want to ensure that a new WebBrowser instance will get created if required
 
-                _ = webService.Navigate(path, createFlags, out var frame);
+                int hr = webService.Navigate(path, createFlags, out var frame);
                 // Shows the frame so the browser window comes to the front after navigation.
-                frame.Show();
+                if (hr >= 0 && frame != null)
+                {
+                    frame.Show();
+                }
             }
         }
 
