@@ -225,6 +225,10 @@ namespace OneApi.Gateways
             {
                 using (RegistryKey x86WindowsSDK = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Microsoft SDKs\Windows\v10.0"))
                 {
+                    if (x86WindowsSDK?.GetValue("InstallationFolder") == null)
+                    {
+                        return;
+                    }
                     // CreateDirectory returns the existing folder and does not return null, so the
                     // null check after it never triggers.
                     var windowsSpecialFolder = Directory.CreateDirectory(x86WindowsSDK.GetValue("InstallationFolder").ToString().Trim());
@@ -251,7 +255,7 @@ namespace OneApi.Gateways
                     // Keeps the part after '=' of each " Version=" entry in the PlatformIdentity
                     // list; the ordering is by string, so "10.0.9" sorts after "10.0.10".
                     var versions = platformIdentity.Split(',').Where(x => x.StartsWith(" Version=")).Select(x => x.Split('=')[1]).OrderBy(x => x);
-                    versionFromManifest = versions.Last();
+                    versionFromManifest = versions.LastOrDefault() ?? string.Empty;
                 }
             },
             // Second way
@@ -259,10 +263,14 @@ namespace OneApi.Gateways
             {
                 using (RegistryKey x86WindowsSDK = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows Kits\Installed Roots"))
                 {
+                    if (x86WindowsSDK == null)
+                    {
+                        return;
+                    }
                     var versions = x86WindowsSDK.GetSubKeyNames().Select(x => x.Trim());
                     // Also a string ordering, so the last key is the highest only when the names
                     // have the same width.
-                    versionFromRootKeys = versions.OrderBy(x => x).Last();
+                    versionFromRootKeys = versions.OrderBy(x => x).LastOrDefault() ?? string.Empty;
                 }
             });
 
