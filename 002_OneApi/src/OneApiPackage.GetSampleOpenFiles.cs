@@ -88,7 +88,7 @@ namespace OneApi
             // package.
             await base.InitializeAsync(cancellationToken, progress);
 
-            Task.Run(() =>
+            await Task.Run(() =>
             {
                 // The service is registered as promotable and created lazily through
                 // CreateOneApiServiceAsync on first request.
