@@ -1073,7 +1073,7 @@ namespace Intel.Build.ICXTasks
                     return;
                 }
                 if ( (PrecompiledHeader != "Create" && !string.IsNullOrWhiteSpace(gapFilePath)) ||
-                     (PrecompiledHeader == "Create" && !foundGapFlag) )
+                     (PrecompiledHeader == "Create" && !foundGapFlag && !string.IsNullOrWhiteSpace(gapFilePath)) )
                 {
                     ITaskItem[] gapFilePropertyNewSource = new ITaskItem[1];
                     ITaskItem gapFilePropertySource = null;
