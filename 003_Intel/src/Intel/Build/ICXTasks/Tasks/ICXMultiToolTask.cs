@@ -12,8 +12,8 @@ namespace Intel.Build.ICXTasks.Tasks
     {
         protected override bool ComputeOutOfDateSources()
         {
-            // A null first source means there is nothing to compile, so execution is skipped.
-            if (Sources[0] == null)
+            // A missing, empty or null-first source list means there is nothing to compile, so execution is skipped.
+            if (Sources == null || Sources.Length == 0 || Sources[0] == null)
             {
                 SkippedExecution = true;
                 return SkippedExecution;
