@@ -53,8 +53,8 @@ namespace Intel.Misc.Utilities
     }
 
     /// <summary>
-    /// Writes a property of the named tool; a null value deletes it. The tool is not checked for
-    /// null here, unlike in TryGetProperty. The reload workaround runs even when nothing changed.
+    /// Writes a property of the named tool; a null value deletes it. It returns E_FAIL when the
+    /// tool doesn't exist for the given configuration. The reload workaround runs even when nothing changed.
     /// </summary>
     public static int SetProperty(VCConfiguration configuration, string tool, string name, string value)
     {
@@ -64,6 +64,11 @@ namespace Intel.Misc.Utilities
       }
 
       IVCRulePropertyStorage temp = configuration.Tools.Item(tool);
+
+      if (temp == null)
+      {
+        return VSConstants.E_FAIL;
+      }
 
       if (value == null)
       {
