@@ -10,7 +10,7 @@ namespace SYCLToolsets.ToolOptions
         /// </summary>
         public virtual string PlatformToolset { get; private set; }
         public virtual string BuildGuid { get; private set; }
-        public Version Version { get; private set; }
+        public virtual Version Version { get; private set; }
 
         private string _displayString;
         public virtual string DisplayString
@@ -109,6 +109,11 @@ namespace SYCLToolsets.ToolOptions
         public override string PlatformToolset
         {
             get { return Parent.PlatformToolset; }
+        }
+
+        public override Version Version
+        {
+            get { return Parent.Version; }
         }
 
         public override string CompilerInfo
