@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.Shell;
@@ -90,7 +91,11 @@ public class MadeSuites : IDisposable
 
   internal static Control Window(DialogPage page) => (Control)typeof(DialogPage).GetProperty("Window", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
 
-  internal static void Activate(DialogPage page) => typeof(DialogPage).GetMethod("OnActivate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { new CancelEventArgs() });
+  internal static void Activate(DialogPage page)
+  {
+    try { typeof(DialogPage).GetMethod("OnActivate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { new CancelEventArgs() }); }
+    catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+  }
 
   // Runs a page's load or save; DialogPage's own part, which comes last (Visual Studio's settings
   // store), needs Visual Studio's internal interop assembly and a page Visual Studio made: it alone fails.

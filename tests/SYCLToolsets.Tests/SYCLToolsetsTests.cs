@@ -72,6 +72,8 @@ public class SYCLToolsetsTests : IClassFixture<MadeSuites>
       grid.CancelEdit();
       Assert.Equal("-fsycl-targets=spir64_x86_64", Find<TextBox>(control, "txtDefaultOpts").Text);
       Find<TextBox>(control, "txtEnvironment").Text = "SYCL_CACHE=1";
+      // A visit to another page and back keeps the edits.
+      MadeSuites.Run(() => MadeSuites.Activate(page));
       MadeSuites.Run(page.SaveSettingsToStorage);
 
       string suite2025 = page.DPCPPSuites[MadeSuites.Dpcpp2025].SuiteName;

@@ -32,6 +32,7 @@ namespace SYCLToolsets.ToolOptions
         private static bool suitesLoaded = false;
 
         private CompilerSelectionControl control;
+        private bool reloadOnActivate = true;
         /// <summary>
         /// Created lazily on first access, so LoadSettingsFromStorage's refresh path relies on the
         /// window having been shown before.
@@ -156,9 +157,13 @@ namespace SYCLToolsets.ToolOptions
 
         protected override void OnActivate(CancelEventArgs e)
         {
-            // Reloads every time the page opens, so edits left unsaved in a closed dialog do not
-            // persist.
-            LoadSettingsFromStorage();
+            // Reloads when the page first opens after the dialog was closed, so edits left unsaved
+            // in a closed dialog do not persist.
+            if (reloadOnActivate)
+            {
+                LoadSettingsFromStorage();
+                reloadOnActivate = false;
+            }
             base.OnActivate(e);
         }
 
@@ -169,6 +174,7 @@ namespace SYCLToolsets.ToolOptions
 
         protected override void OnClosed(EventArgs e)
         {
+            reloadOnActivate = true;
             base.OnClosed(e);
         }
     }
