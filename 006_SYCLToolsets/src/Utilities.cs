@@ -113,7 +113,7 @@ namespace SYCLToolsets
 
         /// <summary>
         /// Instances are enumerated once and cached for the life of the process, so installs made
-        /// later are not seen. Every entry gets the v180 targets path.
+        /// later are not seen. Version 17 entries get the v170 targets path, others the v180 one.
         /// </summary>
         public static IEnumerable<VSInstanceInfo> GetVSInstances()
         {
@@ -137,7 +137,7 @@ namespace SYCLToolsets
                     {
                         DisplayName = instance.GetDisplayName(0),
                         InstallPath = instance.GetInstallationPath(),
-                        VCTargetsPath = instance.GetInstallationPath() + VS2026VCTARGETS
+                        VCTargetsPath = instance.GetInstallationPath() + (instance.GetInstallationVersion().StartsWith("17.") ? VS2022VCTARGETS : VS2026VCTARGETS)
                     };
                     vsInstancesInfo.Add(instanceInfo);
                 }
