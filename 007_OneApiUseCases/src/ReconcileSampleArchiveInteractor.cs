@@ -95,7 +95,7 @@ namespace OneApi.UseCases
                 // The last URI segment names the local feed file, e.g. ".../feeds/samples.json"
                 // gives "samples.json".
                 string feedFile = feed.Location.Segments.LastOrDefault() ?? throw new Exception("Feed cannot be null.");
-                string feedTempPath = Path.Combine(this.SamplesArchive.Base.FullName, defaultFile);
+                string feedTempPath = Path.Combine(this.SamplesArchive.Base.FullName, string.Equals(feedFile, defaultFile, StringComparison.OrdinalIgnoreCase) ? defaultFile + ".tmp" : defaultFile);
                 string feedDestinationPath = Path.Combine(Path.Combine(this.SamplesArchive.Base.FullName, feedFile));
 
                 // The feed is downloaded under a temporary name first, so the old copy is removed
