@@ -37,10 +37,10 @@ namespace Intel.Cpp.Settings
     private ComboBox comboPlatform;
     private Label labelNoCompilers;
     /// <summary>
-    /// This flag is static, so the one-time setup in Load is shared by every instance of this
-    /// control in the process.
+    /// This flag is per instance, so the one-time setup in Load runs once for each instance of
+    /// this control.
     /// </summary>
-    private static bool isInitialized {get; set; }
+    private bool isInitialized {get; set; }
   
     private Button btnEnv;
     private ToolTip txtEnvToolTip;

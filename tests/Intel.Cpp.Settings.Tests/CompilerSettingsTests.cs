@@ -88,6 +88,12 @@ public class CompilerSettingsTests : IClassFixture<MadeSuites>
       made.Compilers.SaveSettingsToStorage();
       using (var selected = Registry.CurrentUser.OpenSubKey(@"Software\Intel\Suites\SelectedTools\VS17\2024\C++\IA32"))
         Assert.Null(selected.GetValue("Revision"));
+
+      // The page opened again makes a new control, which lists the suites too.
+      var again = new CompilersControl(made.Compilers);
+      form.Controls.Add(again);
+      Application.DoEvents();
+      Assert.Equal(4, ((DataGridView)again.Controls.Find("dataGridView", true).Single()).Rows.Count);
     }
   }
 }
