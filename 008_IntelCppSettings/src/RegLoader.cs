@@ -442,10 +442,9 @@ namespace Intel.Cpp.Settings
 				string[] compilerKeyNames = regKeySuite.GetSubKeyNames();
 				if (compilerKeyNames.GetLength(0) == 0)
 				{
-					// A suite with no build subkeys stops the whole scan, so suites after it are
-					// not read.
-					regKeySuites.Close();
-					return;
+					// A suite with no build subkeys is skipped; suites after it are still read.
+					regKeySuite.Close();
+					continue;
 				}
 				foreach (string subKeyBuild in compilerKeyNames)
 				{
@@ -468,10 +467,9 @@ namespace Intel.Cpp.Settings
                         string[] subSubKeysNames = regKeyCpp.GetSubKeyNames();
                         if (subSubKeysNames.GetLength(0) == 0)
                         {
-                            // Likewise, a C++ key with no platform subkeys ends the scan for this
-                            // root.
-                            regKeySuites.Close();
-                            return;
+                            // Likewise, a C++ key with no platform subkeys is skipped.
+                            regKeyCpp.Close();
+                            continue;
                         }
 
                         string targetPlatform = regKeyCpp.GetValue("Target") as string;
