@@ -45,7 +45,7 @@ namespace OneApi.Core.Entities
         }
 
         /// <summary>
-        /// Each ".." becomes ".", for example "../a/../b" becomes "./a/./b". Null and empty values
+        /// Each ".." becomes ".", repeated until none remain, for example "../a/../b" becomes "./a/./b". Null and empty values
         /// are returned unchanged.
         /// </summary>
         public string RemoveParentRelativePathSymbols(string path)
@@ -56,7 +56,12 @@ namespace OneApi.Core.Entities
                 return path;
             }
 
-            return path.Replace("..", ".");
+            while (path.Contains(".."))
+            {
+                path = path.Replace("..", ".");
+            }
+
+            return path;
         }
         #endregion
     }
