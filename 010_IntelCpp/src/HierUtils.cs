@@ -436,9 +436,10 @@ namespace Intel.Cpp
                 
                 object selectedObject;
                 ErrorHandler.ThrowOnFailure(hierarchy.GetProperty(pitemid, (int) __VSHPROPID.VSHPROPID_ExtObject, out selectedObject));
-                if(null != selectedObject)
+                ProjectItem selectedItem = selectedObject as ProjectItem;
+                if(null != selectedItem)
                 {
-                    VCFile vcFile = ((ProjectItem) selectedObject).Object as VCFile;
+                    VCFile vcFile = selectedItem.Object as VCFile;
                     if(null != vcFile && eFileType.eFileTypeCppCode == vcFile.FileType)
                     {
                         if(Toolsets.IsIntelToolset(currToolsetType))
