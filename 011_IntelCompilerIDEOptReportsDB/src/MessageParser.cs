@@ -601,6 +601,7 @@ namespace Intel.Compiler.IDE.OptReports.DB
                 }
             }
 
+            nextIsAnnotation = false;
             report.kind = OptReportElementKind.LoopDiagnostics;
             report.loopId = internalLoopGuid;
             string category = match.Groups["CATEGORY"].Value.Trim();
@@ -936,10 +937,10 @@ namespace Intel.Compiler.IDE.OptReports.DB
                     break;
                 case OptReportElementKind.InliningFootnote:
                     var msg = row as Footnote;
-                    if (msg != null)
+                    if (msg != null && footNote != null)
                     {
                         // Continuation lines are appended with a space; a continuation before any
-                        // numbered footnote would find footNote null.
+                        // numbered footnote is dropped.
                         footNote.text += " " + msg.text;
                     }
 
@@ -947,9 +948,9 @@ namespace Intel.Compiler.IDE.OptReports.DB
                 case OptReportElementKind.InliningFootnoteEnd:
                     if (footNote != null)
                     {
-                        // The same footnote object is added again if a later end row comes without
-                        // a new begin.
+                        // A later end row without a new begin adds nothing.
                         db.footnotesTable.Add(footNote);
+                        footNote = null;
                     }
 
                     break;
@@ -964,10 +965,13 @@ namespace Intel.Compiler.IDE.OptReports.DB
                     var annotationRow = row as LoopBasedMessage;
                     if (annotationRow != null)
                     {
-                        // The header is stored when its annotation arrives; if none arrives, the
-                        // block end stores it with the main-loop title instead.
+                        // The header is stored when its annotation arrives; if none or a blank one
+                        // arrives, the block end stores it with the main-loop title instead.
                         loopBasedMessageHeader.text = annotationRow.text;
-                        db.loopBasedHeadersTable.Add(loopBasedMessageHeader);
+                        if (loopBasedMessageHeader.text != null)
+                        {
+                            db.loopBasedHeadersTable.Add(loopBasedMessageHeader);
+                        }
                     }
 
                     break;

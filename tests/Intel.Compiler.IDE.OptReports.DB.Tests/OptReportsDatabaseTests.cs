@@ -261,6 +261,19 @@ namespace Intel.Compiler.IDE.OptReports.DB.Tests
         }
 
         [Fact]
+        public void PlainLineAfterALoopRemarkIsNotTheLoopsAnnotation()
+        {
+            string report = Write("d.optrpt",
+                "LOOP BEGIN at " + source + "(12,5)",
+                "   remark #15300: LOOP WAS VECTORIZED",
+                "   unroll factor set to 2",
+                "LOOP END");
+            MessageParser.ParseOptReports(new[] { report }, solution, project, "Level3");
+
+            Assert.Equal("MAIN LOOP", Assert.Single(Rows(DBTableType.LoopBasedHeaderMessages)).Field<string>("Message"));
+        }
+
+        [Fact]
         public void MovedSolutionLeavesItsOldDatabaseAlone()
         {
             string report = OptReport();
