@@ -572,9 +572,13 @@ namespace Intel.Misc.Utilities.Cpp
 
             foreach (IVsHierarchy hierarchy in hierarchies)
             {
-                // GetActivePlatformToolset throws ArgumentNullException when a hierarchy does not
-                // map to a project.
-                string platformToolset = Toolsets.GetActivePlatformToolset(DteUtilities.IVsHierarchyToProject(hierarchy));
+                // A hierarchy that maps to no project, such as a solution folder, is skipped.
+                Project project = DteUtilities.IVsHierarchyToProject(hierarchy);
+                if (null == project)
+                {
+                    continue;
+                }
+                string platformToolset = Toolsets.GetActivePlatformToolset(project);
 
                 if (!toolsets.Contains(platformToolset))
                 {
