@@ -656,9 +656,9 @@ namespace Intel.Misc.Utilities {
                     continue;
                 }
                 ProjectEx project = new ProjectEx(pvar as Project);
-                // Items in a multiple selection are added without the C++ or Fortran check made
-                // for a single selection.
-                if (project != null) {
+                // Items in a multiple selection get the same C++ or Fortran check made for a
+                // single selection.
+                if (project != null && project.IsCppOrFortranProject) {
                     selectedProjects.Add(project);
                 }
             }
@@ -1067,9 +1067,12 @@ namespace Intel.Misc.Utilities {
             while (queue.Count != 0) {
                 var projectItem = queue.Dequeue();
 
-                // Child items are enqueued without a null check.
-                foreach (ProjectItem projectItemChild in projectItem.ProjectItems) {
-                    queue.Enqueue(projectItemChild);
+                // Items without children can return null here, so the check avoids a
+                // NullReferenceException.
+                if (projectItem.ProjectItems != null) {
+                    foreach (ProjectItem projectItemChild in projectItem.ProjectItems) {
+                        queue.Enqueue(projectItemChild);
+                    }
                 }
                 if (projectItem.Kind == "{6BB5F8EE-4483-11D3-8BCF-00C04F8EC28C}") {
                     var file = (Microsoft.VisualStudio.VCProjectEngine.VCFile)projectItem.Object;
@@ -1193,7 +1196,7 @@ namespace Intel.Misc.Utilities {
 
                 // Children are searched even when the item itself did not match, and the first
                 // match found ends the loop.
-                matchingItem = FindFileByRelativePath(relativePath, item.ProjectItems);
+                matchingItem = item.ProjectItems != null ? FindFileByRelativePath(relativePath, item.ProjectItems) : null;
                 if (matchingItem != null) {
                     break;
                 }
