@@ -73,10 +73,10 @@ namespace Intel.Misc.Utilities
             if (destinationType.Equals(typeof(string)))
             {
                 // A value that is not a single named member, such as combined flags, gives no
-                // field here and GetCustomAttributes then fails.
+                // field here and is left to the base converter.
                 var key = value.ToString();
                 var field = EnumType.GetField(key);
-                Object[] attr = field.GetCustomAttributes(typeof(DescriptionAttribute), false);
+                Object[] attr = field == null ? new Object[0] : field.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
                 if (attr.Length > 0)
                 {
