@@ -451,9 +451,9 @@ namespace Intel.Misc.Utilities
             }
             else if (toolName == "DebugSettings")
             {
-                // Debug settings are always read from the active configuration, whatever index was
-                // passed.
-                return configurationType.GetProperty("DebugSettings").GetValue(this.ActiveConfiguration, null);
+                // Debug settings are read from the configuration selected by the index.
+                var config = cfg_index == -1 ? this.ActiveConfiguration : this.GetConfigurationObject(this.Configurations, cfg_index);
+                return configurationType.GetProperty("DebugSettings").GetValue(config, null);
             }
 
             return null;
