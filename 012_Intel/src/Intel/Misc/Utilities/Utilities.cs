@@ -308,7 +308,7 @@ namespace Intel.Misc.Utilities
 			if (!string.IsNullOrEmpty(userEnvironment))
 			{
 				// Capture the environment variables.
-				foreach (string line in userEnvironment.Split('\n'))
+				foreach (string line in userEnvironment.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None))
 				{
 					if (line != null && line.Length != 0 && line.Contains("="))
 					{
