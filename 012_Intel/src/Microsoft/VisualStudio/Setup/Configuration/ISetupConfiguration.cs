@@ -11,6 +11,11 @@ namespace Microsoft.VisualStudio.Setup.Configuration
     public interface ISetupConfiguration
     {
         /// <summary>
+        /// Reserves the first vtable slot, which precedes GetInstanceForCurrentProcess.
+        /// </summary>
+        void _VtblGap1_1();
+
+        /// <summary>
         /// The returned instance is an IUnknown-based COM object.
         /// </summary>
         [return: MarshalAs(UnmanagedType.Interface)]
