@@ -685,7 +685,7 @@ namespace Intel.Misc.Utilities
         if ((ivsHierarchy != null) && (ivsHierarchy.GetProperty((uint)VSConstants.VSITEMID.Root, (int)__VSHPROPID.VSHPROPID_ExtObject, out object prjObj) == VSConstants.S_OK) && prjObj != null)
         {
           var prj = new ProjectEx(prjObj as Project);
-          if (prj != null)
+          if (prj.IsCppOrFortranProject)
           {
             selectedProjects.Add(prj);
           }
@@ -1090,10 +1090,12 @@ namespace Intel.Misc.Utilities
       {
         ProjectItem projectItem = projectItemsQueue.Dequeue();
 
-        // Unlike GetFileNamesAsync, there is no null check on ProjectItems here.
-        foreach (ProjectItem subItem in projectItem.ProjectItems)
+        if (projectItem.ProjectItems != null)
         {
-          projectItemsQueue.Enqueue(subItem);
+          foreach (ProjectItem subItem in projectItem.ProjectItems)
+          {
+            projectItemsQueue.Enqueue(subItem);
+          }
         }
 
         if (projectItem.Kind == PhysicalFileKind)
@@ -1214,7 +1216,7 @@ namespace Intel.Misc.Utilities
             return projectItem;
           }
         }
-        res = FindFileByRelativePath(relativePath, projectItem.ProjectItems);
+        res = projectItem.ProjectItems != null ? FindFileByRelativePath(relativePath, projectItem.ProjectItems) : null;
         if (res != null)
         {
           break;
