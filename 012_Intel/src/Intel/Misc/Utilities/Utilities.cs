@@ -469,7 +469,7 @@ namespace Intel.Misc.Utilities
 					{
 						DisplayName = instance.GetDisplayName(0),
 						InstallPath = instance.GetInstallationPath(),
-						VCTargetsPath = instance.GetInstallationPath() + @"\MSBuild\Microsoft\VC\v180"
+						VCTargetsPath = instance.GetInstallationPath() + (instance.GetInstallationVersion().StartsWith("17.") ? @"\MSBuild\Microsoft\VC\v170" : @"\MSBuild\Microsoft\VC\v180")
 					};
 					_vs2017InstancesInfo.Add(vs2017InstanceInfo);
 				}
