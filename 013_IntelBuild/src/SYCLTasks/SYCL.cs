@@ -748,9 +748,8 @@ namespace Intel.Build.SYCLTasks
 
     protected override bool ComputeOutOfDateSources()
     {
-      // If the first item is null, the whole run is skipped. An empty array throws here instead of
-      // being skipped.
-      if (Sources[0] == null)
+      // A missing or empty list, or a null first item, skips the whole run.
+      if (Sources == null || Sources.Length == 0 || Sources[0] == null)
       {
           SkippedExecution = true;
           return SkippedExecution;

@@ -2664,9 +2664,9 @@ namespace Intel.Build.ICXTasks
 
         protected override bool ComputeOutOfDateSources()
         {
-            // Reads index 0 without a length check, so Sources must have at least one element. A
-            // null first item, as IclGAPFileOptions can leave, skips execution.
-            if (Sources[0] == null)
+            // A missing or empty list, or a null first item as IclGAPFileOptions can leave, skips
+            // execution.
+            if (Sources == null || Sources.Length == 0 || Sources[0] == null)
             {
                 // Guard against an empty first source and exit before
                 // things can blow up.
