@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
@@ -29,6 +30,7 @@ namespace Intel.Cpp.Settings
         private CICPlatformCollection MapPlatformsHKCU { get; set; }
 
         private CompilersControl control;
+        private bool reloadOnActivate = true;
 
         protected override IWin32Window Window
         {
@@ -45,9 +47,20 @@ namespace Intel.Cpp.Settings
 
         protected override void OnActivate(CancelEventArgs e)
         {
-            // Each opening starts from the saved values, so edits left in a cancelled dialog go.
-            LoadSettingsFromStorage();
+            // Each opening of the dialog starts from the saved values, so edits left in a
+            // cancelled dialog go; edits survive a visit to another page.
+            if (reloadOnActivate)
+            {
+                LoadSettingsFromStorage();
+                reloadOnActivate = false;
+            }
             base.OnActivate(e);
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            reloadOnActivate = true;
+            base.OnClosed(e);
         }
 
         protected override void OnApply(PageApplyEventArgs e)

@@ -86,6 +86,7 @@ namespace Intel.CommonTools
     /// passes here.
     /// </summary>
     Options options = null;
+    bool reloadOnActivate = true;
 
     /*
      *   constructor
@@ -119,11 +120,22 @@ namespace Intel.CommonTools
      */
     protected override void OnActivate(CancelEventArgs e)
     {
-      // Reloads stored values every time the page is shown, so edits saved elsewhere appear before
-      // the base class shows the page.
-      LoadSettingsFromStorage();
+      // Reloads stored values when the page is first shown after the dialog opens, so edits saved
+      // elsewhere appear before the base class shows the page, and edits made on it survive a
+      // visit to another page.
+      if (reloadOnActivate)
+      {
+        LoadSettingsFromStorage();
+        reloadOnActivate = false;
+      }
 
       base.OnActivate(e);
+    }
+
+    protected override void OnClosed(EventArgs e)
+    {
+      reloadOnActivate = true;
+      base.OnClosed(e);
     }
   } // GeneralPage
 
@@ -138,6 +150,7 @@ namespace Intel.CommonTools
   public sealed class CodeCoveragePage : DialogPageEx
   {
     Options options = null;
+    bool reloadOnActivate = true;
 
     /*
      *   constructor
@@ -189,9 +202,19 @@ namespace Intel.CommonTools
      */
     protected override void OnActivate(CancelEventArgs e)
     {
-      LoadSettingsFromStorage();
+      if (reloadOnActivate)
+      {
+        LoadSettingsFromStorage();
+        reloadOnActivate = false;
+      }
 
       base.OnActivate(e);
+    }
+
+    protected override void OnClosed(EventArgs e)
+    {
+      reloadOnActivate = true;
+      base.OnClosed(e);
     }
   } // CodeCoveragePage
 
@@ -206,6 +229,7 @@ namespace Intel.CommonTools
   public sealed class PGOPage : DialogPageEx
   {
     Options options = null;
+    bool reloadOnActivate = true;
 
     /*
      *   constructor
@@ -234,9 +258,19 @@ namespace Intel.CommonTools
      */
     protected override void OnActivate(CancelEventArgs e)
     {
-      LoadSettingsFromStorage();
+      if (reloadOnActivate)
+      {
+        LoadSettingsFromStorage();
+        reloadOnActivate = false;
+      }
 
       base.OnActivate(e);
+    }
+
+    protected override void OnClosed(EventArgs e)
+    {
+      reloadOnActivate = true;
+      base.OnClosed(e);
     }
   } // PGOPage
 
@@ -257,6 +291,7 @@ namespace Intel.CommonTools
     /// null check makes only the first constructor populate it.
     /// </summary>
     static Options options = null;
+    bool reloadOnActivate = true;
 
     /*
      *   constructor
@@ -297,9 +332,19 @@ namespace Intel.CommonTools
      */
     protected override void OnActivate(CancelEventArgs e)
     {
-      LoadSettingsFromStorage();
+      if (reloadOnActivate)
+      {
+        LoadSettingsFromStorage();
+        reloadOnActivate = false;
+      }
 
       base.OnActivate(e);
+    }
+
+    protected override void OnClosed(EventArgs e)
+    {
+      reloadOnActivate = true;
+      base.OnClosed(e);
     }
 
     /*
