@@ -10,10 +10,9 @@ namespace SYCLToolsets.ToolOptions
         public CompilerSelectionPage Page { get; set; }
 
         /// <summary>
-        /// Static, so the grid is built once per process; later instances of the control skip all
-        /// setup in the Load handler.
+        /// Per instance, so each instance of the control builds its grid once in the Load handler.
         /// </summary>
-        private static bool isInitialized
+        private bool isInitialized
         {
             get;
             set;
