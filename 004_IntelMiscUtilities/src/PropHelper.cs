@@ -174,9 +174,8 @@ namespace Intel.Misc.Utilities
       return result;
     }
 
-    // Workaround solution suggested by Microsoft for issue
-    // https://connect.microsoft.com/VisualStudio/feedback/details/541108/please-provide-api-to-refresh-project-from-project-file
-    // This is to get the updated changes to the projet file immediately.
+    // Switching ConfigurationType away and back makes the project engine take up the changes to
+    // the project file immediately, as it has no call to refresh a project from its file.
     public static void WorkaroundForMSConnectIssue541108(
       VCConfiguration configuration)
     {

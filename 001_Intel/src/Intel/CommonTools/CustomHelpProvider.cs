@@ -387,7 +387,7 @@ namespace Intel.CommonTools
                 // Keywords may be e.g. "C++_Bundle", "_Toplevel_Bundle", "OpenCL", "SYCL", "OpenMP", "Processor_Dispatch",
                 // "Cilk_Plusl", "Cilk_Plus_for", "Literal", "restrict", "_Comprehensive_Bundle".
                 // "Literal" happens if you select the text and hit F1.
-                // Choose the keyword that's most likely to matter:  see CQ375870.
+                // Choose the keyword that's most likely to matter.
                 // Hopefully we won't need to rebuild Composer to touch this again.
 
                 string bestKeyword = rawKeyword;

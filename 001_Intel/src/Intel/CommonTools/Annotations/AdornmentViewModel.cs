@@ -145,7 +145,7 @@ namespace Intel.CommonTools.Annotations
 
         private void LoopData_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // IsVisible also changes for contained reports, notify UI, #6014064
+            // IsVisible also changes for contained reports, notify UI
             OnPropertyChanged(this, new PropertyChangedEventArgs("IsVisible"));
         }
 

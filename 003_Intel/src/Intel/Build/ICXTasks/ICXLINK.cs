@@ -896,7 +896,6 @@ namespace Intel.Build.ICXTasks
 
 	protected override void PostProcessSwitchList()
         {
-            //WINBUG#520252
             base.PostProcessSwitchList();
 
             // AdditionalOptions may contain its own /link, which would split the command a second
