@@ -23,8 +23,8 @@ namespace OneApi.Tests
 
             XNamespace vsct = "http://schemas.microsoft.com/VisualStudio/2005-10-18/CommandTable";
             var directory = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(directory, "002_OneApi/src/Menus.vsct"))) directory = Path.GetDirectoryName(directory);
-            var table = XDocument.Load(Path.Combine(directory, "002_OneApi/src/Menus.vsct"));
+            while (!File.Exists(Path.Combine(directory, "OneApi/src/Menus.vsct"))) directory = Path.GetDirectoryName(directory);
+            var table = XDocument.Load(Path.Combine(directory, "OneApi/src/Menus.vsct"));
             var symbols = table.Descendants(vsct + "GuidSymbol").ToDictionary(symbol => (string)symbol.Attribute("name"));
             CommandID Symbol(XElement element) => new CommandID(new Guid((string)symbols[(string)element.Attribute("guid")].Attribute("value")),
                 Convert.ToInt32((string)symbols[(string)element.Attribute("guid")].Elements(vsct + "IDSymbol")
