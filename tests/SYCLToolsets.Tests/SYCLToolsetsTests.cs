@@ -149,11 +149,11 @@ public class SYCLToolsetsTests : IClassFixture<MadeSuites>
   {
     // The command table's symbols are the command's IDs.
     XNamespace ns = "http://schemas.microsoft.com/VisualStudio/2005-10-18/CommandTable";
-    var symbols = XDocument.Load(MadeSuites.Root + "/006_SYCLToolsets/Menus.vsct").Descendants(ns + "GuidSymbol").ToDictionary(symbol => (string)symbol.Attribute("name"));
+    var symbols = XDocument.Load(MadeSuites.Root + "/SYCLToolsets/Menus.vsct").Descendants(ns + "GuidSymbol").ToDictionary(symbol => (string)symbol.Attribute("name"));
     Type command = typeof(SYCLPackage).Assembly.GetType("SYCLToolsets.FPGAReportsCommand");
     Assert.Equal(new Guid(SYCLPackage.PackageGuidString), new Guid((string)symbols["guidSYCLPackage"].Attribute("value")));
     Assert.Equal(command.GetField("CommandSet").GetValue(null), new Guid((string)symbols["guidSYCLPackageCmdSet"].Attribute("value")));
-    var button = XDocument.Load(MadeSuites.Root + "/006_SYCLToolsets/Menus.vsct").Descendants(ns + "Button").Single();
+    var button = XDocument.Load(MadeSuites.Root + "/SYCLToolsets/Menus.vsct").Descendants(ns + "Button").Single();
     var id = symbols["guidSYCLPackageCmdSet"].Elements(ns + "IDSymbol").Single(symbol => (string)symbol.Attribute("name") == (string)button.Attribute("id"));
     Assert.Equal(command.GetField("CommandId").GetValue(null), Convert.ToInt32((string)id.Attribute("value"), 16));
     Assert.Equal(typeof(FPGAReportsWindow), typeof(SYCLPackage).GetCustomAttribute<ProvideToolWindowAttribute>().ToolType);
