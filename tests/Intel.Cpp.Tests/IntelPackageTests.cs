@@ -20,7 +20,7 @@ public class IntelPackageTests
   public void CommandTableHoldsTheCommandsThePackageHandles()
   {
     XNamespace ns = "http://schemas.microsoft.com/VisualStudio/2005-10-18/CommandTable";
-    var table = XDocument.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "../../../../../010_IntelCpp/src/Menus.vsct"));
+    var table = XDocument.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "../../../../../Intel.Cpp/src/Menus.vsct"));
     var symbols = table.Descendants(ns + "GuidSymbol").ToDictionary(g => (string)g.Attribute("name"));
     Func<string, Guid> guid = name => (Guid)Cpp.GetType("Intel.Cpp.GuidList").GetField(name).GetValue(null);
     Func<string, IEnumerable<uint>> buttons = set => table.Descendants(ns + "Button").Where(b => (string)b.Attribute("guid") == set)
