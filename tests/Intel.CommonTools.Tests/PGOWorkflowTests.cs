@@ -14,7 +14,7 @@ using Intel.Misc.Utilities;
 using Microsoft.VisualStudio.Shell.Interop;
 using Xunit;
 
-// The PGO, hardware PGO and code coverage workflows (001). Their providers reach Visual Studio through
+// The PGO, hardware PGO and code coverage workflows of the common package. Their providers reach Visual Studio through
 // ThreadHelper and run tools under a WPF progress dialog, and Mono has no WPF; nor does it treat the
 // embedded VC project engine types of two assemblies as one. So the tests run what lies under them:
 // the build settings of each phase and method, the build's end handed on, the settings file's format,

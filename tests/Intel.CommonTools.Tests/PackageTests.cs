@@ -26,7 +26,7 @@ public class PackageTests
     var names = typeof(IntelCommonPkg).GetCustomAttributes<ProvideAutomationObjectAttribute>().Select(a => a.Name).ToList();
     Func<string, object> getObject = name => typeof(IntelCommonPkg).GetMethod("GetAutomationObject", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(package, new object[] { name });
 
-    // 004's PGOHelper.RunPGO asks the DTE for "IcxPGOHelper".
+    // Intel.Misc.Utilities' PGOHelper.RunPGO asks the DTE for "IcxPGOHelper".
     Assert.Equal(new[] { "IcxPGOHelper", "IcxCodeCoverageHelper", "IcxOptReportHelper" }, names);
     Assert.IsAssignableFrom<IProfilerHelper>(getObject("IcxPGOHelper"));
     Assert.IsAssignableFrom<IProfilerHelper>(getObject("IcxCodeCoverageHelper"));
@@ -51,7 +51,7 @@ public class PackageTests
     RegLoader.MapPlatforms = null;
     Assert.False(compilerFound());
 
-    // Suites as 008's RegLoader gives them from the registry (its own tests make them there).
+    // Suites as Intel.Cpp.Settings' RegLoader gives them from the registry (its own tests make them there).
     var platform = new CICPlatformObj("IA32", "Win32");
     platform.GetSuite("19.2", true);
     RegLoader.MapPlatforms = new CICPlatformCollection { platform };

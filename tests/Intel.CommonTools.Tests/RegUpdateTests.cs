@@ -7,7 +7,7 @@ using Microsoft.Win32;
 using Xunit;
 
 // RegUpdatePkg at load: the Tools > Options registrations that an older install left in the
-// configuration hive point again at the pages' packages (005's and 008's), and the report window at
+// configuration hive point again at the pages' packages (the common package's and Intel.Cpp.Settings'), and the report window at
 // the package that shows it.
 [Collection("Visual Studio")]
 public class RegUpdateTests

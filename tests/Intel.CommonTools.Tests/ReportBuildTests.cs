@@ -14,7 +14,7 @@ using Xunit;
 
 // A solution build with optimization reports, as the common package meets it: the shell's build
 // events reach IntelCommonPkg and its CompilerReportProvider, each C++ project's reports go through
-// 011 into <solution>.db3, and at the build's end the report windows read the database into the
+// Intel.Compiler.IDE.OptReports.DB into <solution>.db3, and at the build's end the report windows read the database into the
 // tables and rows they show. Visual Studio's objects (solution, projects, window frames) are shell
 // objects answering the members the path reads; the windows' WPF content is not built (Mono has no WPF).
 [Collection("Visual Studio")]
@@ -152,9 +152,9 @@ public class ReportBuildTests : IDisposable
     Raise(package, "buildEvents_OnBuildDone", vsBuildScope.vsBuildScopeSolution, vsBuildAction.vsBuildActionBuild);
   }
 
-  // A project's build done: its compiler's report goes through 011's parser as the provider's
+  // A project's build done: its compiler's report goes through the reports database's parser as the provider's
   // OnCppBuildProjConfigDone hands it on. That method cannot run under Mono: it passes its VC project
-  // engine configuration to 004's PropHelper, and Mono does not unify the interop types that each
+  // engine configuration to Intel.Misc.Utilities' PropHelper, and Mono does not unify the interop types that each
   // assembly embeds (the call's signature is not found).
   void Parse(string project, string report, params string[] lines)
   {

@@ -15,7 +15,7 @@ using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
 using Xunit;
 
-// The Tools > Options package (005) in the common package's assembly. Its pages derive from DialogPage,
+// The Tools > Options package (ToolsOptionsPkg) in the common package's assembly. Its pages derive from DialogPage,
 // which Mono cannot construct (no WPF), so the tests run what lies under them: the registration, the
 // Options bag with the converters through which the page's store keeps each value, and OnApply.
 public class ToolsOptionsTests

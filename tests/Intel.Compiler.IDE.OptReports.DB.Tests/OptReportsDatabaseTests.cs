@@ -8,7 +8,7 @@ using Xunit;
 namespace Intel.Compiler.IDE.OptReports.DB.Tests
 {
     /// <summary>
-    /// Reports made in a temporary solution folder are parsed as 001's CompilerReportProvider
+    /// Reports made in a temporary solution folder are parsed as the common package's CompilerReportProvider
     /// parses them and read back as its panes read them. The parser and the database are
     /// process-wide singletons, so the tests stay in this one class and run one at a time.
     /// </summary>
@@ -70,7 +70,7 @@ namespace Intel.Compiler.IDE.OptReports.DB.Tests
 
         private static InlineRow[] InlineRows()
         {
-            // Read with the casts of 001's InlineReportPane.GetInliningData.
+            // Read with the casts of the common package's InlineReportPane.GetInliningData.
             return DBUtilities.GetInstance().RetrieveDataFromTableNew("SELECT * FROM [" + DbTables.GetTableNameByType(DBTableType.InlineMessages) + "]",
                 r => new InlineRow((string)r["Name"], r["Prefix"] as string ?? string.Empty, (uint)r["Line"], (uint)r["Level"], (bool)r["IsExternal"], (bool)r["IsInlined"], r["Reason"] as string, (uint)r["InlineFootnote"], r["ParentId"] as string, (string)r["ID"])).ToArray();
         }

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 using Intel.Cpp.Settings;
 using Microsoft.Win32;
 
-// The C++ settings package (008) on a made registry (Mono's file store under MONO_REGISTRY_PATH) and
+// The C++ settings package (Intel.Cpp.Settings) on a made registry (Mono's file store under MONO_REGISTRY_PATH) and
 // made toolset folders. RegLoader reads the registry once per process, so the fixture makes it first.
 public class MadeSuites : IDisposable
 {

@@ -28,7 +28,7 @@ public class PackageRegistrationTests
       Assert.Equal(page.Value.GUID.ToString("B"), context.Values[category + "\\" + page.Key + "@Page"]);
       Assert.Equal(page.Key, strings.GetString(((string)context.Values[category + "\\" + page.Key + "@"]).TrimStart('#')));
     }
-    // The names the 004 and 012 utilities give DTE.GetObject.
+    // The names Intel.Misc.Utilities' two halves give DTE.GetObject.
     Assert.NotEqual(Guid.Empty, typeof(CompilersPage).GUID);
     Assert.True(context.Values.ContainsKey(@"Packages\{eff3c3d2-acca-478c-acc6-82b3061bd7f6}\Automation@IntelCppOptions"));
     Assert.True(context.Values.ContainsKey(@"Packages\{eff3c3d2-acca-478c-acc6-82b3061bd7f6}\Automation@IntelIcxCppOptions"));

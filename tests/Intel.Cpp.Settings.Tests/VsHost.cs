@@ -10,7 +10,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 
 // What Visual Studio gives the package code at start, under Mono (linked also by the common package,
-// C++ and SYCL tests and the 006 and 008 examples).
+// C++ and SYCL tests and the SYCLToolsets and Intel.Cpp.Settings examples).
 static class VsHost
 {
   // The packages the shell reports installed (IVsShell.IsPackageInstalled).

@@ -11,7 +11,7 @@ using System.Xml.Linq;
 using Intel.Cpp;
 using Xunit;
 
-// The retargeting package (010): its command table against the commands the package handles.
+// The retargeting package (Intel.Cpp): its command table against the commands the package handles.
 public class IntelPackageTests
 {
   static readonly Assembly Cpp = typeof(IntelPackage).Assembly;

@@ -11,7 +11,7 @@ using Microsoft.Win32;
 using SYCLToolsets;
 using SYCLToolsets.ToolOptions;
 
-// The SYCL packages (006) on a made registry (Mono's file store under MONO_REGISTRY_PATH), a made
+// The SYCL packages (SYCLToolsets) on a made registry (Mono's file store under MONO_REGISTRY_PATH), a made
 // Visual Studio instance with the toolset folders of 2025 and 2026, and the aoc.exe stand-in
 // under the newest suite's product folder. RegLoader reads the registry once per process, so the
 // fixture makes it first.
