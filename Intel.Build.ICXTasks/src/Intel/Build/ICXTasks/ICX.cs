@@ -3182,8 +3182,8 @@ namespace Intel.Build.ICXTasks
         // Contains all commands that are not supported by current version of compiler
         //
         private static readonly string[] unsupportedAdditionalOptions = new string[] {
-            "/clr:nostdlib", // CMPLRL64-53316
-            "/d1clr:nostdlib" // CMPLRL64-53316
+            "/clr:nostdlib",
+            "/d1clr:nostdlib"
         };
 
         protected override void PostProcessSwitchList()

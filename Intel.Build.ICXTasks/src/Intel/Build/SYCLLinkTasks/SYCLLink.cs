@@ -86,8 +86,6 @@ namespace Intel.Build.SYCLLinkTasks
 
         public virtual string[] AdditionalDependencies
         {
-            // Ranked by how easy each is to miss: the deferred setters and Execute, switch
-            // rewriting, tracking, then the switch helpers and the rest.
             get { return GetStringArrayProperty("AdditionalDependencies"); }
             set { SetStringArrayProperty("AdditionalDependencies", value, "", new ArrayList()); }
         }
