@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Microsoft.Build.Framework;
 using Microsoft.Build.Utilities;
-using IMessage = System.Resources.ResourceManager;
+using System.Resources;
 
 namespace Intel.Build.ICXTasks
 {
@@ -12,7 +12,7 @@ namespace Intel.Build.ICXTasks
     /// </summary>
     public sealed class ICXMessage : Task
     {
-        public ICXMessage() : base(new IMessage("Intel.Build.ICXTasks.Resources.Messages", System.Reflection.Assembly.GetExecutingAssembly()))
+        public ICXMessage() : base(new ResourceManager("Intel.Build.ICXTasks.Resources.Messages", System.Reflection.Assembly.GetExecutingAssembly()))
         {
         }
 

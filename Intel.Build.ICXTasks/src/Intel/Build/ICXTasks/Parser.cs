@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 using Microsoft.Build.Utilities;
-using IMessage = System.Resources.ResourceManager;
+using System.Resources;
 
 namespace Intel.Build.ICXTasks
 {
@@ -57,7 +57,7 @@ namespace Intel.Build.ICXTasks
         /// Returns null when the line has no error, warning or remark category; otherwise Parts
         /// with file, code and text set.
         /// </summary>
-        internal static Parts Parse(IMessage resourceManager, string message)
+        internal static Parts Parse(ResourceManager resourceManager, string message)
         {
             Parts parts = new Parts();
 
