@@ -108,16 +108,16 @@ namespace Intel.Build.ICXTasks
                 ActiveToolSwitches.Remove("EnableLinkDeviceLibForOpenMP");
                 // As a File switch with "=" separator, the value is joined to -fopenmp-device-lib,
                 // e.g. -fopenmp-device-lib=all for a value of "all".
-                ToolSwitch switch4 = new ToolSwitch(ToolSwitchType.File);
-                switch4.Separator = "=";
-                switch4.DisplayName = "Enable linking of the device libraries for OpenMP offload";
-                switch4.Description = "";
-                switch4.ArgumentRelationList = new ArrayList();
-                switch4.SwitchValue = "-fopenmp-device-lib";
-                switch4.Name = "EnableLinkDeviceLibForOpenMP";
-                switch4.Value = value;
-                ActiveToolSwitches.Add("EnableLinkDeviceLibForOpenMP", switch4);
-                AddActiveSwitchToolValue(switch4);
+                ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.File);
+                toolSwitch.Separator = "=";
+                toolSwitch.DisplayName = "Enable linking of the device libraries for OpenMP offload";
+                toolSwitch.Description = "";
+                toolSwitch.ArgumentRelationList = new ArrayList();
+                toolSwitch.SwitchValue = "-fopenmp-device-lib";
+                toolSwitch.Name = "EnableLinkDeviceLibForOpenMP";
+                toolSwitch.Value = value;
+                ActiveToolSwitches.Add("EnableLinkDeviceLibForOpenMP", toolSwitch);
+                AddActiveSwitchToolValue(toolSwitch);
             }
         }
 
@@ -143,16 +143,16 @@ namespace Intel.Build.ICXTasks
                 ActiveToolSwitches.Remove("DisableLinkDeviceLibForOpenMP");
                 // Same shape as the enable switch: the value follows -fno-openmp-device-lib after
                 // "=".
-                ToolSwitch switch5 = new ToolSwitch(ToolSwitchType.File);
-                switch5.Separator = "=";
-                switch5.DisplayName = "Disable linking of the device libraries for OpenMP offload";
-                switch5.Description = "";
-                switch5.ArgumentRelationList = new ArrayList();
-                switch5.SwitchValue = "-fno-openmp-device-lib";
-                switch5.Name = "DisableLinkDeviceLibForOpenMP";
-                switch5.Value = value;
-                ActiveToolSwitches.Add("DisableLinkDeviceLibForOpenMP", switch5);
-                AddActiveSwitchToolValue(switch5);
+                ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.File);
+                toolSwitch.Separator = "=";
+                toolSwitch.DisplayName = "Disable linking of the device libraries for OpenMP offload";
+                toolSwitch.Description = "";
+                toolSwitch.ArgumentRelationList = new ArrayList();
+                toolSwitch.SwitchValue = "-fno-openmp-device-lib";
+                toolSwitch.Name = "DisableLinkDeviceLibForOpenMP";
+                toolSwitch.Value = value;
+                ActiveToolSwitches.Add("DisableLinkDeviceLibForOpenMP", toolSwitch);
+                AddActiveSwitchToolValue(toolSwitch);
             }
         }
 
@@ -175,10 +175,10 @@ namespace Intel.Build.ICXTasks
             set
             {
                 ActiveToolSwitches.Remove("SpecifyBuffersSizeForOpenMP");
-                ToolSwitch switch10 = new ToolSwitch(ToolSwitchType.String);
-                switch10.ArgumentRelationList = new ArrayList();
+                ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.String);
+                toolSwitch.ArgumentRelationList = new ArrayList();
                 // "Default" maps to an empty switch, so only "4GB" adds text to the command line.
-                switch10.SwitchValue = ReadSwitchMap("SpecifyBuffersSizeForOpenMP", new string[][]
+                toolSwitch.SwitchValue = ReadSwitchMap("SpecifyBuffersSizeForOpenMP", new string[][]
                 {
                     new string[]
                     {
@@ -192,11 +192,11 @@ namespace Intel.Build.ICXTasks
                     },
                 }, value);
 
-                switch10.Name = "SpecifyBuffersSizeForOpenMP";
-                switch10.Value = value;
-                switch10.MultipleValues = true;
-                ActiveToolSwitches.Add("SpecifyBuffersSizeForOpenMP", switch10);
-                AddActiveSwitchToolValue(switch10);
+                toolSwitch.Name = "SpecifyBuffersSizeForOpenMP";
+                toolSwitch.Value = value;
+                toolSwitch.MultipleValues = true;
+                ActiveToolSwitches.Add("SpecifyBuffersSizeForOpenMP", toolSwitch);
+                AddActiveSwitchToolValue(toolSwitch);
             }
         }
 
@@ -213,16 +213,16 @@ namespace Intel.Build.ICXTasks
             set
             {
                 ActiveToolSwitches.Remove("InterproceduralOptimizationICX");
-                ToolSwitch switch14 = new ToolSwitch(ToolSwitchType.Boolean);
-                switch14.DisplayName = "Interprocedural Optimization";
-                switch14.Description = "Enables interprocedural optimization between files.     (" + "/Qipo" + ")";
-                switch14.ArgumentRelationList = new ArrayList();
+                ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.Boolean);
+                toolSwitch.DisplayName = "Interprocedural Optimization";
+                toolSwitch.Description = "Enables interprocedural optimization between files.     (" + "/Qipo" + ")";
+                toolSwitch.ArgumentRelationList = new ArrayList();
                 // Only the true case emits /Qipo. False adds nothing.
-                switch14.SwitchValue = "/Qipo";
-                switch14.Name = "InterproceduralOptimizationICX";
-                switch14.BooleanValue = value;
-                ActiveToolSwitches.Add("InterproceduralOptimizationICX", switch14);
-                AddActiveSwitchToolValue(switch14);
+                toolSwitch.SwitchValue = "/Qipo";
+                toolSwitch.Name = "InterproceduralOptimizationICX";
+                toolSwitch.BooleanValue = value;
+                ActiveToolSwitches.Add("InterproceduralOptimizationICX", toolSwitch);
+                AddActiveSwitchToolValue(toolSwitch);
             }
         }
 
@@ -250,13 +250,13 @@ namespace Intel.Build.ICXTasks
             set
             {
                 ActiveToolSwitches.Remove("OpenMP");
-                ToolSwitch switch14 = new ToolSwitch(ToolSwitchType.String);
-                switch14.DisplayName = "OpenMP Support";
-                switch14.Description = "Enable OpenMP language extensions.     (" + "/Qiopenmp" + ")";
-                switch14.ArgumentRelationList = new ArrayList();
+                ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.String);
+                toolSwitch.DisplayName = "OpenMP Support";
+                toolSwitch.Description = "Enable OpenMP language extensions.     (" + "/Qiopenmp" + ")";
+                toolSwitch.ArgumentRelationList = new ArrayList();
                 // "None" maps to empty text, so OpenMP support is added only for
                 // GenerateParallelCode.
-                string[][] val30 = new string[][]{
+                string[][] openMPMap = new string[][]{
                                     new string[] {
                                             "None",
                                             ""},
@@ -265,13 +265,13 @@ namespace Intel.Build.ICXTasks
                                         "GenerateParallelCode",
                                         "/Qiopenmp",
                                     }};
-                switch14.SwitchValue = ReadSwitchMap("OpenMP", val30, value);
+                toolSwitch.SwitchValue = ReadSwitchMap("OpenMP", openMPMap, value);
 
-                switch14.Name = "OpenMP";
-                switch14.Value = value;
-                switch14.MultipleValues = true;
-                ActiveToolSwitches.Add("OpenMP", switch14);
-                AddActiveSwitchToolValue(switch14);
+                toolSwitch.Name = "OpenMP";
+                toolSwitch.Value = value;
+                toolSwitch.MultipleValues = true;
+                ActiveToolSwitches.Add("OpenMP", toolSwitch);
+                AddActiveSwitchToolValue(toolSwitch);
             }
         }
 
@@ -295,12 +295,12 @@ namespace Intel.Build.ICXTasks
             set
             {
                 ActiveToolSwitches.Remove("OpenMPOffloading");
-                ToolSwitch switch20 = new ToolSwitch(ToolSwitchType.String);
-                switch20.DisplayName = "Enables OpenMP offloading";
-                switch20.Description = "Enables OpenMP offloading support for Intel(R) GPUs.     (" + "/Qopenmp-targets:spir64" + ")";
-                switch20.ArgumentRelationList = new ArrayList();
+                ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.String);
+                toolSwitch.DisplayName = "Enables OpenMP offloading";
+                toolSwitch.Description = "Enables OpenMP offloading support for Intel(R) GPUs.     (" + "/Qopenmp-targets:spir64" + ")";
+                toolSwitch.ArgumentRelationList = new ArrayList();
                 // Each offload mode maps to one /Qopenmp-targets value, and "None" emits nothing.
-                string[][] val36 = new string[][]{
+                string[][] offloadingMap = new string[][]{
                                     new string[] {
                                             "None",
                                             ""},
@@ -316,13 +316,13 @@ namespace Intel.Build.ICXTasks
 
                 };
 
-                switch20.SwitchValue = ReadSwitchMap("OpenMPOffloading", val36, value);
+                toolSwitch.SwitchValue = ReadSwitchMap("OpenMPOffloading", offloadingMap, value);
 
-                switch20.Name = "OpenMPOffloading";
-                switch20.Value = value;
-                switch20.MultipleValues = true;
-                ActiveToolSwitches.Add("OpenMPOffloading", switch20);
-                AddActiveSwitchToolValue(switch20);
+                toolSwitch.Name = "OpenMPOffloading";
+                toolSwitch.Value = value;
+                toolSwitch.MultipleValues = true;
+                ActiveToolSwitches.Add("OpenMPOffloading", toolSwitch);
+                AddActiveSwitchToolValue(toolSwitch);
             }
         }
         #endregion
@@ -341,16 +341,16 @@ namespace Intel.Build.ICXTasks
             set
             {
                 ActiveToolSwitches.Remove("InterproceduralOptimization");
-                ToolSwitch switch14 = new ToolSwitch(ToolSwitchType.Boolean);
-                switch14.DisplayName = "Interprocedural Optimization";
-                switch14.Description = "Enables interprocedural optimization between files.     (" + "/q[no]ipo" + ")";
-                switch14.ArgumentRelationList = new ArrayList();
+                ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.Boolean);
+                toolSwitch.DisplayName = "Interprocedural Optimization";
+                toolSwitch.Description = "Enables interprocedural optimization between files.     (" + "/q[no]ipo" + ")";
+                toolSwitch.ArgumentRelationList = new ArrayList();
                 // Only a reverse switch is set, so true adds no text and false yields /qnoipo.
-                switch14.ReverseSwitchValue = "/qnoipo";
-                switch14.Name = "InterproceduralOptimization";
-                switch14.BooleanValue = value;
-                ActiveToolSwitches.Add("InterproceduralOptimization", switch14);
-                AddActiveSwitchToolValue(switch14);
+                toolSwitch.ReverseSwitchValue = "/qnoipo";
+                toolSwitch.Name = "InterproceduralOptimization";
+                toolSwitch.BooleanValue = value;
+                ActiveToolSwitches.Add("InterproceduralOptimization", toolSwitch);
+                AddActiveSwitchToolValue(toolSwitch);
             }
         }
 
@@ -522,16 +522,16 @@ namespace Intel.Build.ICXTasks
                 else
                 {
                     ActiveToolSwitches.Remove("SpecifyLinkerTargetOptionForOpenMP");
-                    ToolSwitch switch18 = new ToolSwitch(ToolSwitchType.String);
-                    switch18.ArgumentRelationList = new ArrayList();
+                    ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.String);
+                    toolSwitch.ArgumentRelationList = new ArrayList();
                     if (string.Equals(Compiler, "COMPPRO2022", StringComparison.OrdinalIgnoreCase) ||  string.Equals(Compiler, "COMPPRO2023", StringComparison.OrdinalIgnoreCase))
-                        switch18.SwitchValue = "-Xopenmp-target-linker"; //WIN switch
+                        toolSwitch.SwitchValue = "-Xopenmp-target-linker"; //WIN switch
                     else
-                        switch18.SwitchValue = "/Xopenmp-target-linker";
-                    switch18.Name = "SpecifyLinkerTargetOptionForOpenMP";
-                    switch18.Value = value;
-                    ActiveToolSwitches.Add("SpecifyLinkerTargetOptionForOpenMP", switch18);
-                    AddActiveSwitchToolValue(switch18);
+                        toolSwitch.SwitchValue = "/Xopenmp-target-linker";
+                    toolSwitch.Name = "SpecifyLinkerTargetOptionForOpenMP";
+                    toolSwitch.Value = value;
+                    ActiveToolSwitches.Add("SpecifyLinkerTargetOptionForOpenMP", toolSwitch);
+                    AddActiveSwitchToolValue(toolSwitch);
                 }
             }
         }
@@ -571,10 +571,10 @@ namespace Intel.Build.ICXTasks
             set
             {
                 ActiveToolSwitches.Remove("HWPGOProfile");
-                ToolSwitch switch17 = new ToolSwitch(ToolSwitchType.String);
+                ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.String);
                 // Every profile mode emits a form of /fprofile-sample-generate. "Default" emits
                 // the bare switch and the others add a =mode suffix.
-                string[][] val23 = new string[][]{
+                string[][] profileMap = new string[][]{
                                     new string[] {
                                             "Default",
                                             "/fprofile-sample-generate"},
@@ -589,11 +589,11 @@ namespace Intel.Build.ICXTasks
                                             "/fprofile-sample-generate=max-fidelity"},
                                 };
 
-                switch17.SwitchValue = ReadSwitchMap("HWPGOProfile", val23, value);
-                switch17.Name = "HWPGOProfile";
-                switch17.Value = value;
-                switch17.MultipleValues = true;
-                ActiveToolSwitches.Add("HWPGOProfile", switch17);
+                toolSwitch.SwitchValue = ReadSwitchMap("HWPGOProfile", profileMap, value);
+                toolSwitch.Name = "HWPGOProfile";
+                toolSwitch.Value = value;
+                toolSwitch.MultipleValues = true;
+                ActiveToolSwitches.Add("HWPGOProfile", toolSwitch);
             }
         }
 
@@ -612,14 +612,14 @@ namespace Intel.Build.ICXTasks
             set
             {
                 ActiveToolSwitches.Remove("HWPGOOptimize");
-                ToolSwitch switch17 = new ToolSwitch(ToolSwitchType.String);
-                switch17.Name = "HWPGOOptimize";
+                ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.String);
+                toolSwitch.Name = "HWPGOOptimize";
                 // The property value is used verbatim as the switch text, so callers must pass the
                 // complete switch.
-                switch17.SwitchValue = value;
-                switch17.MultipleValues = true;
-                switch17.Value = value;
-                ActiveToolSwitches.Add("HWPGOOptimize", switch17);
+                toolSwitch.SwitchValue = value;
+                toolSwitch.MultipleValues = true;
+                toolSwitch.Value = value;
+                ActiveToolSwitches.Add("HWPGOOptimize", toolSwitch);
             }
         }
 
@@ -1035,24 +1035,24 @@ namespace Intel.Build.ICXTasks
         private ToolSwitch SetBoolProperty(string propertyName, bool value, ArrayList argumentRelationList, string reverseSwitchValue)
         {
             ActiveToolSwitches.Remove(propertyName);
-            ToolSwitch switch5 = new ToolSwitch(ToolSwitchType.Boolean);
-            switch5.ArgumentRelationList = argumentRelationList;
+            ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.Boolean);
+            toolSwitch.ArgumentRelationList = argumentRelationList;
 
             // sometimes the SYCL switch is empty but we need to add a bool command
             if (!Intel.Misc.Utilities.ExtensionMethods.IsNullOrWhiteSpace(SYCLProperties.GetSwitch(propertyName, Compiler)))
             {
-                switch5.SwitchValue = SYCLProperties.GetSwitch(propertyName, Compiler);
+                toolSwitch.SwitchValue = SYCLProperties.GetSwitch(propertyName, Compiler);
             }
             if (reverseSwitchValue != null)
             {
-                switch5.ReverseSwitchValue = reverseSwitchValue;
+                toolSwitch.ReverseSwitchValue = reverseSwitchValue;
             }
-            switch5.Name = propertyName;
-            switch5.BooleanValue = value;
-            ActiveToolSwitches.Add(propertyName, switch5);
-            AddActiveSwitchToolValue(switch5);
+            toolSwitch.Name = propertyName;
+            toolSwitch.BooleanValue = value;
+            ActiveToolSwitches.Add(propertyName, toolSwitch);
+            AddActiveSwitchToolValue(toolSwitch);
 
-            return switch5;
+            return toolSwitch;
         }
         private ToolSwitch SetBoolProperty(string propertyName, bool value, ArrayList argumentRelationList)
         {
@@ -1075,22 +1075,22 @@ namespace Intel.Build.ICXTasks
         private void SetStringProperty(string propertyName, string value, ToolSwitchType switchType, string seperator, ArrayList argumentRelationList)
         {
             ActiveToolSwitches.Remove(propertyName);
-            ToolSwitch switch4 = new ToolSwitch(switchType);
-            switch4.ArgumentRelationList = argumentRelationList;
+            ToolSwitch toolSwitch = new ToolSwitch(switchType);
+            toolSwitch.ArgumentRelationList = argumentRelationList;
             // The lookup returns "-" to mean no switch text, and the switch is then kept without a
             // SwitchValue.
             if (SYCLProperties.GetSwitch(propertyName, Compiler) != "-")
             {
-                switch4.SwitchValue = SYCLProperties.GetSwitch(propertyName, Compiler);
+                toolSwitch.SwitchValue = SYCLProperties.GetSwitch(propertyName, Compiler);
             }
             if (seperator != null)
             {
-                switch4.Separator = seperator;
+                toolSwitch.Separator = seperator;
             }
-            switch4.Name = propertyName;
-            switch4.Value = value;
-            ActiveToolSwitches.Add(propertyName, switch4);
-            AddActiveSwitchToolValue(switch4);
+            toolSwitch.Name = propertyName;
+            toolSwitch.Value = value;
+            ActiveToolSwitches.Add(propertyName, toolSwitch);
+            AddActiveSwitchToolValue(toolSwitch);
         }
         private void SetStringProperty(string propertyName, string value, ToolSwitchType switchType, ArrayList argumentRelationList)
         {
@@ -1110,8 +1110,8 @@ namespace Intel.Build.ICXTasks
         private void SetStringArrayProperty(string propertyName, string[] value, string seperator, ArrayList argumentRelationList)
         {
             ActiveToolSwitches.Remove(propertyName);
-            ToolSwitch switch4 = new ToolSwitch(ToolSwitchType.StringArray);
-            switch4.ArgumentRelationList = argumentRelationList;
+            ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.StringArray);
+            toolSwitch.ArgumentRelationList = argumentRelationList;
             // The separator is appended only when a switch text exists, so a blank lookup leaves
             // the switch with no prefix at all.
             if (!Intel.Misc.Utilities.ExtensionMethods.IsNullOrWhiteSpace(SYCLProperties.GetSwitch(propertyName, Compiler)))
@@ -1123,12 +1123,12 @@ namespace Intel.Build.ICXTasks
                     switchValue += seperator;
                 }
 
-                switch4.SwitchValue = switchValue;
+                toolSwitch.SwitchValue = switchValue;
             }
-            switch4.Name = propertyName;
-            switch4.StringList = value;
-            ActiveToolSwitches.Add(propertyName, switch4);
-            AddActiveSwitchToolValue(switch4);
+            toolSwitch.Name = propertyName;
+            toolSwitch.StringList = value;
+            ActiveToolSwitches.Add(propertyName, toolSwitch);
+            AddActiveSwitchToolValue(toolSwitch);
         }
         private void SetStringArrayProperty(string propertyName, string[] value, ArrayList argumentRelationList)
         {
@@ -1151,16 +1151,16 @@ namespace Intel.Build.ICXTasks
         private void SetTaskItemArrayProperty(string propertyName, ITaskItem[] value, ToolSwitchType switchType, string seperator, bool required, ArrayList argumentRelationList)
         {
             ActiveToolSwitches.Remove(propertyName);
-            ToolSwitch switch4 = new ToolSwitch(switchType);
+            ToolSwitch toolSwitch = new ToolSwitch(switchType);
             if (seperator != null)
             {
-                switch4.Separator = seperator;
+                toolSwitch.Separator = seperator;
             }
-            switch4.Required = required;
-            switch4.ArgumentRelationList = argumentRelationList;
-            switch4.TaskItemArray = value;
-            ActiveToolSwitches.Add(propertyName, switch4);
-            AddActiveSwitchToolValue(switch4);
+            toolSwitch.Required = required;
+            toolSwitch.ArgumentRelationList = argumentRelationList;
+            toolSwitch.TaskItemArray = value;
+            ActiveToolSwitches.Add(propertyName, toolSwitch);
+            AddActiveSwitchToolValue(toolSwitch);
         }
         private void SetTaskItemArrayProperty(string propertyName, ITaskItem[] value, ToolSwitchType switchType, bool required, ArrayList argumentRelationList)
         {
@@ -1183,16 +1183,16 @@ namespace Intel.Build.ICXTasks
         private void SetEnumProperty(string propertyName, string value, ArrayList argumentRelationList)
         {
             ActiveToolSwitches.Remove(propertyName);
-            ToolSwitch switch4 = new ToolSwitch(ToolSwitchType.String);
-            switch4.ArgumentRelationList = argumentRelationList;
+            ToolSwitch toolSwitch = new ToolSwitch(ToolSwitchType.String);
+            toolSwitch.ArgumentRelationList = argumentRelationList;
             // The value is mapped through the per-Compiler table. Which command-line text an
             // enumeration value produces therefore depends on Compiler.
-            switch4.SwitchValue = ReadSwitchMap(propertyName, SYCLProperties.GetSwitchMap(propertyName, Compiler), value);
-            switch4.Name = propertyName;
-            switch4.Value = value;
-            switch4.MultipleValues = true;
-            ActiveToolSwitches.Add(propertyName, switch4);
-            AddActiveSwitchToolValue(switch4);
+            toolSwitch.SwitchValue = ReadSwitchMap(propertyName, SYCLProperties.GetSwitchMap(propertyName, Compiler), value);
+            toolSwitch.Name = propertyName;
+            toolSwitch.Value = value;
+            toolSwitch.MultipleValues = true;
+            ActiveToolSwitches.Add(propertyName, toolSwitch);
+            AddActiveSwitchToolValue(toolSwitch);
         }
         #endregion
     }
