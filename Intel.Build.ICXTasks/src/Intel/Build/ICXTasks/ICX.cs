@@ -2446,8 +2446,8 @@ namespace Intel.Build.ICXTasks
                     true,
                     MaintainCompositeRootingMarkers);
 
-                DependencyFilter include = new DependencyFilter(OutputDependencyFilter);
-                DependencyFilter exclude = new DependencyFilter(InputDependencyFilter);
+                DependencyFilter outputFilter = new DependencyFilter(OutputDependencyFilter);
+                DependencyFilter inputFilter = new DependencyFilter(InputDependencyFilter);
 
                 // Both lookup tables ignore case and use full paths, matching the full paths that
                 // the filters receive. They must be built before any SaveTlog call, because the
@@ -2506,15 +2506,15 @@ namespace Intel.Build.ICXTasks
                             string normalizedSource = FileTracker.FormatRootingMarker(source);
                             foreach (KeyValuePair<string, bool> outputLocation in outputLocations)
                             {
-                                string temporaryString = outputLocation.Key;
+                                string metadataName = outputLocation.Key;
 
                                 if (outputLocation.Value)
                                 {
                                     // Skip things that were not requested.
-                                    string temporaryLocation = source.GetMetadata(temporaryString);
-                                    if (!string.IsNullOrWhiteSpace(temporaryLocation))
+                                    string outputPath = source.GetMetadata(metadataName);
+                                    if (!string.IsNullOrWhiteSpace(outputPath))
                                     {
-                                        writes.AddComputedOutputForSourceRoot(normalizedSource, temporaryLocation);
+                                        writes.AddComputedOutputForSourceRoot(normalizedSource, outputPath);
                                     }
                                 }
                             }
@@ -2575,13 +2575,13 @@ namespace Intel.Build.ICXTasks
                     // preprocessOutput is passed so that entries rooted at the preprocessed
                     // outputs are removed too.
                     writes.RemoveEntriesForSource(sourcesToBeRemovedFromTracking, preprocessOutput);
-                    writes.SaveTlog(include);
+                    writes.SaveTlog(outputFilter);
                     reads.RemoveEntriesForSource(sourcesToBeRemovedFromTracking);
-                    reads.SaveTlog(exclude);
+                    reads.SaveTlog(inputFilter);
 
                     // Regenerate the command.tlog file.  This will ensure that people who edit include folder paths will
                     // cause the compile to actually occur.
-                    ConstructCommandTLog(sourcesToBeCompiled, exclude);
+                    ConstructCommandTLog(sourcesToBeCompiled, inputFilter);
                 }
                 else if (PreprocessToFile == true)
                 {
@@ -2610,9 +2610,9 @@ namespace Intel.Build.ICXTasks
                         }
 
                         // And save everything.
-                        writes.SaveTlog(include);
-                        reads.SaveTlog(exclude);
-                        ConstructCommandTLog(SourcesCompiled, exclude);
+                        writes.SaveTlog(outputFilter);
+                        reads.SaveTlog(inputFilter);
+                        ConstructCommandTLog(SourcesCompiled, inputFilter);
                     }
                 }
                 else
@@ -2630,9 +2630,9 @@ namespace Intel.Build.ICXTasks
                     }
 
                     // Everything compiled correctly.  Save out the tracking data.
-                    writes.SaveTlog(include);
-                    reads.SaveTlog(exclude);
-                    ConstructCommandTLog(SourcesCompiled, exclude);
+                    writes.SaveTlog(outputFilter);
+                    reads.SaveTlog(inputFilter);
+                    ConstructCommandTLog(SourcesCompiled, inputFilter);
                 }
             }
             else if (PreprocessToFile == true)
@@ -3232,11 +3232,11 @@ namespace Intel.Build.ICXTasks
             int mpIncrementalIndex = modifiedCommandLine.IndexOf("/MP", StringComparison.Ordinal);
             if (mpIncrementalIndex >= 0)
             {
-                int mpIncrementalRemoveLength = modifiedCommandLine.IndexOf(' ', mpIncrementalIndex);
-                if (mpIncrementalRemoveLength == -1)
-                    mpIncrementalRemoveLength = modifiedCommandLine.Length;
-                else mpIncrementalRemoveLength++;
-                modifiedCommandLine = modifiedCommandLine.Remove(mpIncrementalIndex, mpIncrementalRemoveLength - mpIncrementalIndex);
+                int mpSwitchEnd = modifiedCommandLine.IndexOf(' ', mpIncrementalIndex);
+                if (mpSwitchEnd == -1)
+                    mpSwitchEnd = modifiedCommandLine.Length;
+                else mpSwitchEnd++;
+                modifiedCommandLine = modifiedCommandLine.Remove(mpIncrementalIndex, mpSwitchEnd - mpIncrementalIndex);
             }
             return base.ApplyPrecompareCommandFilter(modifiedCommandLine);
         }

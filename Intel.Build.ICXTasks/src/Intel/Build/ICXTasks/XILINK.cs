@@ -3050,10 +3050,10 @@ namespace Intel.Build.ICXTasks
                 // The directory is learned while the log is being saved, so it removes only paths
                 // checked after this one. Example: once C:\r\x.inspxe is seen, a later C:\r\y.dat
                 // is dropped.
-                String tempDir = Path.GetDirectoryName(fullOutputPath);
-                if (!directoriesToFilterOut.Contains(tempDir))
+                String inspxeDir = Path.GetDirectoryName(fullOutputPath);
+                if (!directoriesToFilterOut.Contains(inspxeDir))
                 {
-                    directoriesToFilterOut.Add(tempDir);
+                    directoriesToFilterOut.Add(inspxeDir);
                 }
                 return false;
             }

@@ -615,7 +615,7 @@ namespace Intel.Build.SYCLTasks
               // Remove the outputs added above again
               foreach (ITaskItem source in this.Sources)
               {
-                String absolutepath = FileTracker.FormatRootingMarker(source);
+                String rootingMarker = FileTracker.FormatRootingMarker(source);
 
                 foreach (KeyValuePair<string, bool> replaceOutput in replaceOutputs)
                 {
@@ -625,7 +625,7 @@ namespace Intel.Build.SYCLTasks
                   {
                     // The ObjectFile outputs added above are removed again, so the saved write
                     // tlog keeps only what was actually recorded.
-                    compactOutputs.RemoveOutputForSourceRoot(absolutepath, source.GetMetadata(key));
+                    compactOutputs.RemoveOutputForSourceRoot(rootingMarker, source.GetMetadata(key));
                   }
                 }
               }
@@ -801,7 +801,7 @@ namespace Intel.Build.SYCLTasks
         // Get the last recorded outputs from the previous compilations
         foreach (ITaskItem source in this.Sources)
         {
-          string absolutepath = FileTracker.FormatRootingMarker(source);
+          string rootingMarker = FileTracker.FormatRootingMarker(source);
           foreach (KeyValuePair<string, bool> replaceOutput in replaceOutputs)
           {
             string key = replaceOutput.Key;
@@ -809,7 +809,7 @@ namespace Intel.Build.SYCLTasks
             if (replacesOutput)
             {
               // load the outputs in the tlogs
-              previousOutputs.AddComputedOutputForSourceRoot(absolutepath, source.GetMetadata(key));
+              previousOutputs.AddComputedOutputForSourceRoot(rootingMarker, source.GetMetadata(key));
 
               // If the object file exists but the expected output does not, delete the object file
               // so that the source is rebuilt.
@@ -1438,16 +1438,16 @@ namespace Intel.Build.SYCLTasks
         toolSwitch.DisplayName = "Runtime Library";
         toolSwitch.Description = "Specify runtime library for linking.     (/MD, /MDd)";
         toolSwitch.ArgumentRelationList = new ArrayList();
-        string[][] sArray = new string[2][];
-        string[] sArray1 = new string[2];
-        sArray1[0] = "MultiThreadedDLL";
-        sArray1[1] = "/MD";
-        sArray[0] = sArray1;
-        string[] sArray2 = new string[2];
-        sArray2[0] = "MultiThreadedDebugDLL";
-        sArray2[1] = "/MDd";
-        sArray[1] = sArray2;
-        toolSwitch.SwitchValue = this.ReadSwitchMap("RuntimeLibrary", sArray, value);
+        string[][] runtimeLibraryMap = new string[2][];
+        string[] mdEntry = new string[2];
+        mdEntry[0] = "MultiThreadedDLL";
+        mdEntry[1] = "/MD";
+        runtimeLibraryMap[0] = mdEntry;
+        string[] mddEntry = new string[2];
+        mddEntry[0] = "MultiThreadedDebugDLL";
+        mddEntry[1] = "/MDd";
+        runtimeLibraryMap[1] = mddEntry;
+        toolSwitch.SwitchValue = this.ReadSwitchMap("RuntimeLibrary", runtimeLibraryMap, value);
         toolSwitch.Name = "RuntimeLibrary";
         toolSwitch.Value = value;
         toolSwitch.MultipleValues = true;
