@@ -1035,17 +1035,16 @@ namespace Intel.Build.ICXTasks
             }
             set
             {
-                string valueToHandle = value;
                 // The value is a list joined by the literal token "<?>". Empty pieces are dropped,
                 // so "a<?><?>/W0" yields "a" and "/W0".
                 String[] delimiter = new String[1] { @"<?>" };
 
-                String[] handledString = valueToHandle.Split(delimiter, StringSplitOptions.RemoveEmptyEntries);
+                String[] pieces = value.Split(delimiter, StringSplitOptions.RemoveEmptyEntries);
 
                 string gapFilePath = string.Empty;
                 bool foundGapFlag = false;
 
-                foreach (string s in handledString)
+                foreach (string s in pieces)
                 {
                     // A /W0 piece overrides WarningLevel immediately, on both the first call and
                     // the replay, replacing any level set earlier.
@@ -2821,7 +2820,6 @@ namespace Intel.Build.ICXTasks
 
         private bool MovePreprocessedOutput(ITaskItem source, CanonicalTrackedInputFiles replaceInputs, CanonicalTrackedOutputFiles replaceOutputs)
         {
-            string fileToMove;
             // The expected .i location follows ObjectFileName, so a directory given there
             // redirects the .i file as well.
             string preprocessedOutputFile = Microsoft.Build.CPPTasks.Helpers.GetOutputFileName(source.ItemSpec, ObjectFileName, "i");
@@ -2849,14 +2847,13 @@ namespace Intel.Build.ICXTasks
                         File.Move(outputSpec, preprocessedOutputFile);
                     }
                 }
-                fileToMove = preprocessedOutputFile;
 
                 // Add information about teh preprocessed file to the tracking log.
                 if (replaceOutputs != null)
                 {
                     string normalized = FileTracker.FormatRootingMarker(Sources, preprocessOutput);
                     replaceOutputs.RemoveOutputForSourceRoot(normalized, outputSpec);
-                    replaceOutputs.AddComputedOutputForSourceRoot(normalized, fileToMove);
+                    replaceOutputs.AddComputedOutputForSourceRoot(normalized, preprocessedOutputFile);
                 }
 
                 if (replaceInputs != null)
