@@ -117,7 +117,7 @@ namespace Intel.Compiler.IDE.OptReports.DB
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debug.WriteLine("Can not check that Data base is valid:\n" + ex.Message.ToString() + "\n");
+                System.Diagnostics.Debug.WriteLine("Can not check that Data base is valid:\n" + ex.Message + "\n");
                 return false;
             }
 
@@ -207,7 +207,7 @@ namespace Intel.Compiler.IDE.OptReports.DB
             {
                 // Every failure, including file creation and SQL errors, is reported only to the
                 // debug output and turns into a false result.
-                System.Diagnostics.Debug.WriteLine("Can not create Data base:\n" + ex.Message.ToString() + "\n");
+                System.Diagnostics.Debug.WriteLine("Can not create Data base:\n" + ex.Message + "\n");
                 return false;
             }
 
@@ -606,7 +606,7 @@ namespace Intel.Compiler.IDE.OptReports.DB
         public DataTable RetrieveDataFromTable(string sql)
         {
             // Stays null when the query fails, since the exception below is swallowed.
-            DataTable? db = null;
+            DataTable? table = null;
 
             // Requires the shared connection to be closed on entry; it is closed again before
             // returning.
@@ -624,7 +624,7 @@ namespace Intel.Compiler.IDE.OptReports.DB
                         adapter.Fill(ds);
                         // Only the first result set is returned, even if the SQL contains several
                         // statements.
-                        db = ds.Tables[0];
+                        table = ds.Tables[0];
                     }
                     catch (Exception)
                     {
@@ -634,7 +634,7 @@ namespace Intel.Compiler.IDE.OptReports.DB
 
             dbConnection.Close();
 
-            return db;
+            return table;
         }
 
         /// <summary>
@@ -654,21 +654,21 @@ namespace Intel.Compiler.IDE.OptReports.DB
             // The key is embedded as a SQL literal, so single quotes are doubled, e.g.
             // O'Neil.vcxproj becomes O''Neil.vcxproj. The kind is compared as a quoted number; the
             // uint column's integer affinity converts '0'-style text to the number.
-            DataTable db = RetrieveDataFromTable(string.Format(
+            DataTable rows = RetrieveDataFromTable(string.Format(
                 CultureInfo.CurrentCulture,
                 "SELECT * FROM [{0}] WHERE ([Key] = '{1}' AND [Kind] = '{2}')",
                 DbTables.GetTableNameByType(DBTableType.Service),
                 projectPath?.Replace("'", "''"),
                 ((uint)DBServiceRecordKind.CommandLine).ToString()));
 
-            if (db.AsEnumerable().Count() == 0)
+            if (rows.AsEnumerable().Count() == 0)
             {
                 return null;
             }
 
             // When several rows match, the first returned row wins; the unique (Key, Kind) index
             // allows only one.
-            return db.AsEnumerable().First().Field<string>("Data");
+            return rows.AsEnumerable().First().Field<string>("Data");
         }
 
         /// <summary>
@@ -697,19 +697,19 @@ namespace Intel.Compiler.IDE.OptReports.DB
 
             // Reads the same CommandLine kind and key as GetXilinkCommandLine, so both getters
             // return the same cached value for a given project.
-            DataTable db = RetrieveDataFromTable(string.Format(
+            DataTable rows = RetrieveDataFromTable(string.Format(
                 CultureInfo.CurrentCulture,
                 "SELECT * FROM [{0}] WHERE ([Key] = '{1}' AND [Kind] = '{2}')",
                 DbTables.GetTableNameByType(DBTableType.Service),
                 projectPath?.Replace("'", "''"),
                 ((uint)DBServiceRecordKind.CommandLine).ToString()));
 
-            if (db.AsEnumerable().Count() == 0)
+            if (rows.AsEnumerable().Count() == 0)
             {
                 return null;
             }
 
-            return db.AsEnumerable().First().Field<string>("Data");
+            return rows.AsEnumerable().First().Field<string>("Data");
         }
 
         /// <summary>
@@ -1276,18 +1276,18 @@ namespace Intel.Compiler.IDE.OptReports.DB
 
             // At most one ConnectionString row is expected, because it is always stored under the
             // same key.
-            DataTable cnnStr = RetrieveDataFromTable(string.Format(
+            DataTable serviceRows = RetrieveDataFromTable(string.Format(
                 CultureInfo.CurrentCulture,
                 "SELECT * FROM [{0}] WHERE ([Kind] = '{1}')",
                 DbTables.GetTableNameByType(DBTableType.Service),
                 ((uint)DBServiceRecordKind.ConnectionString).ToString()));
 
-            if (cnnStr.AsEnumerable().Count() == 0)
+            if (serviceRows.AsEnumerable().Count() == 0)
             {
                 return null;
             }
 
-            return cnnStr.AsEnumerable().First().Field<string>("Data");
+            return serviceRows.AsEnumerable().First().Field<string>("Data");
         }
 
         /// <summary>
