@@ -141,13 +141,12 @@ namespace OneApi
                                     Constants.SamplesSettings.OfflineSamplesDirectory.Property)));
                         var os = new WindowsOS();
                         var reconcileSamplesUseCase = new global::OneApi.UseCases.ReconcileSampleArchiveInteractor(
-                            samplesRepo, archive, (WindowsOS)os, Logger);
+                            samplesRepo, archive, os, Logger);
 
                         var reconcileSamples =
-                            ((global::OneApi.Core.Contracts.ResponseMessage)
-                                reconcileSamplesUseCase.Handle(
-                                    new OneApi.Core.Dto.ReconcileSamplesRequestMessage(samplesRepo.Feeds,
-                                        archive.Feeds))).Success;
+                            reconcileSamplesUseCase.Handle(
+                                new OneApi.Core.Dto.ReconcileSamplesRequestMessage(samplesRepo.Feeds,
+                                    archive.Feeds)).Success;
                     });
                     // This is read right after Task.Run starts the reconcile, so the logged
                     // duration covers only scheduling, not the reconcile itself.

@@ -119,7 +119,7 @@ namespace OneApi.Views.Samples
             ISolutionService solutionService = SolutionService.Instance;
             // The sample is read before any later await, so a selection change cannot swap it out
             // partway through.
-            var sample = (DataContext as SamplesDataContext).SampleViewModel.Inspiration;
+            var sample = SamplesDataContext.SampleViewModel.Inspiration;
 
             await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
             await OpenSampleAsync(output, solutionService, sample);
@@ -134,10 +134,10 @@ namespace OneApi.Views.Samples
         private void Browse(object sender, RoutedEventArgs e)
         {
             var browser = new System.Windows.Forms.FolderBrowserDialog() { ShowNewFolderButton = true };
-            browser.SelectedPath = (DataContext as SamplesDataContext).FormViewModel.ProjectLocation;
+            browser.SelectedPath = SamplesDataContext.FormViewModel.ProjectLocation;
             if (browser.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                (DataContext as SamplesDataContext).FormViewModel.ProjectLocation = browser.SelectedPath + "\\";
+                SamplesDataContext.FormViewModel.ProjectLocation = browser.SelectedPath + "\\";
             }
         }
 
@@ -201,7 +201,7 @@ namespace OneApi.Views.Samples
         }
         private void TreeView_GotFocus(object sender, RoutedEventArgs e)
         {
-            ((DataContext as SamplesDataContext)).SamplesMessage =  "Select subcategories to view the associated samples.";
+            SamplesDataContext.SamplesMessage =  "Select subcategories to view the associated samples.";
         }
 
         /// <summary>
