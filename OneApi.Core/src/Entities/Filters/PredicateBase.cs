@@ -27,8 +27,7 @@ namespace OneApi.Core.Entities.Filters
         /// </summary>
         public List<string> Normalize(List<string> input)
         {
-            var normalizedCollection = input.Select(type => type.ToLower()).ToList();
-            return normalizedCollection;
+            return input.Select(type => type.ToLower()).ToList();
         }
         #endregion
     }
