@@ -84,9 +84,8 @@ namespace OneApi.UseCases
             this.SamplesView.SetDataContext(categoryData);
             this.SamplesView.ShowView();
 
-            ViewSamplesResponseMessage samplesResponse = new ViewSamplesResponseMessage(success, categoryData,
-                                                                                        new List<string>(), useOnlineSamples);
-            return samplesResponse;
+            return new ViewSamplesResponseMessage(success, categoryData,
+                                                  new List<string>(), useOnlineSamples);
         }
 
         /// <summary>
