@@ -47,8 +47,7 @@ namespace OneApi.Gateways
 			if (!Initialized)
 			{
 				var shellSettingsManager = new ShellSettingsManager(ServiceProvider.GlobalProvider);
-				WritableSettingsStore wStore = shellSettingsManager.GetWritableSettingsStore(SettingsScope.UserSettings);
-				SetStore(wStore);
+				SetStore(shellSettingsManager.GetWritableSettingsStore(SettingsScope.UserSettings));
 			}
 		}
 

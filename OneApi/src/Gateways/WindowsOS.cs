@@ -39,8 +39,7 @@ namespace OneApi.Gateways
         }
         public void DeleteDirectory(string path)
         {
-            var dir = new DirectoryInfo(path);
-            dir.Delete(true);
+            new DirectoryInfo(path).Delete(true);
         }
 
         public void DeleteFile(string path)
