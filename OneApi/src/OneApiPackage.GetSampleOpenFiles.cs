@@ -113,8 +113,8 @@ namespace OneApi
                 Logger.Info("Command line switch \"samplesfeed\" is present.");
             }
             var solution = await GetServiceAsync(typeof(SVsSolution)) as IVsSolution;
-            var solutionEvents = await GetServiceAsync(typeof(SVsUIShellOpenDocument)) as IVsUIShellOpenDocument;
-            var service = SolutionService.Instance.Initialize(solution, solutionEvents);
+            var documentOpener = await GetServiceAsync(typeof(SVsUIShellOpenDocument)) as IVsUIShellOpenDocument;
+            var service = SolutionService.Instance.Initialize(solution, documentOpener);
 
             var beforeInitializeAsync = watch.ElapsedMilliseconds;
             await global::OneApi.Views.Menu.OneApiMenu.InitializeAsync(this, service);

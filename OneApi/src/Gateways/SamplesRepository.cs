@@ -27,12 +27,12 @@ namespace OneApi.Gateways
 		{
 			get
 			{
-				if (WindowsOS.GetRootInstallLocation() is DirectoryInfo devUtilitiesRoot)
+				if (WindowsOS.GetRootInstallLocation() is DirectoryInfo installRoot)
 				{
-					string versionPath = Path.Combine(devUtilitiesRoot.FullName, "dev-utilities\\latest\\etc\\samples-version-tag.txt");
+					string versionPath = Path.Combine(installRoot.FullName, "dev-utilities\\latest\\etc\\samples-version-tag.txt");
 					if (!File.Exists(versionPath))
 					{
-						versionPath = Path.Combine(devUtilitiesRoot.FullName, "dev-utilities\\latest\\bin\\version.txt");
+						versionPath = Path.Combine(installRoot.FullName, "dev-utilities\\latest\\bin\\version.txt");
 					}
 
 					if (File.Exists(versionPath))

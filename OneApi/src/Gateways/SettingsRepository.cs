@@ -110,14 +110,14 @@ namespace OneApi.Gateways
 			// every default is written.
 			if (!Store.CollectionExists("Initialization"))
 			{
-				var initCache = new List<Setting>
+				var defaultSettings = new List<Setting>
 				{
 					SamplesSettings.OfflineSamplesActive,
 					SamplesSettings.OfflineSamplesDirectory,
 					SamplesSettings.IsInitialized
 				};
 
-				initCache.ForEach(setting =>
+				defaultSettings.ForEach(setting =>
 					SetProperty(setting.Collection, setting.Property, (dynamic)setting.DefaultValue));
 			}
 			else

@@ -110,16 +110,16 @@ namespace OneApi.Gateways
         {
             // ONEAPI_ROOT comes first; then the fixed default folder under Program Files (x86).
             // Returns null when neither folder exists.
-            var intelSetvarsVariable = GetEnvironmentVariable("ONEAPI_ROOT");
-            if (Directory.Exists(intelSetvarsVariable))
+            var rootPath = GetEnvironmentVariable("ONEAPI_ROOT");
+            if (Directory.Exists(rootPath))
             {
-                return new DirectoryInfo(intelSetvarsVariable);
+                return new DirectoryInfo(rootPath);
             }
 
-            intelSetvarsVariable = Path.Combine(Environment.GetEnvironmentVariable("ProgramFiles(x86)"), "intel", "oneapi");
-            if (Directory.Exists(intelSetvarsVariable))
+            rootPath = Path.Combine(Environment.GetEnvironmentVariable("ProgramFiles(x86)"), "intel", "oneapi");
+            if (Directory.Exists(rootPath))
             {
-                return new DirectoryInfo(intelSetvarsVariable);
+                return new DirectoryInfo(rootPath);
             }
 
             return null;
@@ -175,21 +175,21 @@ namespace OneApi.Gateways
                 return directoryPath.Name;
             }
 
-            var orderedNames = new List<int>();
+            var suffixes = new List<int>();
             directoriesSharingADirectoryName.ForEach(x => {
                 // Only purely numeric suffixes count; the exact name itself gives an empty suffix,
                 // which does not parse and is left out.
-                if (int.TryParse(x.Name.Replace(directoryPath.Name, string.Empty), out var name))
+                if (int.TryParse(x.Name.Replace(directoryPath.Name, string.Empty), out var suffix))
                 {
-                    orderedNames.Add(name);
+                    suffixes.Add(suffix);
                 } 
             });
 
-            orderedNames.Sort();
+            suffixes.Sort();
             var currentMax = 1;
             // Finds the lowest missing number from 1 up: suffixes {1,2,4} give name3, {2} gives
             // name1, and none gives name1.
-            foreach (var name in orderedNames)
+            foreach (var name in suffixes)
             {
                 if (name != currentMax)
                 {
@@ -260,13 +260,13 @@ namespace OneApi.Gateways
             // Second way
             () => 
             {
-                using (RegistryKey x86WindowsSDK = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows Kits\Installed Roots"))
+                using (RegistryKey installedRootsKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows Kits\Installed Roots"))
                 {
-                    if (x86WindowsSDK == null)
+                    if (installedRootsKey == null)
                     {
                         return;
                     }
-                    var versions = x86WindowsSDK.GetSubKeyNames().Select(x => x.Trim());
+                    var versions = installedRootsKey.GetSubKeyNames().Select(x => x.Trim());
                     // Also a string ordering, so the last key is the highest only when the names
                     // have the same width.
                     versionFromRootKeys = versions.OrderBy(x => x).LastOrDefault() ?? string.Empty;
@@ -363,12 +363,12 @@ namespace OneApi.Gateways
 
                 // "&set" prints the environment after setvars ends, so the variables it set can be
                 // read back from stdout.
-                var fileName = $"/C \"{setvarsBatch.FullName}\" {itemArg} {vsVersion}&set";
+                var arguments = $"/C \"{setvarsBatch.FullName}\" {itemArg} {vsVersion}&set";
                 var psi = new ProcessStartInfo
                 {
                     RedirectStandardOutput = true,
                     FileName = "cmd.exe",
-                    Arguments = fileName,
+                    Arguments = arguments,
                     UseShellExecute = false,
                     CreateNoWindow = true
                 };

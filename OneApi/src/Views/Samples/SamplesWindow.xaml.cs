@@ -335,10 +335,10 @@ namespace OneApi.Views.Samples
                 SourceDirectory = inDir_DirectoryInfo
             };
 
-            Inflator zipOpener = new Inflator();
+            Inflator inflator = new Inflator();
 
             return await new OpenSampleInteractor(Repository, Archive, solutionService, MessageService.Instance, 
-                    generator, zipOpener, new WebService(), new WindowsOS())
+                    generator, inflator, new WebService(), new WindowsOS())
                 .HandleAsync(new OpenSampleProjectRequestMessage(sample.path, SamplesDataContext.SampleViewModel.ProjectType,
                                                 selectedSampleName, outDir_DirectoryInfo.FullName,
                                                 sample.example.toolchain, false, sample.Builder));
