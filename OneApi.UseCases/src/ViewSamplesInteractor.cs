@@ -49,8 +49,8 @@ namespace OneApi.UseCases
         public ViewSamplesResponseMessage Handle(ViewSamplesRequestMessage message)
         {
             this.MessageService.EnQueue(new OneApiMessage(MessageType.Info, "View Samples Interactor...Begin"));
-            bool offlineSamples = message.OfflineSamplesActive;
-            this.MessageService.EnQueue(new OneApiMessage(MessageType.Info, $"Offline samples enabled: {offlineSamples.ToString()}"));
+            bool offlineSamplesActive = message.OfflineSamplesActive;
+            this.MessageService.EnQueue(new OneApiMessage(MessageType.Info, $"Offline samples enabled: {offlineSamplesActive.ToString()}"));
             bool useOnlineSamples = false;
             List<ISample> activeSamples = new List<ISample>();
             this.MessageService.EnQueue(new OneApiMessage(MessageType.Info, "Inflating Online Samples feed."));
@@ -65,7 +65,7 @@ namespace OneApi.UseCases
             {
                 useOnlineSamples = true;
             }
-            else if (offlineSamples)
+            else if (offlineSamplesActive)
             {
                 this.MessageService.EnQueue(new OneApiMessage(MessageType.Info, "Inflating Offline Samples feed."));
                 message.OfflineFeeds.ForEach(feed =>
@@ -92,9 +92,9 @@ namespace OneApi.UseCases
         /// Rebuilds the shared search tree from scratch, so only the samples of the latest call
         /// stay searchable.
         /// </summary>
-        private ICategoryData CategorizeSamplesAndBuildSearchTree(List<ISample> onlineSamples)
+        private ICategoryData CategorizeSamplesAndBuildSearchTree(List<ISample> activeSamples)
         {
-            if (onlineSamples == null)
+            if (activeSamples == null)
             {
                 return null;
             }
@@ -106,7 +106,7 @@ namespace OneApi.UseCases
             var samplesFilter = new SamplesFilter(filter);
             // Only samples passing both the "windows" OS predicate and the builder predicate are
             // indexed and categorised.
-            var samples = samplesFilter.Process(onlineSamples.ToList<IFilterable>()).Cast<ISample>();
+            var samples = samplesFilter.Process(activeSamples.ToList<IFilterable>()).Cast<ISample>();
             List<ICategory> categories = new List<ICategory>();
             SearchTree.Instance.Clear();
 
@@ -172,22 +172,22 @@ namespace OneApi.UseCases
         /// <summary>
         /// Removes the first entry from the list it is given, so the caller's list is changed.
         /// </summary>
-        private ICategory InflateCategory(ISample sample, List<string> categories, ref List<ICategory> categoryList)
+        private ICategory InflateCategory(ISample sample, List<string> categoryHierarchy, ref List<ICategory> categoryList)
         {
-            if (categories == null ||
-                categories.Count == 0)
+            if (categoryHierarchy == null ||
+                categoryHierarchy.Count == 0)
             {
                 return null;
             }
 
-            string rootCategoryName = categories[0];
+            string rootCategoryName = categoryHierarchy[0];
             ICategory rootCategory = categoryList.FirstOrDefault(x => x.Name == rootCategoryName) ??
                                      new Category(rootCategoryName, null);
 
             ICategory activeCategory = rootCategory;
-            categories.RemoveAt(0);
+            categoryHierarchy.RemoveAt(0);
 
-            foreach (string category in categories)
+            foreach (string category in categoryHierarchy)
             {
                 var newCategory = activeCategory.Children.FirstOrDefault(x => x.Name == category);
                 if (newCategory == null)
