@@ -113,8 +113,8 @@ namespace OneApi
                 Logger.Info("Command line switch \"samplesfeed\" is present.");
             }
             var solution = await GetServiceAsync(typeof(SVsSolution)) as IVsSolution;
-            var solutionEvents = await GetServiceAsync(typeof(SVsUIShellOpenDocument)) as IVsUIShellOpenDocument;
-            var service = SolutionService.Instance.Initialize(solution, solutionEvents);
+            var documentOpener = await GetServiceAsync(typeof(SVsUIShellOpenDocument)) as IVsUIShellOpenDocument;
+            var service = SolutionService.Instance.Initialize(solution, documentOpener);
 
             var beforeInitializeAsync = watch.ElapsedMilliseconds;
             await global::OneApi.Views.Menu.OneApiMenu.InitializeAsync(this, service);
@@ -141,13 +141,12 @@ namespace OneApi
                                     Constants.SamplesSettings.OfflineSamplesDirectory.Property)));
                         var os = new WindowsOS();
                         var reconcileSamplesUseCase = new global::OneApi.UseCases.ReconcileSampleArchiveInteractor(
-                            samplesRepo, archive, (WindowsOS)os, Logger);
+                            samplesRepo, archive, os, Logger);
 
                         var reconcileSamples =
-                            ((global::OneApi.Core.Contracts.ResponseMessage)
-                                reconcileSamplesUseCase.Handle(
-                                    new OneApi.Core.Dto.ReconcileSamplesRequestMessage(samplesRepo.Feeds,
-                                        archive.Feeds))).Success;
+                            reconcileSamplesUseCase.Handle(
+                                new OneApi.Core.Dto.ReconcileSamplesRequestMessage(samplesRepo.Feeds,
+                                    archive.Feeds)).Success;
                     });
                     // This is read right after Task.Run starts the reconcile, so the logged
                     // duration covers only scheduling, not the reconcile itself.

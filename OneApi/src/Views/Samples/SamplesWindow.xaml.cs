@@ -119,7 +119,7 @@ namespace OneApi.Views.Samples
             ISolutionService solutionService = SolutionService.Instance;
             // The sample is read before any later await, so a selection change cannot swap it out
             // partway through.
-            var sample = (DataContext as SamplesDataContext).SampleViewModel.Inspiration;
+            var sample = SamplesDataContext.SampleViewModel.Inspiration;
 
             await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
             await OpenSampleAsync(output, solutionService, sample);
@@ -134,10 +134,10 @@ namespace OneApi.Views.Samples
         private void Browse(object sender, RoutedEventArgs e)
         {
             var browser = new System.Windows.Forms.FolderBrowserDialog() { ShowNewFolderButton = true };
-            browser.SelectedPath = (DataContext as SamplesDataContext).FormViewModel.ProjectLocation;
+            browser.SelectedPath = SamplesDataContext.FormViewModel.ProjectLocation;
             if (browser.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                (DataContext as SamplesDataContext).FormViewModel.ProjectLocation = browser.SelectedPath + "\\";
+                SamplesDataContext.FormViewModel.ProjectLocation = browser.SelectedPath + "\\";
             }
         }
 
@@ -201,7 +201,7 @@ namespace OneApi.Views.Samples
         }
         private void TreeView_GotFocus(object sender, RoutedEventArgs e)
         {
-            ((DataContext as SamplesDataContext)).SamplesMessage =  "Select subcategories to view the associated samples.";
+            SamplesDataContext.SamplesMessage =  "Select subcategories to view the associated samples.";
         }
 
         /// <summary>
@@ -335,10 +335,10 @@ namespace OneApi.Views.Samples
                 SourceDirectory = inDir_DirectoryInfo
             };
 
-            Inflator zipOpener = new Inflator();
+            Inflator inflator = new Inflator();
 
             return await new OpenSampleInteractor(Repository, Archive, solutionService, MessageService.Instance, 
-                    generator, zipOpener, new WebService(), new WindowsOS())
+                    generator, inflator, new WebService(), new WindowsOS())
                 .HandleAsync(new OpenSampleProjectRequestMessage(sample.path, SamplesDataContext.SampleViewModel.ProjectType,
                                                 selectedSampleName, outDir_DirectoryInfo.FullName,
                                                 sample.example.toolchain, false, sample.Builder));
