@@ -144,7 +144,7 @@ namespace Intel.CommonTools {
             // A process that used no CPU time and exited with this status is treated as one that
             // failed to load before running, and is reported as a missing library.
             if (app.TotalProcessorTime == TimeSpan.Zero || app.UserProcessorTime == TimeSpan.Zero) {
-                if (app.ExitCode == -1073741515) {
+                if ((uint)app.ExitCode == IDEConstants.ProgramCannotStartMissingDll) {
                     exitByException = true;
                     throw new Win32Exception(string.Format(CultureInfo.CurrentCulture, Resources.ERR_DLL_MISSING));
                 }

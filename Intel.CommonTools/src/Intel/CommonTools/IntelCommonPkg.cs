@@ -65,18 +65,18 @@ namespace Intel.CommonTools
   [ProvideAutoLoadAttribute("{ADFC4E64-0397-11D1-9F4E-00A0C911004F}", Microsoft.VisualStudio.Shell.PackageAutoLoadFlags.BackgroundLoad)]
   public sealed class IntelCommonPkg : AsyncPackage, IOleCommandTarget, IVsSolutionEvents, IVsSelectionEvents, IVsSolutionLoadEvents
   {
-    private const uint cmdidPGO = 262;
-    private const uint cmdidCodeCoverage = 263;
-    private const uint cmdidShowCompilerReport = 264;
-    private const uint cmdidShowInlineReport = 265;
-    private const uint cmdidHWPGO = 266;
-    private const uint cmdidInlineRoutineReport = 272;
-    private const uint cmdidInlineCallsiteReport = 273;
+    private const uint cmdidPGO = PkgCmdIDList.cmdidPGO;
+    private const uint cmdidCodeCoverage = PkgCmdIDList.cmdidCodeCoverage;
+    private const uint cmdidShowCompilerReport = PkgCmdIDList.cmdidOptReportToolWindow;
+    private const uint cmdidShowInlineReport = PkgCmdIDList.cmdidInlineReportToolWindow;
+    private const uint cmdidHWPGO = PkgCmdIDList.cmdidHWPGO;
+    private const uint cmdidInlineRoutineReport = PkgCmdIDList.icmdInlineReportSelection;
+    private const uint cmdidInlineCallsiteReport = PkgCmdIDList.icmdWhereInlinedSelection;
 
-    private const uint cmdidBuild = 4194;
-    private const uint cmdidRebuild = 4196;
-    private const uint cmdidGenerateMap = 4199;
-    private const uint cmdidBuildOnlyProject = 4209;
+    private const uint cmdidBuild = PkgCmdIDList.IDM_ICC_CSCD_PROJ_PE;
+    private const uint cmdidRebuild = PkgCmdIDList.IDM_ICC_CSCD_PROJ_CTXT_PE;
+    private const uint cmdidGenerateMap = PkgCmdIDList.IDM_ICC_CSCD_TOOLS_MNU_PE;
+    private const uint cmdidBuildOnlyProject = PkgCmdIDList.IDM_ICC_CSCD_ITEMNODE_PE;
 
     private static AutomationObjectPGO pgoHelper;
     private static AutomationObjectCodeCoverage codeCoverageHelper;
