@@ -256,11 +256,11 @@ namespace Intel.CommonTools
         {
             BaseOptReportPane pane;
 
-            pane = CreateOrShowToolWindow(typeof(InlineReportPane), false) as BaseOptReportPane;
+            pane = CreateOrShowToolWindow(typeof(InlineReportPane), false);
             if (pane != null)
                 yield return pane;
 
-            pane = CreateOrShowToolWindow(typeof(OptReportPane), false) as BaseOptReportPane;
+            pane = CreateOrShowToolWindow(typeof(OptReportPane), false);
             if (pane != null)
                 yield return pane;
         }
