@@ -465,9 +465,7 @@ namespace Intel.CommonTools
             Uri u2 = new Uri(profileDirectory);
             string relativeWorkingDir = Uri.UnescapeDataString(u1.MakeRelativeUri(u2).ToString());
 
-            string parameters = GetParameters(action);
-
-            string args = (isMergeAction ? "merge " : "show ") + parameters;
+            string args = (isMergeAction ? "merge " : "show ") + GetParameters(action);
 
             if (isMergeAction)
             {

@@ -359,11 +359,10 @@ namespace Intel.CommonTools
       {
         foreach (var filename in SourceFiles)
         {
-          // Each iteration copies the name so each lambda captures its own file.
-          var temp = filename; // arrange string to be used in lambda expression 
+          // Each iteration has its own filename, so each lambda captures its own file.
           // File paths are compared ignoring case.
-          tempFilterPredicate = PredicateConstructor.OR(tempFilterPredicate, (data => String.Compare(data.Position.FullFilePath, temp, true) == 0));
-          tempDiagsPredicate = PredicateConstructor.OR(tempDiagsPredicate, (data => String.Compare(data.Position.FullFilePath, temp, true) == 0));
+          tempFilterPredicate = PredicateConstructor.OR(tempFilterPredicate, (data => String.Compare(data.Position.FullFilePath, filename, true) == 0));
+          tempDiagsPredicate = PredicateConstructor.OR(tempDiagsPredicate, (data => String.Compare(data.Position.FullFilePath, filename, true) == 0));
         }
       }
       FilterPredicate = tempFilterPredicate;
@@ -1072,8 +1071,7 @@ namespace Intel.CommonTools
         ThreadHelper.JoinableTaskFactory.Run(async () =>
         {
           await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
-          var name = doc.FullName;
-          SourceFiles.Add(name);
+          SourceFiles.Add(doc.FullName);
         });
       }
     }

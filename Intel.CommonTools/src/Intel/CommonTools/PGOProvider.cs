@@ -627,8 +627,7 @@ namespace Intel.CommonTools
 
 
 
-            string configuredEnv = ProjectEnvironment;
-            appData.Environment = configuredEnv;
+            appData.Environment = ProjectEnvironment;
             // The configured project environment is merged into the launched tool's environment
             // rather than replacing it.
             appData.MergeEnvironment = true;

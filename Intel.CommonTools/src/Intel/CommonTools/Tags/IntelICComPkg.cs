@@ -259,8 +259,7 @@ namespace Intel.CommonTools.Tags
             // EdgeExclusive keeps text typed at either end of the line out of the tag span, so the
             // tag does not grow into neighbouring lines.
             ITrackingSpan ts = snapshot.CreateTrackingSpan(line.Extent, SpanTrackingMode.EdgeExclusive);
-            TrackingTagSpan<T> returnValue = CreateTagSpan(ts, tag);
-            return returnValue;
+            return CreateTagSpan(ts, tag);
         }
 
         /// <summary>
