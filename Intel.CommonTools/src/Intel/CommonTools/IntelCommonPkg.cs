@@ -83,7 +83,7 @@ namespace Intel.CommonTools
     private static AutomationObjectOptReport optReportHelper;
 
     private BuildEvents buildEvents;
-    private DataProvider pgoProvider;
+    private DataProvider profilingProvider;
 
     private uint solutionEventsCookie;
 
@@ -409,23 +409,23 @@ namespace Intel.CommonTools
                 bShowForm = (bool)opts["ShowPGODialog"];
                 if(nCmdID == cmdidPGO)
                 {
-                  pgoProvider = new PGOProvider(dlgPage);
+                  profilingProvider = new PGOProvider(dlgPage);
                 }
                 else if(nCmdID == cmdidHWPGO)
                 {
-                  pgoProvider = new HWPGOProvider(dlgPage);
+                  profilingProvider = new HWPGOProvider(dlgPage);
                 }
               }
               else
               {
                 bShowForm = (bool)opts["ShowCodeCoverageDialog"];
-                pgoProvider = new CodeCoverageProvider(dlgPage);
+                profilingProvider = new CodeCoverageProvider(dlgPage);
               }
 
               // Settings must be loaded before the provider runs or a window is shown; a load
               // error ends the command with S_OK so the shell shows no extra failure.
-              pgoProvider.LoadFromStorage();
-              if(pgoProvider.ErrorCode != ProfilerErrorResult.Ok)
+              profilingProvider.LoadFromStorage();
+              if(profilingProvider.ErrorCode != ProfilerErrorResult.Ok)
               {
                 return VSConstants.S_OK;
               }
@@ -461,11 +461,11 @@ namespace Intel.CommonTools
                 {
                   if(isSilent)
                   {
-                    pgoProvider.Run(phase);
+                    profilingProvider.Run(phase);
                   }
                   else
                   {
-                    pgoProvider.Run();
+                    profilingProvider.Run();
                   }
                   return VSConstants.S_OK;
                 }
@@ -473,11 +473,11 @@ namespace Intel.CommonTools
               HostedUserControl form;
               if(!isPGO)
               {
-                form = new CodeCoverageWindow(pgoProvider);
+                form = new CodeCoverageWindow(profilingProvider);
               }
               else
               {
-                form = new PGOWindow(pgoProvider);
+                form = new PGOWindow(profilingProvider);
               }
 
               Utils.ShowModalForm(form, true, ResizeMode.NoResize);
