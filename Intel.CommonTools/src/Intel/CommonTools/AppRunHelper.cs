@@ -196,9 +196,9 @@ namespace Intel.CommonTools {
          }
 
          if (!string.IsNullOrWhiteSpace(standardOutputBuffer.ToString())) {
-            using (var errorsReader = new StringReader(standardOutputBuffer.ToString())) {
+            using (var outputReader = new StringReader(standardOutputBuffer.ToString())) {
                string line;
-               while ((line = await errorsReader.ReadLineAsync()) != null) {
+               while ((line = await outputReader.ReadLineAsync()) != null) {
                   ErrorHandler.ThrowOnFailure(provider.OutputWindow.OutputString(line + Environment.NewLine));
                   provider.Logger.LogMessage(line, false);
                }

@@ -305,14 +305,14 @@ namespace Intel.CommonTools
 
         private async Task ShowReportAsync()
         {
-            var result = true;
+            var isHtml = true;
             // With no cc_format entry the report is treated as HTML. Any other value means text,
             // so the path becomes index.txt.
             if (PropertiesMap.ContainsKey("cc_format"))
             {
                 if (!PropertiesMap["cc_format"].ToString().Equals("html"))
                 {
-                    result = false;
+                    isHtml = false;
                 }
             }
 
@@ -320,7 +320,7 @@ namespace Intel.CommonTools
             // The path must match the -output-dir used for llvm-cov, e.g. <profile dir>\code
             // coverage\index.html.
             reportPath = Path.Combine(reportPath, "code coverage\\index.html");
-            if (!result)
+            if (!isHtml)
             {
                 reportPath = Path.ChangeExtension(reportPath, "txt");
             }
@@ -461,9 +461,9 @@ namespace Intel.CommonTools
 
             // The tool's working directory is given relative to the startup project directory, unescaped
             // (%20 back to a space). For example, C:\p\app\ and C:\p\app\my prof give "my prof".
-            Uri u1 = new Uri(RefProject.GetProjectDirectory(DataProvider.StartupProject));
-            Uri u2 = new Uri(profileDirectory);
-            string relativeWorkingDir = Uri.UnescapeDataString(u1.MakeRelativeUri(u2).ToString());
+            Uri projectDirUri = new Uri(RefProject.GetProjectDirectory(DataProvider.StartupProject));
+            Uri profileDirUri = new Uri(profileDirectory);
+            string relativeWorkingDir = Uri.UnescapeDataString(projectDirUri.MakeRelativeUri(profileDirUri).ToString());
 
             string args = (isMergeAction ? "merge " : "show ") + GetParameters(action);
 

@@ -425,15 +425,15 @@ namespace Intel.CommonTools
             {
                 List<string> LogFilesList = GetOptReportFilesWithPattern(project, tick, "*.optrpt");
 
-                var ids = ThreadHelper.JoinableTaskFactory.Run(async delegate
+                var paths = ThreadHelper.JoinableTaskFactory.Run(async delegate
                 {
                     await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
 
                  return (DteUtilities.Dte.Solution.FullName, project.Project.FullName);
                 }
                 );
-                string SolutionPath = ids.Item1;
-                string ProjectPath = ids.Item2;
+                string SolutionPath = paths.Item1;
+                string ProjectPath = paths.Item2;
 
                 // A batch build calls back twice for a project: its reports are parsed once per
                 // build, and every project of a solution build is parsed.
@@ -469,7 +469,7 @@ namespace Intel.CommonTools
         {
             List<string> LogFilesList = new List<string>();
 
-            var result = ThreadHelper.JoinableTaskFactory.Run(async delegate
+            var folders = ThreadHelper.JoinableTaskFactory.Run(async delegate
              {
                  await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
                  return GetSourceFileFolders(project);
@@ -482,11 +482,11 @@ namespace Intel.CommonTools
             {
                 string reportFileFolder = GetObjFileFolder(project);
                 // to avoid duplication
-                if (!result.Contains(reportFileFolder))
-                    result.Add(reportFileFolder);
+                if (!folders.Contains(reportFileFolder))
+                    folders.Add(reportFileFolder);
             }
 
-            foreach (string folder in result)
+            foreach (string folder in folders)
             {
                 string[] files = Directory.GetFiles(folder, optFilePattern, SearchOption.TopDirectoryOnly);
                 ///get only files, modified during build
@@ -572,15 +572,15 @@ namespace Intel.CommonTools
                 // "Level2"; levels 0 to 3 give an empty string.
                 string fortranLevel = level > 3 ? "Level" + (level - 3) : string.Empty;
 
-                var ids = ThreadHelper.JoinableTaskFactory.Run(async delegate
+                var paths = ThreadHelper.JoinableTaskFactory.Run(async delegate
                 {
                     await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
 
                     return (DteUtilities.Dte.Solution.FullName, project.Project.FullName);
                 }
                 );
-                string SolutionPath = ids.Item1;
-                string ProjectPath = ids.Item2;
+                string SolutionPath = paths.Item1;
+                string ProjectPath = paths.Item2;
 
 
                 MessageParser.ParseOptReports(LogFilesList,

@@ -122,30 +122,30 @@ namespace Intel.CommonTools
       {
         // Update default HelpProvider
         // https://docs.microsoft.com/en-us/visualstudio/extensibility/internals/package-extension-integration?view=vs-2015#references
-        string glistKey_int_experimental = @"Software\Microsoft\VisualStudio\17.0_Config";
+        string configKey = @"Software\Microsoft\VisualStudio\17.0_Config";
         int processId = System.Diagnostics.Process.GetCurrentProcess().Id;
-        string dName = glistKey_int_experimental + "_" + processId.ToString() + @"\HelpProviders";
+        string helpProvidersKey = configKey + "_" + processId.ToString() + @"\HelpProviders";
 
         // The per-process key name is tried first so a run under a process-specific configuration
         // hive gets its own HelpProviders key; only when that key is absent does the shared
         // configuration key get used.
-        RegistryKey key = Registry.CurrentUser.OpenSubKey(dName, true);
+        RegistryKey key = Registry.CurrentUser.OpenSubKey(helpProvidersKey, true);
         if( key == null ) // if not in experimental hive, load it normally
         {
-          dName = glistKey_int_experimental + @"\HelpProviders";
-          key = Registry.CurrentUser.OpenSubKey(dName, true);
+          helpProvidersKey = configKey + @"\HelpProviders";
+          key = Registry.CurrentUser.OpenSubKey(helpProvidersKey, true);
         }
 
         // The default value of the HelpProviders key is replaced with this package's help provider
         // GUID in "B" form (braced); any failure here, including a missing key, is swallowed so
         // package construction never fails.
-        string rvalue = (string)key.GetValue(string.Empty);
-        string avalue = typeof(CustomHelpProvider).GUID.ToString("B");
+        string registeredProvider = (string)key.GetValue(string.Empty);
+        string ourProvider = typeof(CustomHelpProvider).GUID.ToString("B");
         // The comparison ignores case because GUID strings may be written in either case; the
         // value is written only when it differs, avoiding a registry write on every start.
-        if( !rvalue.Equals(avalue, StringComparison.OrdinalIgnoreCase) )
+        if( !registeredProvider.Equals(ourProvider, StringComparison.OrdinalIgnoreCase) )
         {
-          key.SetValue(string.Empty, avalue);
+          key.SetValue(string.Empty, ourProvider);
         }
       }
       catch( Exception )

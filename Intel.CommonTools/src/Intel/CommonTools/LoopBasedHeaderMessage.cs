@@ -89,22 +89,22 @@ namespace Intel.CommonTools
                     // the callee, the loop's own position for a note at the caller site.
                     int inlineLine = this.CallerSitePosition.Line;
                     int inlineColumn = this.CallerSitePosition.Column;
-                    bool isNativLocation = this.CallerSitePosition.CompilerGenerated;
+                    bool isCompilerGenerated = this.CallerSitePosition.CompilerGenerated;
                     if (this.Site == MessageSite.Callee)
                     {
                         inlineFile = this.CallerSitePosition.ShortFilePath;
-                        isNativLocation = this.CallerSitePosition.CompilerGenerated;
+                        isCompilerGenerated = this.CallerSitePosition.CompilerGenerated;
                     }
                     else
                     {
                         inlineFile = this.Position.ShortFilePath;
                         inlineLine = this.Position.Line;
                         inlineColumn = this.Position.Column;
-                        isNativLocation = this.Position.CompilerGenerated;
+                        isCompilerGenerated = this.Position.CompilerGenerated;
                     }
                     // A compiler-generated location has no usable line, so only the file name is
                     // returned.
-                    if (isNativLocation)
+                    if (isCompilerGenerated)
                     {
                         return inlineFile;
                     }

@@ -303,17 +303,17 @@ namespace Intel.CommonTools
           paneCaption += "(";
           // The flag becomes true after the first project, so a separator goes before every later
           // name, for example "(A, B)".
-          var first = false;
+          var needSeparator = false;
           foreach (var projectEx in SelectedProjects)
           {
-            if (first) paneCaption += ", ";
+            if (needSeparator) paneCaption += ", ";
             ThreadHelper.JoinableTaskFactory.Run(async () =>
             {
               await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
               paneCaption += projectEx.Project.Name;
             }
             );
-            first = true;
+            needSeparator = true;
           }
           paneCaption += ")";
         }
@@ -863,31 +863,31 @@ namespace Intel.CommonTools
       }
       // The document is read off the main thread, but its name and selection are read only after
       // the switch.
-      var activeDocumentName = DteUtilities.Dte.ActiveDocument;
+      var activeDocument = DteUtilities.Dte.ActiveDocument;
 
       await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
 
       if (ShowForCurrentFunction)
       {
-        if (activeDocumentName == null)
+        if (activeDocument == null)
         {
           setFilterPredicateDefaults();
           return;
         }
-        var name = activeDocumentName.FullName;
+        var name = activeDocument.FullName;
         setFilterPredicateForSelection(name, FilterTopLine, FilterBottomLine);
         return;
       }
 
       if (ShowForCurrentSelection)
       {
-        if (activeDocumentName == null)
+        if (activeDocument == null)
         {
           setFilterPredicateDefaults();
           return;
         }
-        var name = activeDocumentName.FullName;
-        var selection = (TextSelection)activeDocumentName.Selection;
+        var name = activeDocument.FullName;
+        var selection = (TextSelection)activeDocument.Selection;
         if (selection == null)
         {
           setFilterPredicateDefaults();
@@ -901,12 +901,12 @@ namespace Intel.CommonTools
 
       if (ShowForCurrentDocument)
       {
-        if (activeDocumentName == null)
+        if (activeDocument == null)
         {
           setFilterPredicateDefaults();
           return;
         }
-        var name = activeDocumentName.FullName;
+        var name = activeDocument.FullName;
         // arrange string to be used in lambda expression 
         var tempFilterPredicate = PredicateConstructor.InitializeWithTrue<CategorizedMessage>();
         var tempDiagsPredicate = PredicateConstructor.InitializeWithTrue<LoopBasedDetailedMessage>();
@@ -1083,9 +1083,9 @@ namespace Intel.CommonTools
     public void SetSelectedProjects()
     {
       SelectedProjects.Clear();
-      bool containMakefile = false;
-      var allIntelProjects = DteUtilities.GetSelectedProjects(true, out containMakefile);
-      allIntelProjects.ForEach(project =>
+      bool solutionSelected = false;
+      var selectedProjects = DteUtilities.GetSelectedProjects(true, out solutionSelected);
+      selectedProjects.ForEach(project =>
       {
         if (project.IsFortranProject)
           SelectedProjects.Add(project);

@@ -35,15 +35,15 @@ namespace Intel.CommonTools
             _pgoMethodToProfileOption = new Dictionary<PGOMethod, string>();
             foreach (PGOMethod pgoInstrumentOption in Enum.GetValues(typeof(PGOMethod)))
             {
-                PGOCompilerOptionAttribute pgoCompUtilsInstrumentOption = typeof(PGOMethod).GetMember(
+                PGOCompilerOptionAttribute optionAttribute = typeof(PGOMethod).GetMember(
                     pgoInstrumentOption.ToString()).FirstOrDefault()?.GetCustomAttribute<PGOCompilerOptionAttribute>();
-                if (pgoCompUtilsInstrumentOption == null)
+                if (optionAttribute == null)
                 {
                     throw new ArgumentNullException("instrSwitch");
                 }
                 // Add throws if two members share a numeric value, since both enumerate to the
                 // same key.
-                _pgoMethodToProfileOption.Add(pgoInstrumentOption, pgoCompUtilsInstrumentOption.ProfileGenerateOption);
+                _pgoMethodToProfileOption.Add(pgoInstrumentOption, optionAttribute.ProfileGenerateOption);
             }
         }
 
@@ -85,9 +85,9 @@ namespace Intel.CommonTools
         /// </summary>
         public static string GetOptimizeSwitch(PGOMethod pgoInstrumentOption)
         {
-            PGOCompilerOptionAttribute pgoCompUtilsInstrumentOption = typeof(PGOMethod).GetMember(
+            PGOCompilerOptionAttribute optionAttribute = typeof(PGOMethod).GetMember(
                 pgoInstrumentOption.ToString()).FirstOrDefault()?.GetCustomAttribute<PGOCompilerOptionAttribute>();
-            return pgoCompUtilsInstrumentOption?.OptimizeOption ?? string.Empty;
+            return optionAttribute?.OptimizeOption ?? string.Empty;
         }
 
         #region IValueConverter Members

@@ -345,11 +345,11 @@ namespace Intel.CommonTools
                                 if (libDir != null && !libDir.Contains(toolLibDir))
                                     PropHelper.SetProperty(project.ActiveVCConfiguration, "VCLinkerTool", "AdditionalLibraryDirectories", toolLibDir + ";" + libDir);
 
-                                string libDirTemp = PropHelper.TryGetProperty(project.ActiveVCConfiguration, "VCLinkerTool", "AdditionalDependencies", true);
+                                string additionalDependencies = PropHelper.TryGetProperty(project.ActiveVCConfiguration, "VCLinkerTool", "AdditionalDependencies", true);
                                 // The same rule applies to the runtime library name: it is added
                                 // only once, and a null value means nothing is added.
-                                if (libDirTemp != null && !libDirTemp.Contains(libName))
-                                    PropHelper.SetProperty(project.ActiveVCConfiguration, "VCLinkerTool", "AdditionalDependencies", libName + ";" + libDirTemp);
+                                if (additionalDependencies != null && !additionalDependencies.Contains(libName))
+                                    PropHelper.SetProperty(project.ActiveVCConfiguration, "VCLinkerTool", "AdditionalDependencies", libName + ";" + additionalDependencies);
                             }
                         }
                     }
@@ -571,7 +571,7 @@ namespace Intel.CommonTools
         /// </summary>
         protected virtual void ExecuteProfmergeBinary()
         {           
-            string toolDirPath;
+            string profileDirectory;
             if (SelectedProjects[0].IsCppProject)
             {
                 RefProject.Evaluate(SelectedProjects[0], "$(icInstallDir)");
@@ -603,14 +603,14 @@ namespace Intel.CommonTools
 
             // This uses the same profile directory as RunBuildAction, so the merge reads the files
             // the instrumented run wrote.
-            toolDirPath = Utils.GetFullPath(RefProject.Evaluate(SelectedProjects[0], ProfileDirectory), 
+            profileDirectory = Utils.GetFullPath(RefProject.Evaluate(SelectedProjects[0], ProfileDirectory), 
                                             RefProject.GetProjectDirectory(SelectedProjects[0]), false);
 
             // The working directory is given relative to the startup project's directory.
             // MakeRelativeUri returns forward slashes and escaped characters (a space becomes %20),
             // which are unescaped.
             Uri baseUri = new Uri(RefProject.GetProjectDirectory(DataProvider.StartupProject));
-            Uri fileUri = new Uri(toolDirPath);
+            Uri fileUri = new Uri(profileDirectory);
             relativeDirectory = Uri.UnescapeDataString(baseUri.MakeRelativeUri(fileUri).ToString());
             
             // The wildcard merges every .profraw file in the working directory into one

@@ -168,10 +168,10 @@ namespace Intel.CommonTools.Annotations
            // currently shown.
            tags.ForEach(taggedSpan =>
               {
-                 var uctag = taggedSpan.Tag as AnnotationTag;
+                 var tag = taggedSpan.Tag as AnnotationTag;
                     // Tags that have never been drawn have no view model and are left unchanged.
-                    if (uctag.ViewModel != null)
-                        uctag.ViewModel.IsReportExpanded = isExpandAll;
+                    if (tag.ViewModel != null)
+                        tag.ViewModel.IsReportExpanded = isExpandAll;
               });
         }
         private void CreateVisuals(ITextViewLine line)
@@ -294,11 +294,11 @@ namespace Intel.CommonTools.Annotations
                 if (persistFileFormat == null)
                     return null;
 
-                string instance;
-                uint atHaveToPassSomething;
-                persistFileFormat.GetCurFile(out instance, out atHaveToPassSomething);
+                string fileName;
+                uint formatIndex;
+                persistFileFormat.GetCurFile(out fileName, out formatIndex);
 
-                return instance;
+                return fileName;
             });
         }
         #endregion

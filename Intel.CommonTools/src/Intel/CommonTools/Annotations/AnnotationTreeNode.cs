@@ -119,22 +119,22 @@ namespace Intel.CommonTools.Annotations
         {
             get
             {
-                var Data = this.Data as LoopBasedHeaderMessage;
+                var header = this.Data as LoopBasedHeaderMessage;
                 // Nodes that are not loop headers count as expanded, so constructing them never
                 // loads children.
-                return Data == null ? true : Data.IsTreeExpanded;
+                return header == null ? true : header.IsTreeExpanded;
             }
             set
             {
-                var Data = this.Data as LoopBasedHeaderMessage;
-                if (Data == null)
+                var header = this.Data as LoopBasedHeaderMessage;
+                if (header == null)
                     return;
 
                 // Children are loaded before the flag is set so that bindings that react to
                 // expansion see the real list.
                 if (value)
                     LoadNodeItems();
-                Data.IsTreeExpanded = value;
+                header.IsTreeExpanded = value;
                 if (tag.ViewModel != null)
                     tag.ViewModel.SizeChanged = true;
             }

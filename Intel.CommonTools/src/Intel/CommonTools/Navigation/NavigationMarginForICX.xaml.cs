@@ -246,11 +246,11 @@ namespace Intel.CommonTools.Navigation
 
             ITextSnapshot snapshot = textView.TextSnapshot;
             Point p = e.GetPosition(this);
-            int height = snapshot.LineCount;
+            int lineCount = snapshot.LineCount;
             // The click's Y is mapped to a line in proportion: a click at 150 of 600 pixels in a
             // 1000-line file goes to line 250. A click at the very bottom edge gives LineCount,
             // which is out of range.
-            int location = (int)((p.Y / this.ActualHeight) * height);
+            int location = (int)((p.Y / this.ActualHeight) * lineCount);
             Microsoft.VisualStudio.Text.ITextSnapshotLine line = textView.TextSnapshot.GetLineFromLineNumber(location);
             textView.ViewScroller.EnsureSpanVisible(line.Extent, EnsureSpanVisibleOptions.AlwaysCenter);
         }
