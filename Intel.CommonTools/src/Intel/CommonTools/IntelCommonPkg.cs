@@ -73,10 +73,10 @@ namespace Intel.CommonTools
     private const uint cmdidInlineRoutineReport = PkgCmdIDList.icmdInlineReportSelection;
     private const uint cmdidInlineCallsiteReport = PkgCmdIDList.icmdWhereInlinedSelection;
 
-    private const uint cmdidBuild = PkgCmdIDList.IDM_ICC_CSCD_PROJ_PE;
-    private const uint cmdidRebuild = PkgCmdIDList.IDM_ICC_CSCD_PROJ_CTXT_PE;
-    private const uint cmdidGenerateMap = PkgCmdIDList.IDM_ICC_CSCD_TOOLS_MNU_PE;
-    private const uint cmdidBuildOnlyProject = PkgCmdIDList.IDM_ICC_CSCD_ITEMNODE_PE;
+    private const uint cmdidProjectMenu = PkgCmdIDList.IDM_ICC_CSCD_PROJ_PE;
+    private const uint cmdidProjectContextMenu = PkgCmdIDList.IDM_ICC_CSCD_PROJ_CTXT_PE;
+    private const uint cmdidToolsMenu = PkgCmdIDList.IDM_ICC_CSCD_TOOLS_MNU_PE;
+    private const uint cmdidItemNodeMenu = PkgCmdIDList.IDM_ICC_CSCD_ITEMNODE_PE;
 
     private static AutomationObjectPGO pgoHelper;
     private static AutomationObjectCodeCoverage codeCoverageHelper;
@@ -552,13 +552,13 @@ namespace Intel.CommonTools
       bool icxToolsetEnabled = IsIcxToolsetEnabledForSelectedProjs();
       switch (prgCmds[0].cmdID)
       {
-        case cmdidBuild:
-        case cmdidRebuild:
-        case cmdidGenerateMap:
-        case cmdidBuildOnlyProject:
+        case cmdidProjectMenu:
+        case cmdidProjectContextMenu:
+        case cmdidToolsMenu:
+        case cmdidItemNodeMenu:
           {
-            // Build commands are hidden when the other IDE package is installed, so only one
-            // package shows them.
+            // The cascade menus are hidden when the other IDE package is installed, so only
+            // one package shows them.
             if(IsClassicIDEInstalled)
             {
               prgCmds[0].cmdf = (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_INVISIBLE);
