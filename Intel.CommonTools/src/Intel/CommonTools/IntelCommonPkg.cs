@@ -65,25 +65,25 @@ namespace Intel.CommonTools
   [ProvideAutoLoadAttribute("{ADFC4E64-0397-11D1-9F4E-00A0C911004F}", Microsoft.VisualStudio.Shell.PackageAutoLoadFlags.BackgroundLoad)]
   public sealed class IntelCommonPkg : AsyncPackage, IOleCommandTarget, IVsSolutionEvents, IVsSelectionEvents, IVsSolutionLoadEvents
   {
-    private const uint cmdidPGO = 262;
-    private const uint cmdidCodeCoverage = 263;
-    private const uint cmdidShowCompilerReport = 264;
-    private const uint cmdidShowInlineReport = 265;
-    private const uint cmdidHWPGO = 266;
-    private const uint cmdidInlineRoutineReport = 272;
-    private const uint cmdidInlineCallsiteReport = 273;
+    private const uint cmdidPGO = PkgCmdIDList.cmdidPGO;
+    private const uint cmdidCodeCoverage = PkgCmdIDList.cmdidCodeCoverage;
+    private const uint cmdidShowCompilerReport = PkgCmdIDList.cmdidOptReportToolWindow;
+    private const uint cmdidShowInlineReport = PkgCmdIDList.cmdidInlineReportToolWindow;
+    private const uint cmdidHWPGO = PkgCmdIDList.cmdidHWPGO;
+    private const uint cmdidInlineRoutineReport = PkgCmdIDList.icmdInlineReportSelection;
+    private const uint cmdidInlineCallsiteReport = PkgCmdIDList.icmdWhereInlinedSelection;
 
-    private const uint cmdidBuild = 4194;
-    private const uint cmdidRebuild = 4196;
-    private const uint cmdidGenerateMap = 4199;
-    private const uint cmdidBuildOnlyProject = 4209;
+    private const uint cmdidProjectMenu = PkgCmdIDList.IDM_ICC_CSCD_PROJ_PE;
+    private const uint cmdidProjectContextMenu = PkgCmdIDList.IDM_ICC_CSCD_PROJ_CTXT_PE;
+    private const uint cmdidToolsMenu = PkgCmdIDList.IDM_ICC_CSCD_TOOLS_MNU_PE;
+    private const uint cmdidItemNodeMenu = PkgCmdIDList.IDM_ICC_CSCD_ITEMNODE_PE;
 
     private static AutomationObjectPGO pgoHelper;
     private static AutomationObjectCodeCoverage codeCoverageHelper;
     private static AutomationObjectOptReport optReportHelper;
 
     private BuildEvents buildEvents;
-    private DataProvider pgoProvider;
+    private DataProvider profilingProvider;
 
     private uint solutionEventsCookie;
 
@@ -122,30 +122,30 @@ namespace Intel.CommonTools
       {
         // Update default HelpProvider
         // https://docs.microsoft.com/en-us/visualstudio/extensibility/internals/package-extension-integration?view=vs-2015#references
-        string glistKey_int_experimental = @"Software\Microsoft\VisualStudio\17.0_Config";
+        string configKey = @"Software\Microsoft\VisualStudio\17.0_Config";
         int processId = System.Diagnostics.Process.GetCurrentProcess().Id;
-        string dName = glistKey_int_experimental + "_" + processId.ToString() + @"\HelpProviders";
+        string helpProvidersKey = configKey + "_" + processId.ToString() + @"\HelpProviders";
 
         // The per-process key name is tried first so a run under a process-specific configuration
         // hive gets its own HelpProviders key; only when that key is absent does the shared
         // configuration key get used.
-        RegistryKey key = Registry.CurrentUser.OpenSubKey(dName, true);
+        RegistryKey key = Registry.CurrentUser.OpenSubKey(helpProvidersKey, true);
         if( key == null ) // if not in experimental hive, load it normally
         {
-          dName = glistKey_int_experimental + @"\HelpProviders";
-          key = Registry.CurrentUser.OpenSubKey(dName, true);
+          helpProvidersKey = configKey + @"\HelpProviders";
+          key = Registry.CurrentUser.OpenSubKey(helpProvidersKey, true);
         }
 
         // The default value of the HelpProviders key is replaced with this package's help provider
         // GUID in "B" form (braced); any failure here, including a missing key, is swallowed so
         // package construction never fails.
-        string rvalue = (string)key.GetValue(string.Empty);
-        string avalue = typeof(CustomHelpProvider).GUID.ToString("B");
+        string registeredProvider = (string)key.GetValue(string.Empty);
+        string ourProvider = typeof(CustomHelpProvider).GUID.ToString("B");
         // The comparison ignores case because GUID strings may be written in either case; the
         // value is written only when it differs, avoiding a registry write on every start.
-        if( !rvalue.Equals(avalue, StringComparison.OrdinalIgnoreCase) )
+        if( !registeredProvider.Equals(ourProvider, StringComparison.OrdinalIgnoreCase) )
         {
-          key.SetValue(string.Empty, avalue);
+          key.SetValue(string.Empty, ourProvider);
         }
       }
       catch( Exception )
@@ -409,23 +409,23 @@ namespace Intel.CommonTools
                 bShowForm = (bool)opts["ShowPGODialog"];
                 if(nCmdID == cmdidPGO)
                 {
-                  pgoProvider = new PGOProvider(dlgPage);
+                  profilingProvider = new PGOProvider(dlgPage);
                 }
                 else if(nCmdID == cmdidHWPGO)
                 {
-                  pgoProvider = new HWPGOProvider(dlgPage);
+                  profilingProvider = new HWPGOProvider(dlgPage);
                 }
               }
               else
               {
                 bShowForm = (bool)opts["ShowCodeCoverageDialog"];
-                pgoProvider = new CodeCoverageProvider(dlgPage);
+                profilingProvider = new CodeCoverageProvider(dlgPage);
               }
 
               // Settings must be loaded before the provider runs or a window is shown; a load
               // error ends the command with S_OK so the shell shows no extra failure.
-              pgoProvider.LoadFromStorage();
-              if(pgoProvider.ErrorCode != ProfilerErrorResult.Ok)
+              profilingProvider.LoadFromStorage();
+              if(profilingProvider.ErrorCode != ProfilerErrorResult.Ok)
               {
                 return VSConstants.S_OK;
               }
@@ -461,11 +461,11 @@ namespace Intel.CommonTools
                 {
                   if(isSilent)
                   {
-                    pgoProvider.Run(phase);
+                    profilingProvider.Run(phase);
                   }
                   else
                   {
-                    pgoProvider.Run();
+                    profilingProvider.Run();
                   }
                   return VSConstants.S_OK;
                 }
@@ -473,11 +473,11 @@ namespace Intel.CommonTools
               HostedUserControl form;
               if(!isPGO)
               {
-                form = new CodeCoverageWindow(pgoProvider);
+                form = new CodeCoverageWindow(profilingProvider);
               }
               else
               {
-                form = new PGOWindow(pgoProvider);
+                form = new PGOWindow(profilingProvider);
               }
 
               Utils.ShowModalForm(form, true, ResizeMode.NoResize);
@@ -552,13 +552,13 @@ namespace Intel.CommonTools
       bool icxToolsetEnabled = IsIcxToolsetEnabledForSelectedProjs();
       switch (prgCmds[0].cmdID)
       {
-        case cmdidBuild:
-        case cmdidRebuild:
-        case cmdidGenerateMap:
-        case cmdidBuildOnlyProject:
+        case cmdidProjectMenu:
+        case cmdidProjectContextMenu:
+        case cmdidToolsMenu:
+        case cmdidItemNodeMenu:
           {
-            // Build commands are hidden when the other IDE package is installed, so only one
-            // package shows them.
+            // The cascade menus are hidden when the other IDE package is installed, so only
+            // one package shows them.
             if(IsClassicIDEInstalled)
             {
               prgCmds[0].cmdf = (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_INVISIBLE);

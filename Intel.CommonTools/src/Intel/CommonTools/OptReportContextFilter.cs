@@ -303,17 +303,17 @@ namespace Intel.CommonTools
           paneCaption += "(";
           // The flag becomes true after the first project, so a separator goes before every later
           // name, for example "(A, B)".
-          var first = false;
+          var needSeparator = false;
           foreach (var projectEx in SelectedProjects)
           {
-            if (first) paneCaption += ", ";
+            if (needSeparator) paneCaption += ", ";
             ThreadHelper.JoinableTaskFactory.Run(async () =>
             {
               await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
               paneCaption += projectEx.Project.Name;
             }
             );
-            first = true;
+            needSeparator = true;
           }
           paneCaption += ")";
         }
@@ -359,11 +359,10 @@ namespace Intel.CommonTools
       {
         foreach (var filename in SourceFiles)
         {
-          // Each iteration copies the name so each lambda captures its own file.
-          var temp = filename; // arrange string to be used in lambda expression 
+          // Each iteration has its own filename, so each lambda captures its own file.
           // File paths are compared ignoring case.
-          tempFilterPredicate = PredicateConstructor.OR(tempFilterPredicate, (data => String.Compare(data.Position.FullFilePath, temp, true) == 0));
-          tempDiagsPredicate = PredicateConstructor.OR(tempDiagsPredicate, (data => String.Compare(data.Position.FullFilePath, temp, true) == 0));
+          tempFilterPredicate = PredicateConstructor.OR(tempFilterPredicate, (data => String.Compare(data.Position.FullFilePath, filename, true) == 0));
+          tempDiagsPredicate = PredicateConstructor.OR(tempDiagsPredicate, (data => String.Compare(data.Position.FullFilePath, filename, true) == 0));
         }
       }
       FilterPredicate = tempFilterPredicate;
@@ -864,31 +863,31 @@ namespace Intel.CommonTools
       }
       // The document is read off the main thread, but its name and selection are read only after
       // the switch.
-      var activeDocumentName = DteUtilities.Dte.ActiveDocument;
+      var activeDocument = DteUtilities.Dte.ActiveDocument;
 
       await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
 
       if (ShowForCurrentFunction)
       {
-        if (activeDocumentName == null)
+        if (activeDocument == null)
         {
           setFilterPredicateDefaults();
           return;
         }
-        var name = activeDocumentName.FullName;
+        var name = activeDocument.FullName;
         setFilterPredicateForSelection(name, FilterTopLine, FilterBottomLine);
         return;
       }
 
       if (ShowForCurrentSelection)
       {
-        if (activeDocumentName == null)
+        if (activeDocument == null)
         {
           setFilterPredicateDefaults();
           return;
         }
-        var name = activeDocumentName.FullName;
-        var selection = (TextSelection)activeDocumentName.Selection;
+        var name = activeDocument.FullName;
+        var selection = (TextSelection)activeDocument.Selection;
         if (selection == null)
         {
           setFilterPredicateDefaults();
@@ -902,12 +901,12 @@ namespace Intel.CommonTools
 
       if (ShowForCurrentDocument)
       {
-        if (activeDocumentName == null)
+        if (activeDocument == null)
         {
           setFilterPredicateDefaults();
           return;
         }
-        var name = activeDocumentName.FullName;
+        var name = activeDocument.FullName;
         // arrange string to be used in lambda expression 
         var tempFilterPredicate = PredicateConstructor.InitializeWithTrue<CategorizedMessage>();
         var tempDiagsPredicate = PredicateConstructor.InitializeWithTrue<LoopBasedDetailedMessage>();
@@ -1072,8 +1071,7 @@ namespace Intel.CommonTools
         ThreadHelper.JoinableTaskFactory.Run(async () =>
         {
           await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
-          var name = doc.FullName;
-          SourceFiles.Add(name);
+          SourceFiles.Add(doc.FullName);
         });
       }
     }
@@ -1085,9 +1083,9 @@ namespace Intel.CommonTools
     public void SetSelectedProjects()
     {
       SelectedProjects.Clear();
-      bool containMakefile = false;
-      var allIntelProjects = DteUtilities.GetSelectedProjects(true, out containMakefile);
-      allIntelProjects.ForEach(project =>
+      bool solutionSelected = false;
+      var selectedProjects = DteUtilities.GetSelectedProjects(true, out solutionSelected);
+      selectedProjects.ForEach(project =>
       {
         if (project.IsFortranProject)
           SelectedProjects.Add(project);
