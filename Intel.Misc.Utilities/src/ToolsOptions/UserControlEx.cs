@@ -184,7 +184,7 @@ namespace Intel.Misc.Utilities.ToolsOptions
             // Get the pointer to the delegate
             IntPtr newWindowPointer = Marshal.GetFunctionPointerForDelegate(newWindowDeleg);
             // Set the WinProc for the target window handle
-            oldWindowProc = NativeMethods.SetWindowLong(handle, NativeMethods.GWL_WNDPROC_POINTER, newWindowPointer);
+            oldWindowProc = NativeMethods.SetWindowLong(handle, NativeMethods.GWLP_WNDPROC, newWindowPointer);
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace Intel.Misc.Utilities.ToolsOptions
             // Restore the original if it was replaced.
             if (bWndProcReplaced)
             {
-                IntPtr result = NativeMethods.SetWindowLong(wndHandle, NativeMethods.GWL_WNDPROC_POINTER, oldWindowProc);
+                IntPtr result = NativeMethods.SetWindowLong(wndHandle, NativeMethods.GWLP_WNDPROC, oldWindowProc);
                 // SetWindowLong returns the previous procedure, so zero means the call failed; the
                 // flag stays set in that case.
                 if (result == IntPtr.Zero)

@@ -8,7 +8,7 @@ namespace Intel.Misc.Utilities.ToolsOptions
 		/// <summary>
 		/// SetWindowLong index of the window procedure address (GWL_WNDPROC / GWLP_WNDPROC).
 		/// </summary>
-		public const int GWL_WNDPROC_POINTER = -4;
+		public const int GWLP_WNDPROC = -4;
 
 		/// <summary>
 		/// Retrieves the parent window. The parent window has the WS_CHILD style. This function typically is used to
