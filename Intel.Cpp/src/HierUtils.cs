@@ -195,7 +195,7 @@ namespace Intel.Cpp
                                 // item type is switched away and back to reset its rule storage.
                                 // This method then returns null, so callers see the same result as
                                 // a missing property.
-                                WorkaroundForConnect541108OnFile(vcFile, fullCfgName);
+                                ReloadFileRules(vcFile, fullCfgName);
                                 storage = vcfileconfig.Tool as IVCRulePropertyStorage;
                             }
                         }
@@ -461,7 +461,7 @@ namespace Intel.Cpp
                                 // Same recovery as for the file-property read: reset the item
                                 // type, fetch the storage again and retry once. A second
                                 // ProjectException propagates to the caller.
-                                WorkaroundForConnect541108OnFile(vcFile, fullConfigurationName);
+                                ReloadFileRules(vcFile, fullConfigurationName);
                                 storage = fileConfig.Tool as IVCRulePropertyStorage;
                                 useMsvcStr = storage.GetUnevaluatedPropertyValue("UseMSVC");
                             }
@@ -720,7 +720,7 @@ namespace Intel.Cpp
             return toolsetChanged;
         }
 
-        internal static void WorkaroundForConnect541108(VCConfiguration vcConfig)
+        internal static void ReloadConfigurationRules(VCConfiguration vcConfig)
         {
             if(null == vcConfig)
                 throw new ArgumentNullException("vcConfig");
@@ -745,7 +745,7 @@ namespace Intel.Cpp
         /// that type is read. The read value is not used; only the access matters. The original
         /// ItemType is always written back.
         /// </summary>
-        internal static void WorkaroundForConnect541108OnFile(VCFile vcFile, string configuration)
+        internal static void ReloadFileRules(VCFile vcFile, string configuration)
         {
             string originalItemType = vcFile.ItemType;
             if(originalItemType == "ClCompile")
@@ -841,7 +841,7 @@ namespace Intel.Cpp
                     }
                     catch (ProjectException)
                     {
-                        WorkaroundForConnect541108OnFile(inx, item.Key);
+                        ReloadFileRules(inx, item.Key);
                         storage = fconfig.Tool as IVCRulePropertyStorage;
                         msvc = storage.GetUnevaluatedPropertyValue("UseMSVC");
                     }
@@ -900,7 +900,7 @@ namespace Intel.Cpp
                             }
                             catch (ProjectException)
                             {
-                                WorkaroundForConnect541108OnFile(inx, item.Key);
+                                ReloadFileRules(inx, item.Key);
                                 storage = fconfig.Tool as IVCRulePropertyStorage;
                                 useMsvcOption = storage.GetUnevaluatedPropertyValue("UseMSVC");
                             }
@@ -1011,7 +1011,7 @@ namespace Intel.Cpp
                         }
                         catch (ProjectException)
                         {
-                            WorkaroundForConnect541108OnFile(inx, item.Key);
+                            ReloadFileRules(inx, item.Key);
                             storage = fconfig.Tool as IVCRulePropertyStorage;
                             msvc = storage.GetUnevaluatedPropertyValue("UseMSVC");
                         }

@@ -595,7 +595,7 @@ namespace Intel.Cpp
                 VCConfiguration vcConfig = Item as VCConfiguration;
                 if (vcConfig != null)
                 {
-                    HierUtils.WorkaroundForConnect541108(vcConfig);
+                    HierUtils.ReloadConfigurationRules(vcConfig);
                     return;
                 }
             }
