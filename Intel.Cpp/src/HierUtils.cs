@@ -781,13 +781,13 @@ namespace Intel.Cpp
             if(null == vcPrj)
                 return VSConstants.E_FAIL;
 
-            IVCCollection vccollection2 = (IVCCollection) vcPrj.Configurations;
+            IVCCollection configurations = (IVCCollection) vcPrj.Configurations;
 
             foreach(KeyValuePair<string, bool> item in changedCfgs)
             {
                 if(item.Value)
                 {
-                    VCConfiguration config = (VCConfiguration)vccollection2.Item(item.Key);
+                    VCConfiguration config = (VCConfiguration)configurations.Item(item.Key);
                     hr = SetProperty(config, "UseMSVC", "true");
                     if(VSConstants.S_OK != hr)
                         return hr;
@@ -823,11 +823,11 @@ namespace Intel.Cpp
             if(null == hierarchy)
                 return VSConstants.E_FAIL;
 
-            foreach(VCFile inx in itemsToConvert)
+            foreach(VCFile vcFile in itemsToConvert)
             {
                 foreach(KeyValuePair<string, bool> item in changedCfgs)
                 {
-                    IVCCollection vccollection    = (IVCCollection)inx.FileConfigurations;
+                    IVCCollection vccollection    = (IVCCollection)vcFile.FileConfigurations;
                     VCFileConfiguration fconfig     = (VCFileConfiguration)vccollection.Item(item.Key);
 
                     if(null == fconfig)
@@ -841,7 +841,7 @@ namespace Intel.Cpp
                     }
                     catch (ProjectException)
                     {
-                        ReloadFileRules(inx, item.Key);
+                        ReloadFileRules(vcFile, item.Key);
                         storage = fconfig.Tool as IVCRulePropertyStorage;
                         msvc = storage.GetUnevaluatedPropertyValue("UseMSVC");
                     }
@@ -879,9 +879,9 @@ namespace Intel.Cpp
 
             foreach (KeyValuePair<string, bool> item in changedCfgs)
             {
-                foreach (VCFile inx in allFiles)
+                foreach (VCFile vcFile in allFiles)
                 {
-                    IVCCollection vccollection = (IVCCollection) inx.FileConfigurations;
+                    IVCCollection vccollection = (IVCCollection) vcFile.FileConfigurations;
                     VCFileConfiguration fconfig = (VCFileConfiguration)vccollection.Item(item.Key);
                     if (null == fconfig)
                         return VSConstants.E_FAIL;
@@ -900,7 +900,7 @@ namespace Intel.Cpp
                             }
                             catch (ProjectException)
                             {
-                                ReloadFileRules(inx, item.Key);
+                                ReloadFileRules(vcFile, item.Key);
                                 storage = fconfig.Tool as IVCRulePropertyStorage;
                                 useMsvcOption = storage.GetUnevaluatedPropertyValue("UseMSVC");
                             }
@@ -943,9 +943,9 @@ namespace Intel.Cpp
             if(null == hierarchy)
                 return VSConstants.E_FAIL;
 
-            foreach(VCFile inx in itemsToConvert)
+            foreach(VCFile vcFile in itemsToConvert)
             {
-                IVCCollection vccollection  = (IVCCollection) inx.FileConfigurations;
+                IVCCollection vccollection  = (IVCCollection) vcFile.FileConfigurations;
                 VCFileConfiguration fconfig = (VCFileConfiguration) vccollection.Item(cfg);
 
                 if(null == fconfig)
@@ -993,9 +993,9 @@ namespace Intel.Cpp
             {
                 bool usesIntelCompiler = false;
 
-                foreach (VCFile inx in allFiles)
+                foreach (VCFile vcFile in allFiles)
                 {
-                    IVCCollection vccollection = (IVCCollection)inx.FileConfigurations;
+                    IVCCollection vccollection = (IVCCollection)vcFile.FileConfigurations;
                     VCFileConfiguration fconfig = (VCFileConfiguration)vccollection.Item(item.Key);
                     if (null == fconfig)
                         return VSConstants.E_FAIL;
@@ -1011,7 +1011,7 @@ namespace Intel.Cpp
                         }
                         catch (ProjectException)
                         {
-                            ReloadFileRules(inx, item.Key);
+                            ReloadFileRules(vcFile, item.Key);
                             storage = fconfig.Tool as IVCRulePropertyStorage;
                             msvc = storage.GetUnevaluatedPropertyValue("UseMSVC");
                         }
@@ -1081,18 +1081,18 @@ namespace Intel.Cpp
             ThreadHelper.ThrowIfNotOnUIThread("AddHierNodeVCFiles");
             int hr = VSConstants.S_OK;
 
-            object objHierItemName;
-            hr = hierarchy.GetProperty(nRootItemId, (int)vsHPropId, out objHierItemName);
-            if (VSConstants.S_OK == hr && null != objHierItemName)
+            object objItemId;
+            hr = hierarchy.GetProperty(nRootItemId, (int)vsHPropId, out objItemId);
+            if (VSConstants.S_OK == hr && null != objItemId)
             {
                 // VSHPROPID item ids come back boxed as int and have to be reinterpreted as uint.
                 // For example, -1 becomes VSITEMID_NIL (0xFFFFFFFF).
-                uint hierItemName = (uint) (int) objHierItemName;
-                if (hierItemName != VSConstants.VSITEMID_NIL)
+                uint itemId = (uint) (int) objItemId;
+                if (itemId != VSConstants.VSITEMID_NIL)
                 {
                     // check common (for project and item) name
                     object selectedObject;
-                    hr = hierarchy.GetProperty(hierItemName, (int)__VSHPROPID.VSHPROPID_ExtObject, out selectedObject);
+                    hr = hierarchy.GetProperty(itemId, (int)__VSHPROPID.VSHPROPID_ExtObject, out selectedObject);
                     if (VSConstants.S_OK == hr && null != selectedObject)
                     {
                         VCFile vcFile = ((ProjectItem)selectedObject).Object as VCFile;
@@ -1101,7 +1101,7 @@ namespace Intel.Cpp
                     }
 
                     // Recurse into the found node, both to its children and to its next sibling.
-                    hr = CollectHierNodeVCFiles(hierarchy, ref vcFiles, hierItemName);
+                    hr = CollectHierNodeVCFiles(hierarchy, ref vcFiles, itemId);
                     return hr;
                 }
             }
