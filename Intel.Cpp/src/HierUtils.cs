@@ -71,7 +71,7 @@ namespace Intel.Cpp
             // The node counts as the project when file nodes are not requested, or when the root
             // is selected and no document window is active. In that case only project-level data
             // is collected.
-            if(!checkFileNode || (((UInt32) VSConstants.VSITEMID_ROOT == currSelectionItemid) && (null == doc || dte.ActiveWindow != doc.ActiveWindow)))
+            if(!checkFileNode || ((VSConstants.VSITEMID_ROOT == currSelectionItemid) && (null == doc || dte.ActiveWindow != doc.ActiveWindow)))
             {
                 theItemInfo.NodeType = ENodeType.Project;
 
@@ -90,7 +90,7 @@ namespace Intel.Cpp
 
             // The root is selected but a document window is active. That is a document view with
             // no file node, so only the common data is returned.
-            if(((UInt32) VSConstants.VSITEMID_ROOT == currSelectionItemid) && null != doc && dte.ActiveWindow == doc.ActiveWindow)
+            if((VSConstants.VSITEMID_ROOT == currSelectionItemid) && null != doc && dte.ActiveWindow == doc.ActiveWindow)
                 return theItemInfo;     // docview
 
             VCFile vcfile = GetVCFile(currHier, currSelectionItemid);
@@ -152,8 +152,7 @@ namespace Intel.Cpp
                      IVCRulePropertyStorage storage = vcCLtool as IVCRulePropertyStorage;
                      if(null != storage)
                      {
-                         string realValue = storage.GetUnevaluatedPropertyValue(propertyName);
-                         return realValue;
+                         return storage.GetUnevaluatedPropertyValue(propertyName);
                      }
                 }
             }
@@ -186,8 +185,7 @@ namespace Intel.Cpp
                         {
                             try
                             {
-                                string realValue = storage.GetUnevaluatedPropertyValue(propertyName);
-                                return realValue;
+                                return storage.GetUnevaluatedPropertyValue(propertyName);
                             }
                             catch (ProjectException)
                             {
@@ -1119,7 +1117,7 @@ namespace Intel.Cpp
             {
                 ThreadHelper.ThrowIfNotOnUIThread("ItemIdsToVCFiles");
                 object selectedObject;
-                if(0 != hierarchy.GetProperty(itemid, (int) __VSHPROPID.VSHPROPID_ExtObject, out selectedObject) || null == selectedObject)
+                if(VSConstants.S_OK != hierarchy.GetProperty(itemid, (int) __VSHPROPID.VSHPROPID_ExtObject, out selectedObject) || null == selectedObject)
                     return VSConstants.E_FAIL;
 
                 VCFile vcFile = ((ProjectItem) selectedObject).Object as VCFile;
