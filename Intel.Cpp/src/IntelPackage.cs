@@ -417,14 +417,14 @@ namespace Intel.Cpp
                     }
 
                     IVsHierarchy hierarchy = null;
-                    string toolPropertyName = "";
+                    string activePlatformName = "";
                     Collection<uint> selectedFileIDs = new Collection<uint>();
-                    Collection<string> selectedFilePaths = new Collection<string>();
+                    Collection<string> platformNames = new Collection<string>();
 
 
                     // The file commands are enabled only when a convertible selection is found;
                     // otherwise they fall through as not supported.
-                    if (HierUtils.GetFileConversionMenuItemInfo(out hierarchy, ref selectedFileIDs, ref toolPropertyName, ref selectedFilePaths, false, (int)prgCmds[0].cmdID))
+                    if (HierUtils.GetFileConversionMenuItemInfo(out hierarchy, ref selectedFileIDs, ref activePlatformName, ref platformNames, false, (int)prgCmds[0].cmdID))
                     {
                         prgCmds[0].cmdf = (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED);
                         return VSConstants.S_OK;
