@@ -556,12 +556,12 @@ namespace Intel.Misc.Utilities
             var dte = (EnvDTE80.DTE2)Package.GetGlobalService(typeof(DTE));
             // DTE FullName points to the IDE executable, so its folder is the base for
             // PublicAssemblies.
-            string asmPath = Path.GetDirectoryName(dte.FullName); // ..\Common7\IDE
-            string asmDir = string.Empty;
+            string ideDir = Path.GetDirectoryName(dte.FullName); // ..\Common7\IDE
+            string assemblyRelativePath = string.Empty;
 
             if (project.IsFortranProject)
             {
-                asmDir = @"PublicAssemblies\Microsoft.VisualStudio.VFProject.dll";
+                assemblyRelativePath = @"PublicAssemblies\Microsoft.VisualStudio.VFProject.dll";
             }
             else
             {
@@ -569,7 +569,7 @@ namespace Intel.Misc.Utilities
                 return null;
             }
 
-            var path = Path.Combine(asmPath, asmDir);
+            var path = Path.Combine(ideDir, assemblyRelativePath);
             // Null when the file is absent, so loading is skipped instead of throwing.
             return File.Exists(path) ? path : null;
         }
@@ -716,8 +716,8 @@ namespace Intel.Misc.Utilities
         {
             get
             {
-                var properties = refImpl.ProjectType;
-                var prop = properties.GetProperty("Configurations");
+                var projectType = refImpl.ProjectType;
+                var prop = projectType.GetProperty("Configurations");
                 // The Configurations collection is read from the project's automation object.
                 return prop.GetValue(refImpl.Project.Project.Object, null);
             }
