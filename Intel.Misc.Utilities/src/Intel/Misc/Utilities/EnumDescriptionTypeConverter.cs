@@ -35,9 +35,9 @@ namespace Intel.Misc.Utilities
                                                          new CultureInfo("ja-JP")};
 
             var fields = EnumType.GetFields();
-            foreach (FieldInfo hint in fields)
+            foreach (FieldInfo field in fields)
             {
-                Object[] attr = hint.GetCustomAttributes(typeof(DescriptionAttribute), false);
+                Object[] attr = field.GetCustomAttributes(typeof(DescriptionAttribute), false);
                 if (attr.Length > 0)
                 {
                     string normalizedValue = ((DescriptionAttribute)attr[0]).Description;
@@ -50,7 +50,7 @@ namespace Intel.Misc.Utilities
                             // needs a resource entry under its description or this call throws.
                             if (ResourceManager.GetString(normalizedValue, cultures[i]).Equals(value))
                             {
-                                return hint.GetValue(null);
+                                return field.GetValue(null);
                             }
                         }
                     }
@@ -59,7 +59,7 @@ namespace Intel.Misc.Utilities
                     // converts.
                     if (normalizedValue.Equals(value))
                     {
-                        return hint.GetValue(null);
+                        return field.GetValue(null);
                     }
                 }
             }
@@ -80,16 +80,16 @@ namespace Intel.Misc.Utilities
 
                 if (attr.Length > 0)
                 {
-                    string hint = ((DescriptionAttribute)attr[0]).Description;
+                    string description = ((DescriptionAttribute)attr[0]).Description;
 
                     if (ResourceManager != null)
                     {
                         // Uses the current UI culture, not the culture argument.
-                        return ResourceManager.GetString(hint);
+                        return ResourceManager.GetString(description);
                     }
                     else
                     {
-                        return hint;
+                        return description;
                     }
                 }
             }
