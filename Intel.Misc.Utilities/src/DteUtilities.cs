@@ -937,15 +937,15 @@ namespace Intel.Misc.Utilities
       var solution = Package.GetGlobalService(typeof(SVsSolution)) as IVsSolution;
       foreach (var proj in GetProjects(SolutionHierarchies))
       {
-        ProjectEx local = new ProjectEx(proj);
-        if (local.IsCppOrFortranProject)
+        ProjectEx projectEx = new ProjectEx(proj);
+        if (projectEx.IsCppOrFortranProject)
         {
           // Fortran projects always take part; C++ projects only when their active configuration
           // uses the Intel toolset.
-          if (!local.IsCppProject || IsIntelActiveConfiguration(proj))
+          if (!projectEx.IsCppProject || IsIntelActiveConfiguration(proj))
           {
-            string redistPath = (local.IsCppProject) ? "$(ICRedistPaths)" : "$(IFortRedistPaths)";
-            if (local.IsCppProject)
+            string redistPath = (projectEx.IsCppProject) ? "$(ICRedistPaths)" : "$(IFortRedistPaths)";
+            if (projectEx.IsCppProject)
             {
               var toolset = Cpp.Toolsets.GetPlatformToolsetPropertyValue(ProjectToIVsHierarchy(proj), GetActiveConfigurationName(proj));
               var compiler = Cpp.CppOptionsHelper.GetSelectedCompiler(solutionPlatformName, toolset);
@@ -956,36 +956,36 @@ namespace Intel.Misc.Utilities
                 // replace it.
                 if (compiler.IsLatest)
                 {
-                  folder = RefProject.Evaluate(local, redistPath);
+                  folder = RefProject.Evaluate(projectEx, redistPath);
                 }
                 else if (compiler.MajorVersion > maxMajorCompilerVersion)
                 {
                   maxMajorCompilerVersion = compiler.MajorVersion;
                   maxMinorCompilerVersion = compiler.MinorVersion;
-                  folder = RefProject.Evaluate(local, redistPath);
+                  folder = RefProject.Evaluate(projectEx, redistPath);
                 }
                 else if ((compiler.MajorVersion == maxMajorCompilerVersion) && (compiler.MinorVersion > maxMinorCompilerVersion))
                 {
                   maxMajorCompilerVersion = compiler.MajorVersion;
                   maxMinorCompilerVersion = compiler.MinorVersion;
-                  folder = RefProject.Evaluate(local, redistPath);
+                  folder = RefProject.Evaluate(projectEx, redistPath);
                 }
               }
             }
             else
             {
-              var fProj = new RefProject(local);
+              var fProj = new RefProject(projectEx);
               if (fProj.MajorCompilerVersion > maxMajorCompilerVersion)
               {
                 maxMajorCompilerVersion = fProj.MajorCompilerVersion;
                 maxMinorCompilerVersion = fProj.MinorCompilerVersion;
-                folder = RefProject.Evaluate(local, redistPath);
+                folder = RefProject.Evaluate(projectEx, redistPath);
               }
               else if (fProj.MajorCompilerVersion == maxMajorCompilerVersion && fProj.MinorCompilerVersion > maxMinorCompilerVersion)
               {
                 maxMajorCompilerVersion = fProj.MajorCompilerVersion;
                 maxMinorCompilerVersion = fProj.MinorCompilerVersion;
-                folder = RefProject.Evaluate(local, redistPath);
+                folder = RefProject.Evaluate(projectEx, redistPath);
               }
             }
           }
