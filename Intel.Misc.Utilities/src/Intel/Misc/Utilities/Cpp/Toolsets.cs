@@ -319,7 +319,7 @@ namespace Intel.Misc.Utilities.Cpp
 
             try
             {
-                PlatformToolsetName = (string)globalRule.GetEvaluatedPropertyValue("PlatformToolset");
+                PlatformToolsetName = globalRule.GetEvaluatedPropertyValue("PlatformToolset");
             }
             catch (ProjectException ex)
             {
@@ -493,7 +493,7 @@ namespace Intel.Misc.Utilities.Cpp
 
                 try
                 {
-                    PlatformToolsetName = (string)globalRule.GetEvaluatedPropertyValue("PlatformToolset");
+                    PlatformToolsetName = globalRule.GetEvaluatedPropertyValue("PlatformToolset");
                 }
                 catch (ProjectException ex)
                 {
