@@ -120,7 +120,7 @@ namespace Intel.Cpp.Settings
                 // work under any UI language.
                 if (name == "<Latest>" || name == IntelCppOptPkg.GetResourceString("Latest"))
                 {
-                    suite.SelectedRevision = int.MaxValue;
+                    suite.SelectedRevision = CICCompiler.Latest;
                 }
                 else
                 {
@@ -154,7 +154,7 @@ namespace Intel.Cpp.Settings
                 // used for the latest entry.
                 if (revision == 0)
                 {
-                    suite.SelectedRevision = int.MaxValue;
+                    suite.SelectedRevision = CICCompiler.Latest;
                 }
                 else
                 {

@@ -115,11 +115,11 @@ namespace Intel.Cpp.Settings
                     {
                         foreach (KeyValuePair<int, CICCompiler> compiler in suite.Value.MapCompilers)
                         {
-                            if (suiteObj.SelectedRevision != int.MaxValue)
+                            if (suiteObj.SelectedRevision != CICCompiler.Latest)
                             {
                                 if (suiteObj.GetCompiler(suiteObj.SelectedRevision) == null)
                                 {
-                                    suiteObj.SelectedRevision = int.MaxValue;
+                                    suiteObj.SelectedRevision = CICCompiler.Latest;
                                 }
                             }
                         }

@@ -106,7 +106,7 @@ namespace Intel.Cpp.Settings
             // would then throw on access. Calling this twice throws because int.MaxValue is
             // already a key.
             CICCompiler latestCompiler = new CICLatestCompiler(GetCompiler(Version.Revision));
-            MapCompilers.Add(int.MaxValue, latestCompiler);
+            MapCompilers.Add(CICCompiler.Latest, latestCompiler);
         }
 
         public CICCompiler GetCompilerByDisplayName(string displayName)
@@ -118,7 +118,7 @@ namespace Intel.Cpp.Settings
             {
                 // Throws KeyNotFoundException if AddLatestCompiler was never called for this
                 // suite.
-                compiler = MapCompilers[int.MaxValue];
+                compiler = MapCompilers[CICCompiler.Latest];
             }
             else
             {
@@ -149,7 +149,7 @@ namespace Intel.Cpp.Settings
             // stay non-negative.
             if (x > 0 && x == y)
                 return 0;
-            if (x == int.MaxValue)
+            if (x == CICCompiler.Latest)
                 return int.MaxValue;
             return x - y;
         }

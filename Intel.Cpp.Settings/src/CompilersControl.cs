@@ -167,7 +167,7 @@ namespace Intel.Cpp.Settings
                 } );
 
                 // Set selected compiler
-                if ( suitPair.Value.SelectedRevision != int.MaxValue )
+                if ( suitPair.Value.SelectedRevision != CICCompiler.Latest )
                 {
                    cboCompiler.Value = suitPair.Value.GetCompiler( suitPair.Value.SelectedRevision );
                 }
@@ -243,7 +243,7 @@ namespace Intel.Cpp.Settings
              {
                 // Reset marks every suite as following the latest compiler, for all platforms and
                 // not just the one shown.
-                suitePair.Value.SelectedRevision = int.MaxValue;
+                suitePair.Value.SelectedRevision = CICCompiler.Latest;
                 suites[suitePair.Value.Name].MapCompilers.ForEach( delegate( KeyValuePair<int, CICCompiler> compPair )
                 {
                    compPair.Value.DefaultOptions = compPair.Value.HKLMDefaultOptions;
@@ -329,7 +329,7 @@ namespace Intel.Cpp.Settings
                    dataGridView.CellValueChanged += new DataGridViewCellEventHandler( dataGridView_CellValueChanged );
                    // int.MaxValue records "use the latest compiler" rather than a concrete
                    // revision, which matches the check in FillControls and the value set on reset.
-                   suite.SelectedRevision = (compiler as CICLatestCompiler) != null ? int.MaxValue : compiler.Revision;
+                   suite.SelectedRevision = (compiler as CICLatestCompiler) != null ? CICCompiler.Latest : compiler.Revision;
                 }
              }
           }

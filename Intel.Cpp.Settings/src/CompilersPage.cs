@@ -112,7 +112,7 @@ namespace Intel.Cpp.Settings
                     {
                         using (RegistryKey key = Registry.CurrentUser.CreateSubKey(suiteKey + @"\SelectedTools\VS17\" + suiteName + @"\C++\" + platform.PlatformName))
                         {
-                            if (suite.SelectedRevision == int.MaxValue)
+                            if (suite.SelectedRevision == CICCompiler.Latest)
                                 key.DeleteValue("Revision", false);
                             else
                                 key.SetValue("Revision", suite.SelectedRevision, RegistryValueKind.DWord);

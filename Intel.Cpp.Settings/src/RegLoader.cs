@@ -176,7 +176,7 @@ namespace Intel.Cpp.Settings
 
 				// Stays int.MaxValue when the user has no selected-tools revision for this suite
 				// and platform.
-				int activeUpdateVersion = int.MaxValue;
+				int activeUpdateVersion = CICCompiler.Latest;
 				RegistryKey regKeySuitePref = Registry.CurrentUser.OpenSubKey(suiteKey + "\\SelectedTools\\VS17\\" + suiteName + "\\C++\\" + validPlatform);
 				if (regKeySuitePref != null)
 				{
