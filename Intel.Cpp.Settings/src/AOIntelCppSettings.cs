@@ -169,8 +169,8 @@ namespace Intel.Cpp.Settings
         public string GetConverterDefaultPlatformToolset(string platform)
         {
             string icPlatformName = Utilities.GetICPlatformName(platform);
-            ToolsetDescription oooTs = new ToolsetDescription();
-            String intelVersion = oooTs.GetDefaultPlatformToolset(icPlatformName);
+            ToolsetDescription toolsets = new ToolsetDescription();
+            String intelVersion = toolsets.GetDefaultPlatformToolset(icPlatformName);
             return intelVersion;
         }
 
