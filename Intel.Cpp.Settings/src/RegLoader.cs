@@ -35,35 +35,35 @@ namespace Intel.Cpp.Settings
 			};
 			foreach (var key in suitesRegKeys)
 			{
-				RegistryKey sw = CIDRegistry.LocalMachine.OpenSubKey(key);
-				if (sw != null)
+				RegistryKey suitesKey = CIDRegistry.LocalMachine.OpenSubKey(key);
+				if (suitesKey != null)
 				{
-					string[] subKeysNames = sw.GetSubKeyNames();
+					string[] subKeysNames = suitesKey.GetSubKeyNames();
 					// An empty suites root is closed and skipped; the next root key is still read.
 					if (subKeysNames.GetLength(0) == 0)
 					{
-						sw.Close();
+						suitesKey.Close();
 					}
 					else
 					{
-						foreach (string subKey in subKeysNames)
+						foreach (string suiteName in subKeysNames)
 						{
-							RegistryKey regKeySuite = sw.OpenSubKey(subKey);
-							string[] subKeysNames1 = regKeySuite.GetSubKeyNames();
-							if (subKeysNames1.GetLength(0) != 0)
+							RegistryKey regKeySuite = suitesKey.OpenSubKey(suiteName);
+							string[] buildGuids = regKeySuite.GetSubKeyNames();
+							if (buildGuids.GetLength(0) != 0)
 							{
-								foreach (string subKey1 in subKeysNames1)
+								foreach (string buildGuid in buildGuids)
 								{
-									RegistryKey regKeyBuild = regKeySuite.OpenSubKey(subKey1);
+									RegistryKey regKeyBuild = regKeySuite.OpenSubKey(buildGuid);
 									RegistryKey regKeyCpp = regKeyBuild.OpenSubKey("C++");
 									if (regKeyCpp != null)
 									{
-										LoadPlatformsFromRegistry(regKeyCpp, subKey, subKey1, key);
+										LoadPlatformsFromRegistry(regKeyCpp, suiteName, buildGuid, key);
 									}
 								}
 							}
 						}
-						sw.Close(); 
+						suitesKey.Close(); 
 					}
 				}
 			}
@@ -448,8 +448,8 @@ namespace Intel.Cpp.Settings
 				}
 				foreach (string subKeyBuild in compilerKeyNames)
 				{
-					RegistryKey regKeySuiteC = regKeySuite.OpenSubKey(subKeyBuild);
-					RegistryKey regKeyCpp = regKeySuiteC.OpenSubKey("C++");
+					RegistryKey regKeyBuild = regKeySuite.OpenSubKey(subKeyBuild);
+					RegistryKey regKeyCpp = regKeyBuild.OpenSubKey("C++");
 					if (regKeyCpp != null)
 					{
 						var oMajor = regKeyCpp.GetValue("Major Version");
