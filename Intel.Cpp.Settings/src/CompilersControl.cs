@@ -59,10 +59,10 @@ namespace Intel.Cpp.Settings
        if ( !isInitialized )
        {
           isInitialized = true;
-          string[] pats = RegLoader.GetPlatforms();
+          string[] platforms = RegLoader.GetPlatforms();
           // With no platforms registered, every editing control is hidden and only the "no
           // compilers" label is shown.
-          if ( pats == null || pats.Length == 0 )
+          if ( platforms == null || platforms.Length == 0 )
           {
               dataGridView.Enabled = false; dataGridView.Visible = false;
               comboPlatform.Enabled = false; comboPlatform.Visible = false;
@@ -234,7 +234,7 @@ namespace Intel.Cpp.Settings
 
        foreach ( KeyValuePair<string, PlatformInfo> pair in comboPlatform.Items )
        {
-          string icPlatform = ((string)pair.Value.Platform).GetICPlatformName();
+          string icPlatform = pair.Value.Platform.GetICPlatformName();
           SortedDictionary<string /* toolset, keys */, CICSuite> suites =
              Page.MapPlatforms[icPlatform].MapSuites;
           if ( suites.Count > 0 )
@@ -318,7 +318,7 @@ namespace Intel.Cpp.Settings
              CICSuite suite = dataGridView.Rows[e.RowIndex].Cells[0].Value as CICSuite;
              if ( suite != null )
              {
-                CICCompiler compiler = suite.GetCompilerByDisplayName( (val as string).ToString() );
+                CICCompiler compiler = suite.GetCompilerByDisplayName( (string)val );
                 if ( compiler != null )
                 {
                    // Unsubscribe while swapping the display string for the compiler object;
