@@ -76,14 +76,14 @@ namespace SYCLToolsets.ToolOptions
                 // latest compiler.
                 if (compilerKey != compilerKeyHKCU)
                 {
-                    RegistryKey writepointer = dpcppSuiteKey.CreateSubKey(@"SelectedTools\VS18\" + toolsetKeyName + @"\DPC++");
+                    RegistryKey selectedToolsKey = dpcppSuiteKey.CreateSubKey(@"SelectedTools\VS18\" + toolsetKeyName + @"\DPC++");
                     if (compilerKey == DPCPPSuite.LatestCompilerKey)
                     {
-                        writepointer.SetValue("SubKey", "");
+                        selectedToolsKey.SetValue("SubKey", "");
                     }
                     else
                     {
-                        writepointer.SetValue("SubKey", compilerKey.Guid);
+                        selectedToolsKey.SetValue("SubKey", compilerKey.Guid);
                     }
                 }
                 
@@ -93,12 +93,12 @@ namespace SYCLToolsets.ToolOptions
                     // under that compiler's own key.
                     if (binding.Value is LatestCompiler)
                         continue;
-                    Compiler selectedCompiler = binding.Value;
+                    Compiler compiler = binding.Value;
                     Compiler HKCUCompiler = suiteHKCU.MapGuids[binding.Key];
 
                     string subkey = toolsetKeyName + @"\" + binding.Key.Guid + @"\DPC++\VS18";
 
-                    string defaultOption = selectedCompiler.DefaultOptions;
+                    string defaultOption = compiler.DefaultOptions;
                     string HKCUdefaultOption = HKCUCompiler.DefaultOptions;
                     // Null and empty count as equal, so a compiler with no options is never
                     // written just to store an empty string.
@@ -109,7 +109,7 @@ namespace SYCLToolsets.ToolOptions
                         dpcppSuiteKey.CreateSubKey(subkey).SetValue("DefaultOptions", defaultOption);
                     }
 
-                    string env = selectedCompiler.EnvVariables;
+                    string env = compiler.EnvVariables;
                     string HKCUenv = HKCUCompiler.EnvVariables;
                     if (env == null) env = "";
                     if (HKCUenv == null) HKCUenv = "";
