@@ -190,13 +190,13 @@ namespace SYCLToolsets.ToolOptions
             // swaps it back so column 1 always holds a Compiler.
             if (e.ColumnIndex == 1 && dataGridView.CurrentCell?.Value != null)
             {
-                object envValue = dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
-                if (envValue is String)
+                object cellValue = dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
+                if (cellValue is String)
                 {
                     String toolsetName = dataGridView.Rows[e.RowIndex].Cells[0].Value as string;
                     if (toolsetName != null)
                     {
-                        Compiler compiler = Page.DPCPPSuites[toolsetName].GetCompilerByDisplayName(envValue.ToString());
+                        Compiler compiler = Page.DPCPPSuites[toolsetName].GetCompilerByDisplayName(cellValue.ToString());
                         if (compiler != null)
                         {
                             // Unhooked while the value is replaced so that setting the cell does
@@ -264,19 +264,19 @@ namespace SYCLToolsets.ToolOptions
                 // choice is read from its edited text instead.
                 if (dataGridView.CurrentCell.IsInEditMode)
                 {
-                    String envValue = dataGridView.CurrentCell.EditedFormattedValue as string;
+                    String compilerName = dataGridView.CurrentCell.EditedFormattedValue as string;
                     DPCPPSuite suite = Page.DPCPPSuites[dataGridView.Rows[dataGridView.CurrentRow.Index].Cells[0].Value as string];
                     if (suite != null)
                     {
-                        currentCompiler = suite.GetCompilerByDisplayName(envValue);
+                        currentCompiler = suite.GetCompilerByDisplayName(compilerName);
                         currentLatestCompiler = currentCompiler as LatestCompiler;
                     }
                 }
                 else
                 {
-                    var envValue = dataGridView.CurrentRow.Cells[1].Value;
-                    currentCompiler = envValue as Compiler;
-                    currentLatestCompiler = envValue as LatestCompiler;
+                    var cellValue = dataGridView.CurrentRow.Cells[1].Value;
+                    currentCompiler = cellValue as Compiler;
+                    currentLatestCompiler = cellValue as LatestCompiler;
                 }
 
                 if (currentCompiler != null)
@@ -308,10 +308,10 @@ namespace SYCLToolsets.ToolOptions
             {
                 if (dataGridView.CurrentCell.IsInEditMode)
                 {
-                    var envValue = dataGridView.CurrentCell.EditedFormattedValue as string;
+                    var compilerName = dataGridView.CurrentCell.EditedFormattedValue as string;
                     DPCPPSuite suite = Page.DPCPPSuites[dataGridView.Rows[dataGridView.CurrentRow.Index].Cells[0].Value as string];
                     if (suite != null)
-                        selectedCompiler = suite.GetCompilerByDisplayName(envValue);
+                        selectedCompiler = suite.GetCompilerByDisplayName(compilerName);
                 }
                 else
                     selectedCompiler = dataGridView.CurrentRow.Cells[1].Value as Compiler;
