@@ -61,78 +61,78 @@ namespace SYCLToolsets.ToolOptions
                 return true;
             suitesLoaded = true;
 
-            RegistryKey regKeyIDE = CIDRegistry.LocalMachine.OpenSubKey(RegEntries.KEY_SUITES);
-            if (regKeyIDE == null)
+            RegistryKey regKeySuites = CIDRegistry.LocalMachine.OpenSubKey(RegEntries.KEY_SUITES);
+            if (regKeySuites == null)
                 return true;
 
-            string[] suiteNames = regKeyIDE.GetSubKeyNames();
+            string[] suiteNames = regKeySuites.GetSubKeyNames();
             if (suiteNames.GetLength(0) == 0)
             {
-                regKeyIDE.Close();
+                regKeySuites.Close();
                 return true;
             }
 
             foreach (string suiteName in suiteNames)
             {
-                RegistryKey regKeyBuild = regKeyIDE.OpenSubKey(suiteName);
-                if (regKeyBuild == null)
+                RegistryKey regKeySuite = regKeySuites.OpenSubKey(suiteName);
+                if (regKeySuite == null)
                     continue;
 
-                string[] buildGuids = regKeyBuild.GetSubKeyNames();
+                string[] buildGuids = regKeySuite.GetSubKeyNames();
                 if (buildGuids.GetLength(0) == 0)
                     continue;
 
                 // The toolset of the builds that were loaded; a skipped build (such as the
                 // Defaults key, which has no toolset) leaves it as it was.
-                string platformSuite = "";
+                string suiteToolset = "";
                 foreach (string buildGuid in buildGuids)
                 {
-                    RegistryKey regKey = regKeyBuild.OpenSubKey(buildGuid);
-                    if (regKey == null)
+                    RegistryKey regKeyBuild = regKeySuite.OpenSubKey(buildGuid);
+                    if (regKeyBuild == null)
                         continue;
 
-                    RegistryKey regKeyDPCPP = regKey.OpenSubKey(RegEntries.SUBKEY_DPCPP);
+                    RegistryKey regKeyDPCPP = regKeyBuild.OpenSubKey(RegEntries.SUBKEY_DPCPP);
                     if (regKeyDPCPP != null)
                     {
                         string buildToolset = null;
                         LoadCompilerFromRegistry(regKeyDPCPP, suiteName, buildGuid, ref buildToolset);
                         if (DPCPPSuites != null && buildToolset != null && DPCPPSuites.Contains(buildToolset))
-                            platformSuite = buildToolset;
+                            suiteToolset = buildToolset;
                     }
                 }
 
-                if (DPCPPSuites != null && !string.IsNullOrEmpty(platformSuite)
-                    && DPCPPSuites.Contains(platformSuite))
+                if (DPCPPSuites != null && !string.IsNullOrEmpty(suiteToolset)
+                    && DPCPPSuites.Contains(suiteToolset))
                 {
                     // The latest compiler becomes the default selection. A per-user choice from
                     // HKCU then overrides it when its GUID is known. A suite sharing its toolset
                     // with one loaded before renews that toolset's Latest entry.
-                    DPCPPSuites[platformSuite].MapGuids.Remove(DPCPPSuite.LatestCompilerKey);
-                    DPCPPSuites[platformSuite].AddLatestCompiler();
-                    DPCPPSuites[platformSuite].SelectedCompiler = DPCPPSuites[platformSuite].GetLatestCompilerKey();
+                    DPCPPSuites[suiteToolset].MapGuids.Remove(DPCPPSuite.LatestCompilerKey);
+                    DPCPPSuites[suiteToolset].AddLatestCompiler();
+                    DPCPPSuites[suiteToolset].SelectedCompiler = DPCPPSuites[suiteToolset].GetLatestCompilerKey();
 
                     // Override with the selection of the latest suite choice, saved under the
                     // name of the toolset's first suite.
-                    string selectedSuite = null;
-                    RegistryKey regKeySuite =
-                        Registry.CurrentUser.OpenSubKey(RegEntries.HKCU_KEY_SELECTED_TOOLS + @"\" + DPCPPSuites[platformSuite].SuiteName + @"\" + RegEntries.SUBKEY_DPCPP);
-                    if (regKeySuite != null)
+                    string selectedBuildGuid = null;
+                    RegistryKey selectedToolsKey =
+                        Registry.CurrentUser.OpenSubKey(RegEntries.HKCU_KEY_SELECTED_TOOLS + @"\" + DPCPPSuites[suiteToolset].SuiteName + @"\" + RegEntries.SUBKEY_DPCPP);
+                    if (selectedToolsKey != null)
                     {
-                        selectedSuite = regKeySuite.GetValue(RegEntries.VALUE_SUBKEY) as string;
-                        regKeySuite.Close();
+                        selectedBuildGuid = selectedToolsKey.GetValue(RegEntries.VALUE_SUBKEY) as string;
+                        selectedToolsKey.Close();
                     }
 
-                    if (!string.IsNullOrWhiteSpace(selectedSuite))
+                    if (!string.IsNullOrWhiteSpace(selectedBuildGuid))
                     {
-                        CompilerKey selectedKey = DPCPPSuites[platformSuite].GetKeyByGuid(selectedSuite);
+                        CompilerKey selectedKey = DPCPPSuites[suiteToolset].GetKeyByGuid(selectedBuildGuid);
                         // A GUID that matches no loaded build leaves the latest compiler selected.
                         if (selectedKey != null)
-                            DPCPPSuites[platformSuite].SelectedCompiler = selectedKey;
+                            DPCPPSuites[suiteToolset].SelectedCompiler = selectedKey;
                     }
                 }
             }
 
-            regKeyIDE.Close();
+            regKeySuites.Close();
             return true;
         }
 
