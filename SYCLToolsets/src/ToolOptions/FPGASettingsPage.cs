@@ -109,20 +109,20 @@ namespace SYCLToolsets.ToolOptions
         {
             latestCompilerMajorVersion = 0;
             latestCompilerMinorVersion = 0;
-            RegistryKey regKeyIDE = CIDRegistry.LocalMachine.OpenSubKey(RegEntries.KEY_SUITES);
-            if (regKeyIDE == null)
+            RegistryKey regKeySuites = CIDRegistry.LocalMachine.OpenSubKey(RegEntries.KEY_SUITES);
+            if (regKeySuites == null)
                 return "";
 
-            var subKeyNames = regKeyIDE.GetSubKeyNames();
+            var subKeyNames = regKeySuites.GetSubKeyNames();
             if (subKeyNames.Count() == 0)
                 return "";
 
-            string latestDir = subKeyNames.OrderBy(name => name, StringComparer.OrdinalIgnoreCase).Last();
-            RegistryKey regKeyDir = regKeyIDE.OpenSubKey(latestDir);
-            if (regKeyDir == null)
+            string latestSuiteName = subKeyNames.OrderBy(name => name, StringComparer.OrdinalIgnoreCase).Last();
+            RegistryKey regKeySuite = regKeySuites.OpenSubKey(latestSuiteName);
+            if (regKeySuite == null)
                 return "";
 
-            RegistryKey regKey = regKeyDir.OpenSubKey("Defaults\\DPC++");
+            RegistryKey regKey = regKeySuite.OpenSubKey("Defaults\\DPC++");
             if (regKey == null)
                 return "";
 
@@ -130,7 +130,7 @@ namespace SYCLToolsets.ToolOptions
             if (string.IsNullOrEmpty(buildGuid))
                 return "";
 
-            regKey = regKeyDir.OpenSubKey(buildGuid + @"\DPC++");
+            regKey = regKeySuite.OpenSubKey(buildGuid + @"\DPC++");
             if (regKey == null)
                 return "";
 
