@@ -104,8 +104,7 @@ namespace SYCLToolsets
 
         public static bool ExistsFolderInVCTargetsVisualStudio(string toolsetPath)
         {
-            var vsInstancesInfo = Utilities.GetVSInstances();
-            return vsInstancesInfo.Any(vsInfo => {
+            return Utilities.GetVSInstances().Any(vsInfo => {
                     var diPlatformDir = new System.IO.DirectoryInfo(System.IO.Path.Combine(vsInfo.VCTargetsPath, toolsetPath));
                     return diPlatformDir.Exists;
             });
