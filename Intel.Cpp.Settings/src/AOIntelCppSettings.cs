@@ -120,7 +120,7 @@ namespace Intel.Cpp.Settings
                 // work under any UI language.
                 if (name == "<Latest>" || name == IntelCppOptPkg.GetResourceString("Latest"))
                 {
-                    suite.SelectedRevision = int.MaxValue;
+                    suite.SelectedRevision = CICCompiler.Latest;
                 }
                 else
                 {
@@ -154,7 +154,7 @@ namespace Intel.Cpp.Settings
                 // used for the latest entry.
                 if (revision == 0)
                 {
-                    suite.SelectedRevision = int.MaxValue;
+                    suite.SelectedRevision = CICCompiler.Latest;
                 }
                 else
                 {
@@ -169,8 +169,8 @@ namespace Intel.Cpp.Settings
         public string GetConverterDefaultPlatformToolset(string platform)
         {
             string icPlatformName = Utilities.GetICPlatformName(platform);
-            ToolsetDescription oooTs = new ToolsetDescription();
-            String intelVersion = oooTs.GetDefaultPlatformToolset(icPlatformName);
+            ToolsetDescription toolsets = new ToolsetDescription();
+            String intelVersion = toolsets.GetDefaultPlatformToolset(icPlatformName);
             return intelVersion;
         }
 

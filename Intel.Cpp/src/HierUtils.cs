@@ -71,7 +71,7 @@ namespace Intel.Cpp
             // The node counts as the project when file nodes are not requested, or when the root
             // is selected and no document window is active. In that case only project-level data
             // is collected.
-            if(!checkFileNode || (((UInt32) VSConstants.VSITEMID_ROOT == currSelectionItemid) && (null == doc || dte.ActiveWindow != doc.ActiveWindow)))
+            if(!checkFileNode || ((VSConstants.VSITEMID_ROOT == currSelectionItemid) && (null == doc || dte.ActiveWindow != doc.ActiveWindow)))
             {
                 theItemInfo.NodeType = ENodeType.Project;
 
@@ -90,7 +90,7 @@ namespace Intel.Cpp
 
             // The root is selected but a document window is active. That is a document view with
             // no file node, so only the common data is returned.
-            if(((UInt32) VSConstants.VSITEMID_ROOT == currSelectionItemid) && null != doc && dte.ActiveWindow == doc.ActiveWindow)
+            if((VSConstants.VSITEMID_ROOT == currSelectionItemid) && null != doc && dte.ActiveWindow == doc.ActiveWindow)
                 return theItemInfo;     // docview
 
             VCFile vcfile = GetVCFile(currHier, currSelectionItemid);
@@ -152,8 +152,7 @@ namespace Intel.Cpp
                      IVCRulePropertyStorage storage = vcCLtool as IVCRulePropertyStorage;
                      if(null != storage)
                      {
-                         string realValue = storage.GetUnevaluatedPropertyValue(propertyName);
-                         return realValue;
+                         return storage.GetUnevaluatedPropertyValue(propertyName);
                      }
                 }
             }
@@ -186,8 +185,7 @@ namespace Intel.Cpp
                         {
                             try
                             {
-                                string realValue = storage.GetUnevaluatedPropertyValue(propertyName);
-                                return realValue;
+                                return storage.GetUnevaluatedPropertyValue(propertyName);
                             }
                             catch (ProjectException)
                             {
@@ -195,7 +193,7 @@ namespace Intel.Cpp
                                 // item type is switched away and back to reset its rule storage.
                                 // This method then returns null, so callers see the same result as
                                 // a missing property.
-                                WorkaroundForConnect541108OnFile(vcFile, fullCfgName);
+                                ReloadFileRules(vcFile, fullCfgName);
                                 storage = vcfileconfig.Tool as IVCRulePropertyStorage;
                             }
                         }
@@ -461,7 +459,7 @@ namespace Intel.Cpp
                                 // Same recovery as for the file-property read: reset the item
                                 // type, fetch the storage again and retry once. A second
                                 // ProjectException propagates to the caller.
-                                WorkaroundForConnect541108OnFile(vcFile, fullConfigurationName);
+                                ReloadFileRules(vcFile, fullConfigurationName);
                                 storage = fileConfig.Tool as IVCRulePropertyStorage;
                                 useMsvcStr = storage.GetUnevaluatedPropertyValue("UseMSVC");
                             }
@@ -720,7 +718,7 @@ namespace Intel.Cpp
             return toolsetChanged;
         }
 
-        internal static void WorkaroundForConnect541108(VCConfiguration vcConfig)
+        internal static void ReloadConfigurationRules(VCConfiguration vcConfig)
         {
             if(null == vcConfig)
                 throw new ArgumentNullException("vcConfig");
@@ -745,7 +743,7 @@ namespace Intel.Cpp
         /// that type is read. The read value is not used; only the access matters. The original
         /// ItemType is always written back.
         /// </summary>
-        internal static void WorkaroundForConnect541108OnFile(VCFile vcFile, string configuration)
+        internal static void ReloadFileRules(VCFile vcFile, string configuration)
         {
             string originalItemType = vcFile.ItemType;
             if(originalItemType == "ClCompile")
@@ -781,13 +779,13 @@ namespace Intel.Cpp
             if(null == vcPrj)
                 return VSConstants.E_FAIL;
 
-            IVCCollection vccollection2 = (IVCCollection) vcPrj.Configurations;
+            IVCCollection configurations = (IVCCollection) vcPrj.Configurations;
 
             foreach(KeyValuePair<string, bool> item in changedCfgs)
             {
                 if(item.Value)
                 {
-                    VCConfiguration config = (VCConfiguration)vccollection2.Item(item.Key);
+                    VCConfiguration config = (VCConfiguration)configurations.Item(item.Key);
                     hr = SetProperty(config, "UseMSVC", "true");
                     if(VSConstants.S_OK != hr)
                         return hr;
@@ -823,11 +821,11 @@ namespace Intel.Cpp
             if(null == hierarchy)
                 return VSConstants.E_FAIL;
 
-            foreach(VCFile inx in itemsToConvert)
+            foreach(VCFile vcFile in itemsToConvert)
             {
                 foreach(KeyValuePair<string, bool> item in changedCfgs)
                 {
-                    IVCCollection vccollection    = (IVCCollection)inx.FileConfigurations;
+                    IVCCollection vccollection    = (IVCCollection)vcFile.FileConfigurations;
                     VCFileConfiguration fconfig     = (VCFileConfiguration)vccollection.Item(item.Key);
 
                     if(null == fconfig)
@@ -841,7 +839,7 @@ namespace Intel.Cpp
                     }
                     catch (ProjectException)
                     {
-                        WorkaroundForConnect541108OnFile(inx, item.Key);
+                        ReloadFileRules(vcFile, item.Key);
                         storage = fconfig.Tool as IVCRulePropertyStorage;
                         msvc = storage.GetUnevaluatedPropertyValue("UseMSVC");
                     }
@@ -879,9 +877,9 @@ namespace Intel.Cpp
 
             foreach (KeyValuePair<string, bool> item in changedCfgs)
             {
-                foreach (VCFile inx in allFiles)
+                foreach (VCFile vcFile in allFiles)
                 {
-                    IVCCollection vccollection = (IVCCollection) inx.FileConfigurations;
+                    IVCCollection vccollection = (IVCCollection) vcFile.FileConfigurations;
                     VCFileConfiguration fconfig = (VCFileConfiguration)vccollection.Item(item.Key);
                     if (null == fconfig)
                         return VSConstants.E_FAIL;
@@ -900,7 +898,7 @@ namespace Intel.Cpp
                             }
                             catch (ProjectException)
                             {
-                                WorkaroundForConnect541108OnFile(inx, item.Key);
+                                ReloadFileRules(vcFile, item.Key);
                                 storage = fconfig.Tool as IVCRulePropertyStorage;
                                 useMsvcOption = storage.GetUnevaluatedPropertyValue("UseMSVC");
                             }
@@ -943,9 +941,9 @@ namespace Intel.Cpp
             if(null == hierarchy)
                 return VSConstants.E_FAIL;
 
-            foreach(VCFile inx in itemsToConvert)
+            foreach(VCFile vcFile in itemsToConvert)
             {
-                IVCCollection vccollection  = (IVCCollection) inx.FileConfigurations;
+                IVCCollection vccollection  = (IVCCollection) vcFile.FileConfigurations;
                 VCFileConfiguration fconfig = (VCFileConfiguration) vccollection.Item(cfg);
 
                 if(null == fconfig)
@@ -993,9 +991,9 @@ namespace Intel.Cpp
             {
                 bool usesIntelCompiler = false;
 
-                foreach (VCFile inx in allFiles)
+                foreach (VCFile vcFile in allFiles)
                 {
-                    IVCCollection vccollection = (IVCCollection)inx.FileConfigurations;
+                    IVCCollection vccollection = (IVCCollection)vcFile.FileConfigurations;
                     VCFileConfiguration fconfig = (VCFileConfiguration)vccollection.Item(item.Key);
                     if (null == fconfig)
                         return VSConstants.E_FAIL;
@@ -1011,7 +1009,7 @@ namespace Intel.Cpp
                         }
                         catch (ProjectException)
                         {
-                            WorkaroundForConnect541108OnFile(inx, item.Key);
+                            ReloadFileRules(vcFile, item.Key);
                             storage = fconfig.Tool as IVCRulePropertyStorage;
                             msvc = storage.GetUnevaluatedPropertyValue("UseMSVC");
                         }
@@ -1081,18 +1079,18 @@ namespace Intel.Cpp
             ThreadHelper.ThrowIfNotOnUIThread("AddHierNodeVCFiles");
             int hr = VSConstants.S_OK;
 
-            object objHierItemName;
-            hr = hierarchy.GetProperty(nRootItemId, (int)vsHPropId, out objHierItemName);
-            if (VSConstants.S_OK == hr && null != objHierItemName)
+            object objItemId;
+            hr = hierarchy.GetProperty(nRootItemId, (int)vsHPropId, out objItemId);
+            if (VSConstants.S_OK == hr && null != objItemId)
             {
                 // VSHPROPID item ids come back boxed as int and have to be reinterpreted as uint.
                 // For example, -1 becomes VSITEMID_NIL (0xFFFFFFFF).
-                uint hierItemName = (uint) (int) objHierItemName;
-                if (hierItemName != VSConstants.VSITEMID_NIL)
+                uint itemId = (uint) (int) objItemId;
+                if (itemId != VSConstants.VSITEMID_NIL)
                 {
                     // check common (for project and item) name
                     object selectedObject;
-                    hr = hierarchy.GetProperty(hierItemName, (int)__VSHPROPID.VSHPROPID_ExtObject, out selectedObject);
+                    hr = hierarchy.GetProperty(itemId, (int)__VSHPROPID.VSHPROPID_ExtObject, out selectedObject);
                     if (VSConstants.S_OK == hr && null != selectedObject)
                     {
                         VCFile vcFile = ((ProjectItem)selectedObject).Object as VCFile;
@@ -1101,7 +1099,7 @@ namespace Intel.Cpp
                     }
 
                     // Recurse into the found node, both to its children and to its next sibling.
-                    hr = CollectHierNodeVCFiles(hierarchy, ref vcFiles, hierItemName);
+                    hr = CollectHierNodeVCFiles(hierarchy, ref vcFiles, itemId);
                     return hr;
                 }
             }
@@ -1119,7 +1117,7 @@ namespace Intel.Cpp
             {
                 ThreadHelper.ThrowIfNotOnUIThread("ItemIdsToVCFiles");
                 object selectedObject;
-                if(0 != hierarchy.GetProperty(itemid, (int) __VSHPROPID.VSHPROPID_ExtObject, out selectedObject) || null == selectedObject)
+                if(VSConstants.S_OK != hierarchy.GetProperty(itemid, (int) __VSHPROPID.VSHPROPID_ExtObject, out selectedObject) || null == selectedObject)
                     return VSConstants.E_FAIL;
 
                 VCFile vcFile = ((ProjectItem) selectedObject).Object as VCFile;
