@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
@@ -30,7 +29,6 @@ namespace Intel.Cpp.Settings
         private CICPlatformCollection MapPlatformsHKCU { get; set; }
 
         private CompilersControl control;
-        private bool reloadOnActivate = true;
 
         protected override IWin32Window Window
         {
@@ -49,18 +47,8 @@ namespace Intel.Cpp.Settings
         {
             // Each opening of the dialog starts from the saved values, so edits left in a
             // cancelled dialog go; edits survive a visit to another page.
-            if (reloadOnActivate)
-            {
-                LoadSettingsFromStorage();
-                reloadOnActivate = false;
-            }
+            LoadSettingsOnFirstActivation();
             base.OnActivate(e);
-        }
-
-        protected override void OnClosed(EventArgs e)
-        {
-            reloadOnActivate = true;
-            base.OnClosed(e);
         }
 
         protected override void OnApply(PageApplyEventArgs e)

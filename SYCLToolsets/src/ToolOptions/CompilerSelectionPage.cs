@@ -32,7 +32,6 @@ namespace SYCLToolsets.ToolOptions
         private static bool suitesLoaded = false;
 
         private CompilerSelectionControl control;
-        private bool reloadOnActivate = true;
         /// <summary>
         /// Created lazily on first access, so LoadSettingsFromStorage's refresh path relies on the
         /// window having been shown before.
@@ -159,23 +158,13 @@ namespace SYCLToolsets.ToolOptions
         {
             // Reloads when the page first opens after the dialog was closed, so edits left unsaved
             // in a closed dialog do not persist.
-            if (reloadOnActivate)
-            {
-                LoadSettingsFromStorage();
-                reloadOnActivate = false;
-            }
+            LoadSettingsOnFirstActivation();
             base.OnActivate(e);
         }
 
         public override void ResetSettings()
         {
             base.ResetSettings();
-        }
-
-        protected override void OnClosed(EventArgs e)
-        {
-            reloadOnActivate = true;
-            base.OnClosed(e);
         }
     }
 }

@@ -86,7 +86,6 @@ namespace Intel.CommonTools
     /// passes here.
     /// </summary>
     Options options = null;
-    bool reloadOnActivate = true;
 
     /*
      *   constructor
@@ -123,19 +122,9 @@ namespace Intel.CommonTools
       // Reloads stored values when the page is first shown after the dialog opens, so edits saved
       // elsewhere appear before the base class shows the page, and edits made on it survive a
       // visit to another page.
-      if (reloadOnActivate)
-      {
-        LoadSettingsFromStorage();
-        reloadOnActivate = false;
-      }
+      LoadSettingsOnFirstActivation();
 
       base.OnActivate(e);
-    }
-
-    protected override void OnClosed(EventArgs e)
-    {
-      reloadOnActivate = true;
-      base.OnClosed(e);
     }
   } // GeneralPage
 
@@ -150,7 +139,6 @@ namespace Intel.CommonTools
   public sealed class CodeCoveragePage : DialogPageEx
   {
     Options options = null;
-    bool reloadOnActivate = true;
 
     /*
      *   constructor
@@ -202,19 +190,9 @@ namespace Intel.CommonTools
      */
     protected override void OnActivate(CancelEventArgs e)
     {
-      if (reloadOnActivate)
-      {
-        LoadSettingsFromStorage();
-        reloadOnActivate = false;
-      }
+      LoadSettingsOnFirstActivation();
 
       base.OnActivate(e);
-    }
-
-    protected override void OnClosed(EventArgs e)
-    {
-      reloadOnActivate = true;
-      base.OnClosed(e);
     }
   } // CodeCoveragePage
 
@@ -229,7 +207,6 @@ namespace Intel.CommonTools
   public sealed class PGOPage : DialogPageEx
   {
     Options options = null;
-    bool reloadOnActivate = true;
 
     /*
      *   constructor
@@ -258,19 +235,9 @@ namespace Intel.CommonTools
      */
     protected override void OnActivate(CancelEventArgs e)
     {
-      if (reloadOnActivate)
-      {
-        LoadSettingsFromStorage();
-        reloadOnActivate = false;
-      }
+      LoadSettingsOnFirstActivation();
 
       base.OnActivate(e);
-    }
-
-    protected override void OnClosed(EventArgs e)
-    {
-      reloadOnActivate = true;
-      base.OnClosed(e);
     }
   } // PGOPage
 
@@ -291,7 +258,6 @@ namespace Intel.CommonTools
     /// null check makes only the first constructor populate it.
     /// </summary>
     static Options options = null;
-    bool reloadOnActivate = true;
 
     /*
      *   constructor
@@ -332,19 +298,9 @@ namespace Intel.CommonTools
      */
     protected override void OnActivate(CancelEventArgs e)
     {
-      if (reloadOnActivate)
-      {
-        LoadSettingsFromStorage();
-        reloadOnActivate = false;
-      }
+      LoadSettingsOnFirstActivation();
 
       base.OnActivate(e);
-    }
-
-    protected override void OnClosed(EventArgs e)
-    {
-      reloadOnActivate = true;
-      base.OnClosed(e);
     }
 
     /*

@@ -20,6 +20,11 @@ namespace Intel.Misc.Utilities.ToolsOptions
 		private UserControlEx control;
 
 		/// <summary>
+		/// Set until the page is first shown after the Options dialog opens.
+		/// </summary>
+		private bool reloadOnActivate = true;
+
+		/// <summary>
 		/// Gets or sets the window.
 		/// </summary>
 		/// <value>
@@ -58,6 +63,25 @@ namespace Intel.Misc.Utilities.ToolsOptions
 				UserControlEx.HelpKeyword = ((HelpKeywordAttribute) helpKeyword).Value();
 				UserControlEx.IsCustomHelp = true;
 			}
+		}
+
+		/// <summary>
+		/// Reloads the stored values when the page is first shown after the Options dialog opens,
+		/// so edits left in a cancelled dialog go; later visits in the same dialog keep the edits.
+		/// </summary>
+		protected void LoadSettingsOnFirstActivation()
+		{
+			if (reloadOnActivate)
+			{
+				LoadSettingsFromStorage();
+				reloadOnActivate = false;
+			}
+		}
+
+		protected override void OnClosed(EventArgs e)
+		{
+			reloadOnActivate = true;
+			base.OnClosed(e);
 		}
 
 		/// <summary>
