@@ -175,15 +175,15 @@ public class PGOWorkflowTests
     // App built as the coverage phase builds it: ICX's /fprofile-instr-generate=<profile dir>/App%p.profraw
     // and /fcoverage-mapping, given to clang.
     string profileDir = NewDirectory();
-    File.WriteAllText(Path.Combine(profileDir, "app.c"), "#include <stdlib.h>\nint square(int x) { return x * x; }\nint main(int argc, char **argv) {\n"
-      + "  int n = atoi(argv[1]);\n  if (n < 0)\n    return 1;\n  return square(n) > 100;\n}\n");
+    File.WriteAllText(Path.Combine(profileDir, "app.c"), "#include <stdio.h>\n#include <stdlib.h>\nint square(int x) { return x * x; }\nint main(int argc, char **argv) {\n"
+      + "  int n = atoi(argv[1]);\n  printf(\"input %d\\n\", n);\n  if (n < 0)\n    return 1;\n  return square(n) > 100;\n}\n");
     var (compiled, compilerOutput) = Launch("clang-14", "-fprofile-instr-generate=" + profileDir + "/App%p.profraw -fcoverage-mapping app.c -o app", profileDir);
     Assert.True(compiled == 0, compilerOutput);
 
     // The coverage provider at its application run (phase 2): App with two inputs, then the report.
-    VsHost.OnUIThread();
     var thread = new UIThread();
     SynchronizationContext.SetSynchronizationContext(thread);
+    VsHost.OnUIThread();
     var outputPane = new VsHost.ShellObject(typeof(IVsOutputWindowPane));
     outputPane.Members["OutputString"] = args => 0;
     var output = new VsHost.ShellObject(typeof(IVsOutputWindow));
@@ -209,7 +209,9 @@ public class PGOWorkflowTests
       // The applications run while the dialog would show (Mono cannot show it, and says so), and their
       // end comes back to the workflow on the UI thread.
       Assert.Contains("Presentation", Record.Exception(() => provider.RunPhase()).Message);
-      Assert.Null(thread.RunNext());
+      // The UI thread's work (output printed while the next application waits, then the run's end).
+      while (ActionHelper.CurrentAction == ProviderAction.SaveRunLog)
+        Assert.Null(thread.RunNext());
     }
     finally
     {
@@ -220,7 +222,11 @@ public class PGOWorkflowTests
     // Each application ran once and wrote its own profile; the run was logged and the workflow went
     // on to the merge, whose tools run here with the command lines it made.
     Assert.Equal(2, Directory.GetFiles(profileDir, "App*.profraw").Length);
-    Assert.Contains("SaveRunLog: done", File.ReadAllText(Path.Combine(profileDir, provider.Title + ".log")));
+    string log = File.ReadAllText(Path.Combine(profileDir, provider.Title + ".log"));
+    Assert.Contains("SaveRunLog: done", log);
+    // Each application's output reached the log, the last one's too.
+    Assert.Contains("input -3", log);
+    Assert.Contains("input 5", log);
     Assert.Equal(ProviderAction.CodeCoverage, ActionHelper.CurrentAction);
     var (merged, mergeOutput) = Launch("llvm-profdata", "merge " + provider.ProfmergeCommandLine + " " + string.Join(" ", Directory.GetFiles(profileDir, "*.profraw")), profileDir);
     Assert.True(merged == 0, mergeOutput);

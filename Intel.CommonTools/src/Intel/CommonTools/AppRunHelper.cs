@@ -62,6 +62,8 @@ namespace Intel.CommonTools {
           // Each main application is followed by its post-run apps, and those inherit the main
           // application's environment dictionary and project directory.
           foreach ((var data, var checkExitCode, var launchInfo) in args) {
+              // The previous application's output is printed before the next run clears the buffers.
+              if (e.Result != null) ThreadHelper.JoinableTaskFactory.Run(PrintOutputAsync);
               var settings = new StringDictionary();
               launchInfo.SetEnvironment(settings);
 
@@ -139,6 +141,8 @@ namespace Intel.CommonTools {
                   return;
                }
             }
+            // The wait without a limit also waits for the redirected output to reach the buffers.
+            app.WaitForExit();
             provider.ExitCode = app.ExitCode;
 
             // A process that used no CPU time and exited with this status is treated as one that
@@ -212,16 +216,13 @@ namespace Intel.CommonTools {
          // After a cancel, Result must not be read, so nothing is printed and RunPhase is skipped.
          object[] arguments = e.Cancelled ? null : e.Result as object[];
          if (arguments != null) {
-            bool checkingExitCode = (bool)arguments[0];
             var errorMessage = arguments[1] as string;
             if (errorMessage != null && !errorMessage.IsNullOrWhiteSpace()) {
                ErrorHandler.ThrowOnFailure(provider.OutputWindow.OutputString(errorMessage + Environment.NewLine));
             }
-            // In check-exit-code mode the output has already been printed before the post-run
-            // apps; in the other mode it is printed here.
-            if (!checkingExitCode) {
-               ThreadHelper.JoinableTaskFactory.Run(PrintOutputAsync);
-            }
+            // The buffers hold the last process's output; each earlier one was printed before the
+            // next process started.
+            ThreadHelper.JoinableTaskFactory.Run(PrintOutputAsync);
          }
 
          if (!e.Cancelled) {
