@@ -605,8 +605,8 @@ namespace Intel.Compiler.IDE.OptReports.DB
         /// <returns>Row from table.</returns>
         public DataTable RetrieveDataFromTable(string sql)
         {
-            // Stays null when the query fails, since the exception below is swallowed.
-            DataTable? table = null;
+            // Stays empty when the query fails, since the exception below is swallowed.
+            DataTable table = new DataTable();
 
             // Requires the shared connection to be closed on entry; it is closed again before
             // returning.

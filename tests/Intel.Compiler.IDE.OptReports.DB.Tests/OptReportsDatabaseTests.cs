@@ -258,6 +258,8 @@ namespace Intel.Compiler.IDE.OptReports.DB.Tests
             Assert.Single(Rows(DBTableType.LoopBasedHeaderMessages));
             Assert.Equal("LOOP WAS VECTORIZED", Assert.Single(Rows(DBTableType.LoopBasedMessages)).Field<string>("Message"));
             Assert.Equal("load clobbered", Assert.Single(Rows(DBTableType.CategorizedMessages)).Field<string>("Message"));
+            // A query that fails (a table that is not there) reads as no rows.
+            Assert.Empty(DBUtilities.GetInstance().RetrieveDataFromTable("SELECT * FROM [NoSuchTable]").AsEnumerable());
         }
 
         [Fact]
