@@ -34,6 +34,9 @@ namespace Intel.CommonTools
         public event EventHandler DataReady;
         OPTREPLOC adornmentLocation;
         string lastDocument;
+        // The events object the handlers are attached to: one that nothing references is
+        // collected, and its handlers stop.
+        WindowEvents windowEvents;
         
         public bool ProjectSelectionChanged
         {
@@ -266,7 +269,7 @@ namespace Intel.CommonTools
 
         protected override void SubscribeEvents()
         {
-            WindowEvents we = (Intel.Misc.Utilities.DteUtilities.Dte.Events as Events2).WindowEvents;
+            WindowEvents we = windowEvents = (Intel.Misc.Utilities.DteUtilities.Dte.Events as Events2).WindowEvents;
             we.WindowActivated += WindowActivated;
             we.WindowCreated += WindowCreated;
             we.WindowClosing += WindowClosing;
@@ -278,7 +281,7 @@ namespace Intel.CommonTools
 
         protected override void UnsubscribeEvents()
         {
-            WindowEvents we = (Intel.Misc.Utilities.DteUtilities.Dte.Events as Events2).WindowEvents;
+            WindowEvents we = windowEvents;
             we.WindowActivated -= WindowActivated;
             we.WindowCreated -= WindowCreated;
             we.WindowClosing -= WindowClosing;
