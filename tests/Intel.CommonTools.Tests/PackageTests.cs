@@ -41,6 +41,27 @@ public class PackageTests
     // in the same registry under a lock file: RegLoader is first used (in the method below) under it.
     using (HoldSuitesLock())
       CompilerFoundWithoutAndWithSuites();
+
+    // Without one, the package puts the bar in the main window's info bar host.
+    var shown = new System.Collections.Generic.List<object>();
+    var globalProvider = ServiceProvider.GlobalProvider;
+    var host = new VsHost.ShellObject(typeof(IVsInfoBarHost));
+    host.Members["AddInfoBar"] = args => { shown.Add(args[0]); return null; };
+    var shell = new VsHost.ShellObject(typeof(IVsShell));
+    shell.Members["GetProperty"] = args => { args[1] = host.Object; return 0; };
+    var factory = new VsHost.ShellObject(typeof(IVsInfoBarUIFactory));
+    factory.Members["CreateInfoBar"] = args => new ShownBar();
+    VsHost.Services[typeof(SVsShell).GUID] = shell.Object;
+    VsHost.Services[typeof(SVsInfoBarUIFactory).GUID] = factory.Object;
+    try
+    {
+      ThreadHelper.JoinableTaskFactory.Run(async () => await (await InfoBarFactory.CreateAsync(globalProvider)).ShowInfoBarUIAsync());
+      Assert.IsType<ShownBar>(Assert.Single(shown));
+    }
+    finally
+    {
+      VsHost.Services.Clear();
+    }
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]

@@ -155,7 +155,7 @@ namespace Intel.CommonTools
     {
         /// <summary>
         /// Returns null when the shell service or the main-window info bar host is unavailable. The
-        /// shell reference is released on every path.
+        /// shell service is the process's shared one, so it is not released here.
         /// </summary>
         public static async System.Threading.Tasks.Task<TInfoBar> CreateAsync(IServiceProvider serviceProvider)
         {
@@ -167,22 +167,12 @@ namespace Intel.CommonTools
                 return null;
             }
 
-            try
+            object value;
+            // The HRESULT is ignored; the type test on value alone decides success.
+            var hr = shellService.GetProperty((int)__VSSPROPID7.VSSPROPID_MainWindowInfoBarHost, out value);
+            if (value is IVsInfoBarHost host)
             {
-                object value;
-                // The HRESULT is ignored; the type test on value alone decides success.
-                var hr = shellService.GetProperty((int)__VSSPROPID7.VSSPROPID_MainWindowInfoBarHost, out value);
-                if (value is IVsInfoBarHost host)
-                {
-                    return (TInfoBar)Activator.CreateInstance(typeof(TInfoBar), serviceProvider, host);
-                }
-            }
-            finally
-            {
-                if (shellService != null)
-                {
-                    Marshal.ReleaseComObject(shellService);
-                }
+                return (TInfoBar)Activator.CreateInstance(typeof(TInfoBar), serviceProvider, host);
             }
             return null;
         }
@@ -249,27 +239,17 @@ namespace Intel.CommonTools
 
             // The last argument lets the user close the bar, which raises OnClosed.
             var infoBarModel = new InfoBarModel(infoBarTextSpans, actionItems, KnownMonikers.StatusInformation, true);
-            IVsInfoBarUIFactory infoBarUIFactory = null;
-            try
+            // The factory is the process's shared service, so it is not released here.
+            IVsInfoBarUIFactory infoBarUIFactory = this._serviceProvider.GetService(typeof(SVsInfoBarUIFactory)) as IVsInfoBarUIFactory;
+            if (infoBarUIFactory != null)
             {
-                infoBarUIFactory = this._serviceProvider.GetService(typeof(SVsInfoBarUIFactory)) as IVsInfoBarUIFactory;
-                if (infoBarUIFactory != null)
+                IVsInfoBarUIElement element = infoBarUIFactory.CreateInfoBar(infoBarModel);
+                if (element != null)
                 {
-                    IVsInfoBarUIElement element = infoBarUIFactory.CreateInfoBar(infoBarModel);
-                    if (element != null)
-                    {
-                        // The cookie is kept so OnClosed can unadvise. Advise comes before
-                        // AddInfoBar, so no event is missed.
-                        element.Advise(this, out this._listenerCookie);
-                        this._host.AddInfoBar(element);
-                    }
-                }
-            }
-            finally
-            {
-                if (infoBarUIFactory != null)
-                {
-                    Marshal.ReleaseComObject(infoBarUIFactory);
+                    // The cookie is kept so OnClosed can unadvise. Advise comes before
+                    // AddInfoBar, so no event is missed.
+                    element.Advise(this, out this._listenerCookie);
+                    this._host.AddInfoBar(element);
                 }
             }
         }
