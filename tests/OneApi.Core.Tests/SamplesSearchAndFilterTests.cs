@@ -54,6 +54,9 @@ namespace OneApi.Core.Tests
             Assert.Equal(PredicateResult.Remove, filter.Process(MakeSample("c", "", new[] { "linux" }, new[] { "ide" })));
             Assert.Equal(PredicateResult.Remove, filter.Process(MakeSample("d", "", new[] { "windows" }, new[] { "ide", "cli" })));
             Assert.Equal(PredicateResult.Remove, filter.Process(MakeSample("e", "", new[] { "windows" }, new[] { "make" })));
+            // A disabled predicate removes nothing.
+            ((OSPredicate)filter.Filters.First()).Enabled = false;
+            Assert.Equal(PredicateResult.Keep, filter.Process(MakeSample("c", "", new[] { "linux" }, new[] { "ide" })));
         }
     }
 }

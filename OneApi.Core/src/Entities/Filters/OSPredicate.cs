@@ -26,14 +26,15 @@ namespace OneApi.Core.Entities.Filters
 
         #region Public Methods
         /// <summary>
-        /// Keeps samples that list no OS or that list the target OS. Enabled is not checked, and a
-        /// null OS list throws.
+        /// Keeps samples that list no OS or that list the target OS, and every sample when
+        /// disabled. A null OS list throws.
         /// </summary>
         public PredicateResult Process(IFilterable filterable)
         {
             var normalizedValues = Normalize(filterable.OS);
 
-            if (normalizedValues.Count == 0 ||
+            if (!Enabled ||
+                normalizedValues.Count == 0 ||
                 normalizedValues.Contains(OperatingSystem))
             {
                 return PredicateResult.Keep;
