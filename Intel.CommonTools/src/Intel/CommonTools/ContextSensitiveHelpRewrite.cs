@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.Linq;
-using System.Runtime.InteropServices;
 using Intel.Misc.Utilities;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Imaging;
